@@ -1,0 +1,13 @@
+using System.Windows.Forms;
+
+namespace TorteMex.SUS.Display
+{
+    /// <summary>
+    /// Navigation targets: the home screen, or one level up.
+    /// </summary>
+    public enum NavigationLocation
+    {
+        Home,
+        Up
+    }
+}

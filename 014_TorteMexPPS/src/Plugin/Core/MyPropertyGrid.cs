@@ -1,0 +1,17 @@
+using VisualHint.SmartPropertyGrid;
+
+namespace TorteMex.PPS.Plugin.Core
+{
+    /// <summary>
+    /// Subclass of the SmartPropertyGrid grid with no added behaviour; it only gives the plug-in
+    /// its own type.
+    /// </summary>
+    public class MyPropertyGrid : PropertyGrid
+    {
+        public MyPropertyGrid()
+            : base()
+        {
+
+        }
+    }    
+}

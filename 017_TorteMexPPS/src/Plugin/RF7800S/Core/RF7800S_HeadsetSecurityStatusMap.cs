@@ -1,0 +1,17 @@
+using TorteMex.PPS.CPA.Contracts;
+using TorteMex.PPS.SPG.Core.Structures;
+using System.Xml.Serialization;
+
+
+namespace TorteMex.PPS.Plugin.RF7800S.Core
+{
+	/// <summary>
+	/// Adds nothing to its base; it gives this radio model its own concrete type for the security
+	/// status map.
+	/// </summary>
+	public class RF7800S_HeadsetSecurityStatusMap : AbstractHeadsetSecurityStatusMap
+	{
+		#region Constructor
+		#endregion
+	}
+}

@@ -1,0 +1,17 @@
+namespace TorteMex.PPS.UI.Core
+{
+    /// <summary>
+    /// Specifies the different types of icons that can appear in a TextBoxEx control
+    /// </summary>
+    public enum TextBoxExIconType
+    {
+        /// <summary>
+        /// The Error icon can appear in a TextBoxEx control
+        /// </summary>
+        Error,
+        /// <summary>
+        /// The Warning icon can appear in a TextBoxEx control
+        /// </summary>
+        Warning
+    }
+}

@@ -1,0 +1,69 @@
+using System;
+using System.Text;
+using System.Resources;
+using System.Globalization;
+using System.Threading;
+using System.Reflection;
+
+namespace TorteMex.PPS.Plugin.RF7800S.Programming
+{
+   public class TransformerResMgr
+   {
+      /// <summary>
+      /// Built once from the entry assembly's folder when the type is first used.
+      /// </summary>
+      private static readonly String Path = GetApplicationPath()+"\\";
+      private static ResourceManager _rMgr;
+      private static bool _rmInitialized = false;
+      private System.Globalization.CultureInfo m_ci;
+
+      public static string GetApplicationPath()
+      {
+         Assembly res = System.Reflection.Assembly.GetEntryAssembly();
+         string location = res.Location;
+         if (location != null)
+         {
+            int index = location.LastIndexOf('\\');
+            return location.Substring(0, index);
+         }
+         else
+            return "";
+      }
+
+      /// <summary>
+      /// Takes the current thread's culture; the shared ResourceManager is created only once per
+      /// process.
+      /// </summary>
+      public TransformerResMgr()
+      {
+         m_ci = System.Threading.Thread.CurrentThread.CurrentCulture;
+         if (_rmInitialized == false)
+         {
+            // A file-based manager reads the .resources file from disk instead of from an
+            // assembly.
+            _rMgr = ResourceManager.CreateFileBasedResourceManager("TransformerResources", Path + "Resources", null);
+            _rmInitialized = true;
+         }
+      }
+
+      public string GetString(string keyword)
+      {
+         // Use the customized code for getting the transform resource strings to avoid the DLL lock problem
+         String val = _rMgr.GetString(keyword, m_ci);
+
+         if (val == null)
+         {
+            // If a key is missing, the key itself is returned, so the caller always gets a
+            // non-null string.
+            val = keyword;
+         }
+
+         return val;
+      }
+
+      public void SetCulture(System.Globalization.CultureInfo ci)
+      {
+         m_ci = ci;
+      }
+   }
+}

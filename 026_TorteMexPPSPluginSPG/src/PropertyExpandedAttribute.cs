@@ -1,0 +1,48 @@
+using System;
+using TorteMex.PPS.Core.Contracts;
+
+namespace TorteMex.PPS.Plugin.SPG
+{
+	/// <summary>
+	/// Specifies that a property should be expanded when used with a SmartPropertyGrid.
+	/// </summary>
+	[AttributeUsage(AttributeTargets.Class | AttributeTargets.Property)]
+	public class PropertyExpandedAttribute : Attribute , IPropertyExpandedAttribute
+	{
+		/// <summary>
+		/// Defaults to false when the attribute is applied without an argument, so the property
+		/// stays collapsed unless expanded is set explicitly.
+		/// </summary>
+		private bool m_expanded;
+
+		/// <summary>
+		/// Constructor.
+		/// </summary>
+		public PropertyExpandedAttribute()
+			: this(false)
+		{
+		}
+
+		/// <summary>
+		/// Constructor.
+		/// </summary>
+		/// <param name="expanded">
+		/// True if the property should be expanded when used with a SmartPropertyGrid.
+		/// </param>
+		public PropertyExpandedAttribute(bool expanded)
+		{
+			m_expanded = expanded;
+    }
+
+    /// <summary>
+    /// True to expand the property when used with the SmartPropertyGrid control.
+    /// </summary>
+    public bool Expanded
+    {
+      get
+      {
+        return m_expanded;
+      }
+    }
+	}
+}

@@ -1,0 +1,17 @@
+namespace TorteMex.SUS.Radio
+{
+    /// <summary>
+    /// Indicates whether a USB state indicates attachment or removal.
+    /// </summary>
+    public enum DeviceState { DeviceArrival, DeviceRemoved, DeviceEnterSuspend, DeviceResumeSuspend, Unknown };
+
+    /// <summary>
+    /// Tells whether the number of radios found is acceptable, too low or too high.
+    /// </summary>
+    public enum RadioListValidity { Valid, TooFew, TooMany};
+
+    /// <summary>
+    /// Whether a list update adds or removes a radio.
+    /// </summary>
+    public enum RadioListUpdateType { Added, Removed };
+}
