@@ -16,19 +16,19 @@ namespace TorteMex.Utility.Interop
         /// These values are passed as the access mask of CreateFile; combine them with a bitwise OR
         /// to open a port for both reading and writing.
         /// </summary>
-        public const UInt32 GenericRead = 0x80000000;
-        public const UInt32 GenericWrite = 0x40000000;
-        public const UInt32 OpenExisting = 3;
+        public const UInt32 GENERIC_READ = 0x80000000;
+        public const UInt32 GENERIC_WRITE = 0x40000000;
+        public const UInt32 OPEN_EXISTING = 3;
         /// <summary>
         /// This flag asks for overlapped (asynchronous) I/O, so any reads and writes on that handle
         /// must supply an OVERLAPPED structure.
         /// </summary>
-        public const UInt32 FileFlagOverlapped = 0x40000000;
+        public const UInt32 FILE_FLAG_OVERLAPPED = 0x40000000;
         /// <summary>
         /// CreateFile returns -1 rather than zero on failure, so compare the returned IntPtr
         /// against this value.
         /// </summary>
-        public const Int32 InvalidHandleValue = -1;
+        public static readonly IntPtr INVALID_HANDLE_VALUE = new IntPtr(-1);
 
         #endregion
 

@@ -75,8 +75,8 @@ namespace TorteMex.Utility.StateMachine
                                     StateBase.SM_BoolFunction decision,
                                     StateBase.SM_ActionFunction trueAction,
                                     StateBase trueState,
-                                    StateBase.SM_ActionFunction falseAction,
-                                    StateBase falseState)
+                                    StateBase.SM_ActionFunction falseAction = null,
+                                    StateBase falseState = null)
         {
             // operator states
             this.name = transitionName;
