@@ -72,7 +72,7 @@ namespace TorteMex.Utility.Threading
 
         /// <summary>
         /// Drops the invocations that have not started and ends the worker once the running one
-        /// returns. Called from an invocation itself, it does not wait for the worker.
+        /// returns. It does not wait for that, since the running one may be waiting on the caller.
         /// </summary>
         public void Close()
         {
@@ -81,11 +81,6 @@ namespace TorteMex.Utility.Threading
                 closed = true;
                 invocations.Clear();
                 Monitor.Pulse(invocations);
-            }
-
-            if (Thread.CurrentThread != worker)
-            {
-                worker.Join();
             }
         }
 
