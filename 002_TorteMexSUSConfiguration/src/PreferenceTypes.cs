@@ -15,6 +15,9 @@ namespace TorteMex.SUS.Configuration
         MODULEPREFERENCE,
         ACTIVEMODULE,
         COMPORT,
-        MULTIPLE
+        MULTIPLE,
+
+        // Names that the SUS parts use for the types above.
+        TypeActiveModules = ACTIVEMODULE
     }
 }

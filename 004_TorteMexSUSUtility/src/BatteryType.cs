@@ -7,6 +7,10 @@ namespace TorteMex.SUS.Utility
 	{
 		LithiumIon		= 0,
 		Alkaline		= 1,		// AA Alkaline with external holder
-		Unknown			= 2
+		Unknown			= 2,
+
+		// Names that the SUS parts use for the types above.
+		LITHIUM			= LithiumIon,
+		ALKALINE		= Alkaline
 	}
 }

@@ -35,7 +35,20 @@ namespace TorteMex.SUS.UserHelp {
 			keys,
 			general_operation,
 			diagnostics,
-			networking
+			networking,
+			ALERT,
+
+			// Names that the SUS screens use for the pages above.
+			SusMainMenuHelpPage = main_menu,
+			Positions = positions_menu,
+			Messaging = messaging_menu,
+			Tools_MenuScreen = tools_menu,
+			StatusScreenHelpPage = status_menu,
+			RECEIVER_TESTS = test_radio,
+			RadioFillScreen = fill_radio,
+			UpdateSoundsScreen = update_sounds,
+			UpdateFirmwareScreen = update_software,
+			PrivilegedModePasswordModificationScreen = privileged_mode
 		}
 
 		private static readonly string keyword_main = "Main_Contents";

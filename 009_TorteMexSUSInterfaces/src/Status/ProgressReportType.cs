@@ -36,6 +36,16 @@ namespace TorteMex.SUS.Interfaces.Status
         /// <summary>
         /// Completely downloaded and ready.
         /// </summary>
-        Complete
+        Complete,
+        /// <summary>
+        /// A batch of items is being transferred.
+        /// </summary>
+        BatchMode,
+
+        // Names that the SUS parts use for the report types above.
+        INVALID = Unknown,
+        percentComplete = Downloading,
+        waiting = Waiting,
+        complete = Complete
     }
 }

@@ -46,7 +46,22 @@ namespace TorteMex.SUS.Interfaces.Status
         /// RadioStatusEventArgs, with the details within the StatusResponse
         /// message
         /// </summary>
-        Unknown
+        Unknown,
 
+        // Names that the SUS parts use for the request types above.
+        HardwareAndSoftware = Radio,
+        MissionStatus = Mission,
+        StatusRequestMissionMemory = Mission,
+        BATTERY = Battery,
+        BatteryStatus = Battery,
+        StatusRequestBattery = Battery,
+        NET_CHANGE = Net_Change,
+        NetChange = Net_Change,
+        NetChangeStatus = Net_Change,
+        StatusRequestNet = Net_Change,
+        INFO = Info,
+        InfoStatus = Info,
+        GpsStatus = Gps,
+        GPSStatus = Gps
     }
 }
