@@ -1,0 +1,16 @@
+// Stands in for the PPS host program's contracts assembly TorteMex.PPS.CPA.Contracts.dll (the host is not in the tree).
+using System;
+using System.Collections.Generic;
+
+namespace TorteMex.PPS.CPA.Contracts
+{
+    public interface IStation : IPlugin, IDisplayable
+    {
+        string Name { get; }
+        new IPlatformServiceResolver PlatformServices { get; set; }
+        IEnumerable<INetwork> ContainingNetworks { get; }
+        event StationFeatureAddedEventHandler FeatureAdded;
+        event StationFeatureRemovedEventHandler FeatureRemoved;
+        void AddFeature(IStationFeature feature);
+    }
+}

@@ -1,0 +1,13 @@
+// Stands in for the PPS host program's contracts assembly TorteMex.PPS.CPA.Contracts.dll (the host is not in the tree).
+using System;
+using System.Collections.Generic;
+
+namespace TorteMex.PPS.CPA.Contracts
+{
+    public interface ISupportKeys
+    {
+        List<ISupportedKeyType> SupportedKeyTypes { get; }
+        void KeyAdded(ITEK key);
+        void KeyRemoved(ITEK key);
+    }
+}

@@ -1,0 +1,15 @@
+// Stands in for the PPS host program's contracts assembly TorteMex.PPS.CPA.Contracts.dll (the host is not in the tree).
+using System;
+
+namespace TorteMex.PPS.CPA.Contracts
+{
+    public interface ITEK
+    {
+        string Name { get; }
+        TEKType KeyType { get; }
+        DateTime ExpirationDate { get; }
+        event EventHandler KeyPropertyChanged;
+        void RegisterUser(object user);
+        void UnregisterUser(object user);
+    }
+}
