@@ -82,13 +82,18 @@ namespace TorteMex.SUS.Communication
 				throw new FileNotFoundException(ResourceManager.GetString("DssController_SignFileNotFound"));
 			}
 
-			// CodeBase is a URI. After Path.GetDirectoryName it starts with "file:\" and that
-			// prefix has to come off before it can be used as a path.
+			// CodeBase is a URI. After Path.GetDirectoryName it starts with "file:\" (or "file:"
+			// before a '/' path) and that prefix has to come off before it can be used as a path.
 			var currentDirectory = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
 
 			if(currentDirectory.StartsWith("file:\\"))
 			{
 				currentDirectory = currentDirectory.Substring("file:\\".Length);				
+			}
+			else if (currentDirectory.StartsWith("file:"))
+			{
+				// Where paths start with '/', the prefix is "file:" alone.
+				currentDirectory = currentDirectory.Substring("file:".Length);
 			}
 			
 			try

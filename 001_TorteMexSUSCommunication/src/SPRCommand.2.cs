@@ -107,13 +107,28 @@ namespace TorteMex.SUS.Communication
         /// <summary>
         /// Radio type is leader radio.
         /// </summary>
-        LeaderRadio
+        LeaderRadio,
+        /// <summary>
+        /// PTR and second generation (slice) leader radios; no code here identifies a radio as either.
+        /// </summary>
+        PTR,
+        SLICE_LEADER,
+        // Other names callers use for the types above.
+        UNKNOWN = Unknown,
+        SP = TeamRadio,
+        TEAM_RADIO = TeamRadio,
+        LEADER_RADIO = LeaderRadio,
+        LEADER = LeaderRadio
     }
     /// <summary>
     /// Defines SPR response code.
     /// </summary>
     public enum ResponseCode
     {
+        /// <summary>
+        /// A node the response must hold is missing; the lowest code SPRResponse keeps.
+        /// </summary>
+        ErrorMissingNode = -2,
         /// <summary>
         /// Unknown Response value.
         /// </summary>
@@ -159,6 +174,11 @@ namespace TorteMex.SUS.Communication
         /// <summary>
         /// Response for closing port.
         /// </summary>
-        ClosedPort
+        ClosedPort,
+
+        // Other names callers use for the codes above.
+        responseOK = OK,
+        responseTimeOut = Timeout,
+        responseInvalid = Unknown
     }
 }

@@ -95,10 +95,10 @@ namespace TorteMex.SUS.Communication
 			get { return responseCode; }
 			set
 			{
-				// Relies on ErrorMissingNode..Unknown being a contiguous enum range; any value
+				// Relies on ErrorMissingNode..MaxResponseCode being a contiguous enum range; any value
 				// outside it is stored as Unknown.
 				if (((int)value >= (int)ResponseCode.ErrorMissingNode) &&
-					((int)value <= (int)ResponseCode.Unknown))
+					((int)value <= (int)ResponseCode.MaxResponseCode))
 				{
 					responseCode = value;
 				}

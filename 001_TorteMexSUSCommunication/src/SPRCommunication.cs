@@ -11,7 +11,6 @@ using TorteMex.SUS.Interfaces;
 using TorteMex.SUS.Interfaces.Status;
 using TorteMex.SUS.Interfaces.SA;
 using TorteMex.SUS.Utility;
-using TorteMex.SUS.Utility.Extensions;
 using TorteMex.SUS.Communication.Properties;
 
 namespace TorteMex.SUS.Communication
