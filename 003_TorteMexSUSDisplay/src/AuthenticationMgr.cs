@@ -1,4 +1,3 @@
-using Sus;
 using TorteMex.SUS.Display.Properties;
 
 namespace TorteMex.SUS.Display {

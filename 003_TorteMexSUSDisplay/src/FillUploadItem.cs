@@ -1,6 +1,4 @@
 using TorteMex.SUS.Radio;
-using TorteMex.SUS.Shared;
-using TorteMex.SUS.Display.Utilities;
 
 namespace TorteMex.SUS.Display
 {   

@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using System.IO;
 
 using TorteMex.SUS.Configuration;
-using TorteMex.SUS.Display.Utilities;
 using TorteMex.SUS.Firmware;
 using TorteMex.SUS.Radio;
 using TorteMex.SUS.Utility;

@@ -14,6 +14,13 @@ namespace TorteMex.SUS.Utility
 			LoadFillFromDisk(fillFilePath, validationFilePaths);
 		}
 		
+		/// <summary>
+		/// Loads a fill file that is not checked against any schema.
+		/// </summary>
+		public FillManager(string fillFilePath) : this(fillFilePath, new string[0])
+		{
+		}
+		
 		public event EventHandler<System.Xml.Schema.ValidationEventArgs> ValidationError;
 		public System.Xml.XmlNode XmlData
 		{

@@ -145,7 +145,7 @@ namespace TorteMex.SUSPC
             {
                 switch (e.Destination)
                 {
-                    case NavigationLocation.Back:
+                    case NavigationLocation.Up:
                         int itemCount = panelContentWindow.Controls.Count;
                         // Never removes below MainMenuHierarchyLevel, so the main menu always
                         // stays in the panel.
@@ -165,7 +165,7 @@ namespace TorteMex.SUSPC
                             }
                         }
                         break;
-                    case NavigationLocation.Main:
+                    case NavigationLocation.Home:
                         itemCount = panelContentWindow.Controls.Count;
                         for (int i = 0; i < itemCount; i++)
                         {

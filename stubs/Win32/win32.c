@@ -1,0 +1,161 @@
+/*
+ * Stand-in for the Windows API functions (kernel32.dll, user32.dll) that the SUS desktop
+ * program calls on its start path: the named auto-reset event of AppExecutionManager
+ * (single instance) and the calls that bring the first instance's window forward.
+ * Built by 029_TorteMex's project into the program's folder as libwin32.so and mapped to
+ * kernel32.dll/user32.dll by the <dllmap> entries of the .config files there.
+ *
+ * A named event is a lock file plus a POSIX named semaphore: the first process to lock
+ * /tmp/<name>.lock creates the event (error 0); while that process holds the lock, another
+ * CreateEvent with the same name opens the same semaphore and reports ERROR_ALREADY_EXISTS.
+ * SetEvent posts the semaphore and WaitForSingleObject waits on it.
+ */
+#include <errno.h>
+#include <fcntl.h>
+#include <semaphore.h>
+#include <stdint.h>
+#include <stdio.h>
+#include <stdlib.h>
+#include <string.h>
+#include <sys/file.h>
+#include <time.h>
+#include <unistd.h>
+
+#define ERROR_ALREADY_EXISTS 183
+#define WAIT_OBJECT_0 0
+#define WAIT_TIMEOUT 258
+#define WAIT_FAILED 0xFFFFFFFFu
+#define INFINITE 0xFFFFFFFFu
+
+typedef struct
+{
+    int lockFd;
+    sem_t *semaphore;
+} NamedEvent;
+
+/* Windows names may hold characters a semaphore name may not: keep letters and digits. */
+static void clean_name(const char *name, char *out, size_t size)
+{
+    size_t j = 0;
+    for (size_t i = 0; name != NULL && name[i] != '\0' && j + 1 < size; i++)
+    {
+        char c = name[i];
+        if ((c >= 'a' && c <= 'z') || (c >= 'A' && c <= 'Z') || (c >= '0' && c <= '9'))
+            out[j++] = c;
+    }
+    out[j] = '\0';
+}
+
+void *CreateEvent(void *attributes, int manualReset, int initialState, const char *name)
+{
+    char clean[200], path[260], semName[220];
+    NamedEvent *ev = calloc(1, sizeof(NamedEvent));
+    int alreadyExists = 0;
+
+    clean_name(name, clean, sizeof(clean));
+    snprintf(path, sizeof(path), "/tmp/%s.lock", clean);
+    snprintf(semName, sizeof(semName), "/%s", clean);
+
+    ev->lockFd = open(path, O_RDWR | O_CREAT, 0666);
+    if (ev->lockFd >= 0 && flock(ev->lockFd, LOCK_EX | LOCK_NB) != 0)
+    {
+        alreadyExists = 1;
+        close(ev->lockFd);
+        ev->lockFd = -1;
+    }
+    ev->semaphore = sem_open(semName, O_CREAT, 0666, 0);
+    if (ev->semaphore == SEM_FAILED)
+    {
+        int error = errno;
+        if (ev->lockFd >= 0)
+            close(ev->lockFd);
+        free(ev);
+        errno = error;
+        return NULL;
+    }
+    if (!alreadyExists)
+    {
+        /* a new event starts in the state asked for, whatever an earlier process left behind */
+        while (sem_trywait(ev->semaphore) == 0)
+            ;
+        if (initialState)
+            sem_post(ev->semaphore);
+    }
+    errno = alreadyExists ? ERROR_ALREADY_EXISTS : 0;
+    return ev;
+}
+
+int SetEvent(void *handle)
+{
+    NamedEvent *ev = handle;
+    if (ev == NULL)
+        return 0;
+    int value = 0;
+    /* an auto-reset event is either set or not: never count above one */
+    if (sem_getvalue(ev->semaphore, &value) == 0 && value > 0)
+        return 1;
+    return sem_post(ev->semaphore) == 0;
+}
+
+int WaitForSingleObject(void *handle, uint32_t milliseconds)
+{
+    NamedEvent *ev = handle;
+    if (ev == NULL)
+        return (int)WAIT_FAILED;
+    if (milliseconds == INFINITE)
+    {
+        while (sem_wait(ev->semaphore) != 0)
+            if (errno != EINTR)
+                return (int)WAIT_FAILED;
+        return WAIT_OBJECT_0;
+    }
+    struct timespec until;
+    clock_gettime(CLOCK_REALTIME, &until);
+    until.tv_sec += milliseconds / 1000;
+    until.tv_nsec += (long)(milliseconds % 1000) * 1000000L;
+    if (until.tv_nsec >= 1000000000L)
+    {
+        until.tv_sec++;
+        until.tv_nsec -= 1000000000L;
+    }
+    while (sem_timedwait(ev->semaphore, &until) != 0)
+    {
+        if (errno == ETIMEDOUT)
+            return WAIT_TIMEOUT;
+        if (errno != EINTR)
+            return (int)WAIT_FAILED;
+    }
+    return WAIT_OBJECT_0;
+}
+
+int CloseHandle(void *handle)
+{
+    NamedEvent *ev = handle;
+    if (ev == NULL)
+        return 0;
+    sem_close(ev->semaphore);
+    if (ev->lockFd >= 0)
+        close(ev->lockFd);
+    free(ev);
+    return 1;
+}
+
+/*
+ * user32: the window calls AppExecutionManager makes to bring the first instance forward. Mono's
+ * window handles are not windows of this desktop, so there is no window to act on: the calls
+ * leave the window as it is (SetFocus reports no previously focused window).
+ */
+void *SetFocus(void *window)
+{
+    return NULL;
+}
+
+int ShowWindow(void *window, int command)
+{
+    return 1;
+}
+
+int SetForegroundWindow(void *window)
+{
+    return 1;
+}
