@@ -1,0 +1,45 @@
+using System.IO;
+using TorteMex.SUS.Utility;
+using TorteMex.SUS.Utility.Encryption;
+using Xunit;
+
+namespace TorteMex.Tests.SUS.Utility
+{
+    public class KeyListTests
+    {
+        private static readonly string SampleKeys = Path.Combine(ApplicationHelper.SamplePlansPath, "keys.skf");
+
+        [Fact]
+        public void SampleKeyFileOpensAsAnEditableListAndSavesUnderANewPassPhrase()
+        {
+            EditableKeyList keys = (EditableKeyList)KeyListFactory.CreateKeyList(SampleKeys, string.Empty);
+
+            Assert.Equal(new[] { "TK001", "TK002", "TK003" }, keys.GetKeyNames());
+            Assert.Equal("aes-256", keys.GetKey("TK002").AlgoType);
+            Assert.Equal(64, keys.GetKey("TK001").Value.Length);
+            Assert.False(keys.ContentsDifferFromDisk);
+
+            keys.GetKeyForEdit("TK001").Value = new string('A', 64);
+            Assert.True(keys.ContentsDifferFromDisk);
+            Assert.Equal("TK004", keys.AddDefaultKey().Name);
+            keys.PassPhrase = "long pass phrase";
+            string saved = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".skf");
+            keys.SaveKeysToDisk(saved);
+
+            Assert.Throws<InvalidPassPhraseException>(() => KeyListFactory.CreateKeyList(saved, string.Empty));
+            EditableKeyList reloaded = (EditableKeyList)KeyListFactory.CreateKeyList(saved, "long pass phrase");
+            File.Delete(saved);
+            Assert.False(reloaded.ContentsDifferFromDisk);
+            Assert.Equal(4, reloaded.GetKeyNames().Count);
+            Assert.Equal(new string('A', 64), reloaded.GetKey("TK001").Value);
+            Assert.Equal(4, reloaded.ToRadioList().Count);
+        }
+
+        [Fact]
+        public void TheFileExtensionChoosesTheList()
+        {
+            Assert.Throws<KDFFileException>(() => KeyListFactory.CreateKeyList("plan.kdf", string.Empty));
+            Assert.Empty(KeyListFactory.CreateKeyList("plan.txt", string.Empty).GetKeyNames());
+        }
+    }
+}
