@@ -8,6 +8,8 @@ namespace TorteMex.SUS.Utility
 		MilStd188113					= 0x0,
 		SincGars117dv2Compatible		= 0x1,
 		Ky57117dcCompatible				= 0x2,
-		FedStd1023						= 0x3
+		FedStd1023						= 0x3,
+		// The mode SoundManager converts user sound files in.
+		User							= MilStd188113
 	}
 }

@@ -3,7 +3,7 @@ using System.Xml;
 using System.Threading;
 using System.Runtime.CompilerServices;
 
-using Utility;
+using TorteMex.SUS.Utility;
 
 using TorteMex.SUS.Communication;
 using TorteMex.SUS.Interfaces;

@@ -1,4 +1,4 @@
-using Utility;
+using TorteMex.SUS.Utility;
 
 using TorteMex.SUS.Communication;
 using TorteMex.SUS.Interfaces;
@@ -23,6 +23,12 @@ namespace TorteMex.SUS.Radio
 
         public const string StatusPort = "COM4";
         public const string StatusPortNotification = "DCENUM_-LeaderRadio_6_COM4:\0";
+
+        /// <summary>
+        /// Suffixes of the main window title that tell whether a leader or a team radio is attached.
+        /// </summary>
+        public const string LeaderRadioIndicatorString = " - Leader Radio";
+        public const string TeamRadioIndicatorString = " - Team Radio";
 
         public SPRLeaderRadio()
         {
