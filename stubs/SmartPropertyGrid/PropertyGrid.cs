@@ -3,7 +3,8 @@
 // expands the ones whose TypeConverter has child properties, draws each value with its look, and edits the
 // selected one with the in-place control of its feel (a feel registered by name, named by PropertyFeelAttribute,
 // else a text box). Values are written back through PropertyValue, and what the converter or the setter refuses
-// is reported by the ValueValidation event.
+// is reported by the ValueValidation event. Under the rows an optional comments area shows the selected property's
+// description.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -14,7 +15,7 @@ using VisualHint.SmartPropertyGrid.PropertyEditor;
 
 namespace VisualHint.SmartPropertyGrid
 {
-    public class PropertyGrid : ScrollableControl
+    public class PropertyGrid : UserControl
     {
         public enum ValueNotValidBehaviorModes
         {
@@ -68,6 +69,9 @@ namespace VisualHint.SmartPropertyGrid
             BackColor = SystemColors.Window;
             AutoScroll = true;
             GlobalTextMargin = 3;
+            CommentsHeight = 60;
+            PropertyLabelBackColor = SystemColors.Window;
+            PropertyValueBackColor = SystemColors.Window;
             EllipsisMode = EllipsisModes.EllipsisOnValues;
             // An invalid value stays in its editor (with the validation warning) until the user corrects it.
             ValueNotValidBehaviorMode = ValueNotValidBehaviorModes.KeepFocus;
@@ -82,6 +86,17 @@ namespace VisualHint.SmartPropertyGrid
         public EllipsisModes EllipsisMode { get; set; }
 
         public ValueNotValidBehaviorModes ValueNotValidBehaviorMode { get; set; }
+
+        public bool CommentsVisibility { get; set; }
+
+        public int CommentsHeight { get; set; }
+
+        /// <summary>Values hold no hyperlinks here; the setting is kept only.</summary>
+        public bool NeedsControlKeyForHyperlinks { get; set; }
+
+        public Color PropertyLabelBackColor { get; set; }
+
+        public Color PropertyValueBackColor { get; set; }
 
         public bool IsInsideRefreshProperties { get; private set; }
 
@@ -545,7 +560,7 @@ namespace VisualHint.SmartPropertyGrid
         private void UpdateLayout()
         {
             List<Property> rows = DisplayedRows();
-            AutoScrollMinSize = new Size(0, rows.Count * RowHeight);
+            AutoScrollMinSize = new Size(0, rows.Count * RowHeight + (CommentsVisibility ? CommentsHeight : 0));
             if (mInPlaceCtrl != null && mActiveFeel != null)
             {
                 int index = rows.IndexOf(mSelected);
@@ -611,14 +626,18 @@ namespace VisualHint.SmartPropertyGrid
                         continue;
                     }
                     bool selected = row == mSelected;
-                    if (selected)
+                    using (Brush back = new SolidBrush(selected ? SystemColors.Highlight : PropertyLabelBackColor))
                     {
-                        g.FillRectangle(SystemBrushes.Highlight, label);
+                        g.FillRectangle(back, label);
                     }
                     TextRenderer.DrawText(g, row.DisplayName, Font, label, selected ? SystemColors.HighlightText : ForeColor,
                         TextFormatFlags.VerticalCenter | TextFormatFlags.NoPrefix | TextFormatFlags.EndEllipsis);
 
                     Rectangle valueRect = ValueRect(i);
+                    using (Brush back = new SolidBrush(PropertyValueBackColor))
+                    {
+                        g.FillRectangle(back, valueRect);
+                    }
                     PropertyEnumerator propEnum = new PropertyEnumerator(this, row, true);
                     bool multiple = row.Value.HasMultipleValues;
                     Color color = row.Value.IsReadOnly(propEnum) ? SystemColors.GrayText : ForeColor;
@@ -628,6 +647,25 @@ namespace VisualHint.SmartPropertyGrid
                     g.DrawLine(line, 0, rect.Bottom - 1, rect.Right, rect.Bottom - 1);
                     g.DrawLine(line, LabelWidth, rect.Top, LabelWidth, rect.Bottom);
                 }
+                if (CommentsVisibility)
+                {
+                    DrawComments(g, bold);
+                }
+            }
+        }
+
+        private void DrawComments(Graphics g, Font bold)
+        {
+            Rectangle area = new Rectangle(0, ClientSize.Height - CommentsHeight, ClientSize.Width, CommentsHeight);
+            g.FillRectangle(SystemBrushes.Control, area);
+            if (mSelected != null && mSelected.Value != null)
+            {
+                Rectangle text = Rectangle.Inflate(area, -GlobalTextMargin, -GlobalTextMargin);
+                TextRenderer.DrawText(g, mSelected.DisplayName, bold, text, SystemColors.ControlText, TextFormatFlags.NoPrefix);
+                text.Y += bold.Height;
+                text.Height -= bold.Height;
+                TextRenderer.DrawText(g, mSelected.Value.PropertyDescriptor.Description, Font, text, SystemColors.ControlText,
+                    TextFormatFlags.NoPrefix | TextFormatFlags.WordBreak | TextFormatFlags.EndEllipsis);
             }
         }
 
@@ -635,7 +673,8 @@ namespace VisualHint.SmartPropertyGrid
         {
             List<Property> rows = DisplayedRows();
             index = (point.Y - AutoScrollPosition.Y) / RowHeight;
-            return point.Y >= AutoScrollPosition.Y && index < rows.Count ? rows[index] : null;
+            bool inComments = CommentsVisibility && point.Y >= ClientSize.Height - CommentsHeight;
+            return !inComments && point.Y >= AutoScrollPosition.Y && index < rows.Count ? rows[index] : null;
         }
 
         protected override void OnMouseDown(MouseEventArgs e)
