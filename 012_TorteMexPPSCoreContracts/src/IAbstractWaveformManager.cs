@@ -29,6 +29,8 @@ namespace TorteMex.PPS.Core.Contracts
         /// </summary>
         void OnStationGroupChanged();
 
+        bool IsStationGroupSupported(IEnumerable<IStation> stations);
+
         /// <summary>
         /// Sets the value of parameter name to value. If the object with name is not stored in this object.
         /// </summary>

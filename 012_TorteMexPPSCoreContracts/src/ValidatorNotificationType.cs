@@ -6,6 +6,11 @@ namespace TorteMex.PPS.Core.Contracts
     public enum ValidatorNotificationType
     {
         MessageLog, 
-        Dialog
+        Dialog,
+        // The names the validator attributes use: a notice through the component's INotifier
+        // goes to the message log, an exception to a dialog.
+        ErrorProvider = MessageLog,
+        ExceptionBox = Dialog,
+        NOTIFY_CALLER_OF_CHANGE = ExceptionBox
     }
 }

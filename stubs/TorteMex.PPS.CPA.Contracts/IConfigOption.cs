@@ -7,7 +7,5 @@ namespace TorteMex.PPS.CPA.Contracts
     {
         object Configuration { get; }
         void Commit();
-        void RollBack();
-        void RestoreFactoryDefaults();
     }
 }

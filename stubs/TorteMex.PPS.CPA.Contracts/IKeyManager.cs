@@ -13,7 +13,7 @@ namespace TorteMex.PPS.CPA.Contracts
         event TEKAddedEventHandler TEKAdded;
         event TEKRemovedEventHandler TEKRemoved;
         bool CanGenerateKey(TEKType keyType, ref string reason, string keyName = "");
-        ITEK GenerateKey(TEKType keyType, bool restricted, DateTime expirationDate, string description);
+        ITEK GenerateKey(TEKType keyType, bool restricted, DateTime expirationDate, string description, string keyName = "");
         ITEK AddKey(string name, TEKType keyType, string description, string keyValue, DateTime effectiveDate, DateTime expirationDate);
     }
 }

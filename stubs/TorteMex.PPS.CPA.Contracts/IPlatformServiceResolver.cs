@@ -12,6 +12,7 @@ namespace TorteMex.PPS.CPA.Contracts
         IKeyManager KeyManager { get; }
         PluginExplorer PluginExplorer { get; }
         IPluginStore PluginStore { get; }
+        VisualHint.SmartPropertyGrid.PropertyGrid PropertyEditor { get; }
         IUniqueEntryRegistryServer UniqueEntryRegistryServer { get; }
         IUserNotificationService UserNotificationService { get; }
         IValidationManager ValidationManager { get; }

@@ -7,7 +7,5 @@ namespace TorteMex.PPS.CPA.Contracts
     public interface ISupportKeys
     {
         List<ISupportedKeyType> SupportedKeyTypes { get; }
-        void KeyAdded(ITEK key);
-        void KeyRemoved(ITEK key);
     }
 }

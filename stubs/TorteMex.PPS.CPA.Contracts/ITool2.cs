@@ -5,7 +5,6 @@ namespace TorteMex.PPS.CPA.Contracts
 {
     public interface ITool2 : IPlugin
     {
-        bool IsPlanDirtied { get; }
         void PerformAction();
     }
 }

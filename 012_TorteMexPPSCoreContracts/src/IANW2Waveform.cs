@@ -1,0 +1,8 @@
+using System;
+
+namespace TorteMex.PPS.Core.Contracts
+{
+    public interface IANW2Waveform
+    {
+    }
+}
