@@ -217,7 +217,8 @@ namespace TorteMex.SUS.Configuration
         }
 
         /// <summary>
-        /// Unmapped preferences read false unless set earlier through SetPreferenceBool.
+        /// An unmapped preference is read from the file the first time it is asked for, so a value
+        /// that SetPreferenceBool saved in an earlier session is kept; a missing one is false.
         /// </summary>
         public bool GetPreferenceBool(UserPreferences p)
         {
@@ -225,6 +226,11 @@ namespace TorteMex.SUS.Configuration
             if (dictPrefToBool.ContainsKey(p))
             {
                 val = dictPrefToBool[p];
+            }
+            else
+            {
+                val = config.GetConfigItemBool(ConfigPrefParameterNamePath + PreferenceToString(p), false);
+                dictPrefToBool[p] = val;
             }
             
             return val;

@@ -14,6 +14,8 @@ namespace TorteMex.Tests.SUS.Configuration
 
             Assert.False(manager.GetPreferenceBool(UserPreferences.AutoFillOption));
             Assert.True(manager.GetPreferenceBool(UserPreferences.UPDATESTATIONTYPE));
+            Assert.True(manager.GetPreferenceBool(UserPreferences.DisableFirmwareUpgradePathCheck));
+            Assert.False(manager.GetPreferenceBool(UserPreferences.EnableFirmwareStoredOnFlash));
             Assert.Equal("set 7", manager.GetPreferenceString(UserPreferences.KeySetId, string.Empty));
             Assert.Equal("operator", manager.GetCredential(SusUserData.CredentialKey).Username);
             Assert.Equal(ModuleType.STANDALONE, manager.GetActiveModule(ApplicationType.KEYTOOLS).ModType);

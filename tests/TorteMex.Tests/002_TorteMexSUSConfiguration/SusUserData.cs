@@ -28,7 +28,7 @@ namespace TorteMex.Tests.SUS.Configuration
             Directory.CreateDirectory(ApplicationHelper.UserDataPath);
             File.WriteAllText(Path.Combine(ApplicationHelper.UserDataPath, "SUS.config"),
                 "<SUSConfig><Preferences><Parameter name=\"AutoFill\">False</Parameter><Parameter name=\"UpdateCallSign\">true</Parameter>"
-                + "<Parameter name=\"KeySetId\">set 7</Parameter></Preferences>"
+                + "<Parameter name=\"KeySetId\">set 7</Parameter><Parameter name=\"DisableFirmwareUpgradePathCheck\">True</Parameter></Preferences>"
                 + "<Credentials><Credential key=\"" + CredentialKey + "\"><Username>operator</Username><Password>secret</Password><HashType>md5</HashType></Credential></Credentials>"
                 + "<Modules><Module name=\"Keys\"><ApplicationPath>KeyTool.exe</ApplicationPath><Type>STANDALONE</Type><AppType>KEYTOOLS</AppType></Module>"
                 + "<Module name=\"Missing\"><ApplicationPath>NoSuchPlugin.dll</ApplicationPath><Type>PLUGIN</Type><AppType>REMOTEACCESS</AppType></Module>"
