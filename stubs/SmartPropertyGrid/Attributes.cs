@@ -31,6 +31,9 @@ namespace VisualHint.SmartPropertyGrid
         }
 
         public int SortOrder { get; private set; }
+
+        /// <summary>The place, as TorteMex.PPS's DisplayOrderAttribute reads it.</summary>
+        public int SortedIndex { get { return SortOrder; } }
     }
 
     /// <summary>Names the feel (registered with PropertyGrid.RegisterFeel) that edits the property.</summary>

@@ -5,7 +5,7 @@ namespace TorteMex.PPS.Utility
 {
     public static class StringHelper
     {
-        public static bool StartsWithAVowel(string inputString)
+        public static bool StartsWithAVowel(this string inputString)
         {
             char[] vowels = new char[] { 'e', 'a', 'o', 'i', 'u' };
 

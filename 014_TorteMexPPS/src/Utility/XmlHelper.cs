@@ -419,16 +419,16 @@ namespace TorteMex.PPS.Utility
 		/// <param name="defaultValue"></param>
 		/// <returns></returns>
 		/// <remarks>If the element is not present, the <paramref name="defaultValue"/> is returned.</remarks>
-		public static IPAddress ReadIPAddress(XmlElement parent, String name, IPAddress defaultValue = null)
+		public static System.Net.IPAddress ReadIPAddress(XmlElement parent, String name, System.Net.IPAddress defaultValue = null)
 		{
-			IPAddress result = defaultValue;
+			System.Net.IPAddress result = defaultValue;
 			String value = ReadString(parent, name);
 
 			if (value != null)
 			{
 				// Unlike the numeric readers, a bad address throws FormatException instead of
 				// falling back to the default.
-				result = IPAddress.Parse(value);
+				result = System.Net.IPAddress.Parse(value);
 			}
 
 			return result;

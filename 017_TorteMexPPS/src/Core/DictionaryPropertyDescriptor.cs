@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 using System.ComponentModel;
-using SmartPropertyGrid;
 using TorteMex.PPS.Core.Contracts;
 using TorteMex.PPS.Plugin.SPG.Validation;
 
@@ -117,7 +116,7 @@ namespace TorteMex.PPS.Core
                 Exception ex = null;
                 // A failed validation without an exception is ignored silently, leaving the old
                 // value in place.
-                if ( PropertyValidator.Validate( targetComponent, ( string ) m_key, value, ref ex ) )
+                if ( PropertyValidator.Validate( targetComponent, ( string ) m_key, value, out ex ) )
                 {
                     // The notification is raised only after the dictionary holds the new value, so
                     // listeners read the updated entry.

@@ -8,7 +8,6 @@ using System.ComponentModel;
 using TorteMex.PPS.CPA.Contracts;
 using TorteMex.PPS.Core.Contracts;
 using TorteMex.PPS.Utility;
-using SmartPropertyGrid;
 
 namespace TorteMex.PPS.Core
 {

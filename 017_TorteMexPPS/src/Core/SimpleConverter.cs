@@ -379,7 +379,7 @@ namespace TorteMex.PPS.Core
       /// <param name="attributes">Attributes added to the descriptor of every list item.</param>
       /// <returns>The list item descriptors, sorted by their display order.</returns>
       public PropertyDescriptorCollection GetListProperties(ITypeDescriptorContext context,
-                                                         object value, Attribute[] attributes)
+                                                         object value, params Attribute[] attributes)
       {
          // First let's handle the case of a top-level collection of elements of a type
          // other than the core data objects we want (monopoles).

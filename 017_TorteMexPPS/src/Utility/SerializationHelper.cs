@@ -139,18 +139,18 @@ namespace TorteMex.PPS.Utility
       return t == null || t.Assembly is AssemblyBuilder;
     }
 
-    public static void AddSupportedVersion(SerializationInfo info, string typeName, int version)
+    public static void AddSupportedVersion(this SerializationInfo info, string typeName, int version)
     {
       AddSupportedVersion(info, typeName, version, true);
     }
 
-    public static void AddSupportedVersion(SerializationInfo info, string typeName, int version, bool supported)
+    public static void AddSupportedVersion(this SerializationInfo info, string typeName, int version, bool supported)
     {
       string lookupValue = GetLookupValue(typeName, version);
       info.AddValue(lookupValue, supported);
     }
 
-    public static bool IsVersionSupported(SerializationInfo info, string typeName, int version)
+    public static bool IsVersionSupported(this SerializationInfo info, string typeName, int version)
     {
       bool ret = false;
 

@@ -49,7 +49,22 @@ namespace TorteMex.PPS.Plugin.Core
             /// Causes dialogs to which this option is applicable to be 
             /// suppressed before they ar normally displayed.
             /// </summary>
-            No
+            No,
+
+            /// <summary>
+            /// Lists the related changes an edit causes and asks before they are made.
+            /// </summary>
+            WarnAndNotify,
+
+            /// <summary>
+            /// Makes the related changes without asking.
+            /// </summary>
+            Notify,
+
+            /// <summary>
+            /// Shows none of the warning dialogs.
+            /// </summary>
+            DisableWarningDialogs
         }
 
         #endregion

@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Windows.Forms.Design;
 using System.Windows.Forms;
 using TorteMex.PPS.Utility;
+using Jalvelin.Utility.Config;
 
 namespace TorteMex.PPS.UI.Core
 {

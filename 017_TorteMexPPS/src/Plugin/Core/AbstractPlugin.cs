@@ -632,7 +632,7 @@ namespace TorteMex.PPS.Plugin.Core
       /// </summary>
       /// <param name="pluginType"></param>
       /// <returns></returns>
-      protected virtual bool ShouldAddFeature(IPlugin pluginType)
+      public virtual bool ShouldAddFeature(IPlugin pluginType)
       {
          CheckForDisposedObject();
          

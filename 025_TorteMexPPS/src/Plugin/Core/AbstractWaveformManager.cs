@@ -16,6 +16,7 @@ using TorteMex.PPS.Core;
 using TorteMex.PPS.Core.Contracts;
 using TorteMex.PPS.Plugin.SPG.Validation;
 using TorteMex.PPS.Utility;
+using PropertyValueChangedEventArgs = TorteMex.PPS.Core.Contracts.PropertyValueChangedEventArgs;
 
 namespace TorteMex.PPS.Plugin.Core
 {
@@ -2248,6 +2249,15 @@ namespace TorteMex.PPS.Plugin.Core
                 }
             }
             return found;
+        }
+
+        /// <summary>
+        /// The type saved by assembly and type name: loaded directly, else as the plugin's binders
+        /// name it; null when none knows it.
+        /// </summary>
+        protected Type AttemptToBind(string assemblyName, string typeName)
+        {
+            return Type.GetType(typeName + ", " + assemblyName) ?? BindToType(assemblyName, typeName) ?? RebindToType(assemblyName, typeName);
         }
 
         public override void OnDeserializationComplete()

@@ -9,6 +9,7 @@ namespace TorteMex.PPS.Plugin.RF7800S.Core
     using TorteMex.PPS.Plugin.SPG;
     using TorteMex.PPS.Plugin.SPG.Validation;
     using TorteMex.PPS.Utility;
+    using WarningDialogOptions = TorteMex.PPS.Plugin.Core.AbstractWaveformManagerConfigOption.WarningDialogOptions;
 
     /// <summary>
     /// <para>Name: AbstractRF7800SConfigurationOption</para>

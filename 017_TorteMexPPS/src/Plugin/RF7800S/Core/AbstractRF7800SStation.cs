@@ -14,6 +14,7 @@ using System.Text;
 using System.Workflow.ComponentModel;
 using System.Windows.Forms;
 using System.Xml;
+using WarningDialogOptions = TorteMex.PPS.Plugin.Core.AbstractWaveformManagerConfigOption.WarningDialogOptions;
 
 namespace TorteMex.PPS.Plugin.RF7800S.Core
 {

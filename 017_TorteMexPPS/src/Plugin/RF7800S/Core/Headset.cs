@@ -479,7 +479,7 @@ namespace TorteMex.PPS.Plugin.RF7800S.Core
                 }
 
                 // Add the notification
-                Parent.PlatformServices.UserNotificationService.AddNotification(Parent, notificationMessage.ToString(), UserNotificationMessageType.INFORMATION);
+                Parent.PlatformServices.UserNotificationService.AddNotification(Parent, notificationMessage.ToString(), UserNotificationMessageType.Information);
             }
         }
 

@@ -153,7 +153,7 @@ namespace TorteMex.PPS.Plugin.RF7800S.Core
                     if ( m_minVolume > m_maxVolume )
                     {
                         MaxVolume = m_minVolume;
-                        Parent.Parent.PlatformServices.UserNotificationService.AddNotification(Parent.Parent, string.Format(TorteMex.PPS.Plugin.RF7800S.Core.ResourceManager.GetString("MaxVolumeChanged"), m_maxVolume), UserNotificationMessageType.Information);
+                        Parent.Parent.PlatformServices.UserNotificationService.AddNotification(Parent.Parent, string.Format(ResourceManager.GetString("MaxVolumeChanged"), m_maxVolume), UserNotificationMessageType.Information);
                     }
                     // Volume rules run after every change to the limits, because values that
                     // depend on the range may need adjusting. This only happens when the value
@@ -184,7 +184,7 @@ namespace TorteMex.PPS.Plugin.RF7800S.Core
                     if ( m_maxVolume < m_minVolume )
                     {
                         MinVolume = m_maxVolume;
-                        Parent.Parent.PlatformServices.UserNotificationService.AddNotification(Parent.Parent, string.Format(TorteMex.PPS.Plugin.RF7800S.Core.ResourceManager.GetString("MinVolumeChanged"), m_minVolume), UserNotificationMessageType.Information);
+                        Parent.Parent.PlatformServices.UserNotificationService.AddNotification(Parent.Parent, string.Format(ResourceManager.GetString("MinVolumeChanged"), m_minVolume), UserNotificationMessageType.Information);
                     }
                     Parent.Volume.ExecuteRules();
                 }

@@ -1,4 +1,5 @@
 using TorteMex.PPS.Core.Contracts;
+using WarningDialogOptions = TorteMex.PPS.Plugin.Core.AbstractWaveformManagerConfigOption.WarningDialogOptions;
 namespace TorteMex.PPS.Plugin.RF7800S.Core
 {
     /// <summary>

@@ -1,7 +1,4 @@
 using TorteMex.PPS.CPA.Contracts;
-using TorteMex.PPS.SPG.Core.PropertyGrid.Controls.Editors;
-using TorteMex.PPS.SPG.Core.PropertyGrid.Serializers;
-using TorteMex.PPS.SPG.Core.Structures;
 using System.ComponentModel;
 using System.Windows.Forms;
 

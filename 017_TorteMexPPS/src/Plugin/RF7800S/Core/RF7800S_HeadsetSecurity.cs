@@ -1,6 +1,5 @@
 using System.Xml.Serialization;
 using TorteMex.PPS.CPA.Contracts;
-using TorteMex.PPS.SPG.Core.Structures;
 
 
 

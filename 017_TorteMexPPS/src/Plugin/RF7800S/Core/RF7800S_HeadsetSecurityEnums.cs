@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Xml.Serialization;
 
-using TorteMex.PPS.SPG.Core.PropertyGrid;
 
 namespace TorteMex.PPS.Plugin.RF7800S.Core
 {

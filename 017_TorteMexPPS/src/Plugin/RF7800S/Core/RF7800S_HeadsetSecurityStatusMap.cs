@@ -1,5 +1,4 @@
 using TorteMex.PPS.CPA.Contracts;
-using TorteMex.PPS.SPG.Core.Structures;
 using System.Xml.Serialization;
 
 

@@ -1,11 +1,4 @@
 using TorteMex.PPS.CPA.Contracts;
-using TorteMex.PPS.SPG.Core.PropertyGrid.Controls.Editors;
-using TorteMex.PPS.SPG.Core.PropertyGrid.Dialogs;
-using TorteMex.PPS.SPG.Core.PropertyGrid.Editors;
-using TorteMex.PPS.SPG.Core.PropertyGrid.Editors.AdvancedFile;
-using TorteMex.PPS.SPG.Core.PropertyGrid.Editors.OutputFiles;
-using TorteMex.PPS.SPG.Core.PropertyGrid.Serializers;
-using TorteMex.PPS.SPG.Core.Structures;
 using TorteMex.PPS.Utility;
 using System.Xml.Serialization;
 

@@ -1,6 +1,5 @@
 using TorteMex.PPS.CPA.Contracts;
 using System.Xml.Serialization;
-using TorteMex.PPS.SPG.Core.PropertyGrid.Editors.OutputFiles;
 
 
 namespace TorteMex.PPS.Plugin.RF7800S.Core

@@ -1,5 +1,4 @@
 using TorteMex.PPS.CPA.Contracts;
-using TorteMex.PPS.SPG.Core.XmlSerialization;
 using System.Xml.Serialization;
 using System.Windows.Forms;
 

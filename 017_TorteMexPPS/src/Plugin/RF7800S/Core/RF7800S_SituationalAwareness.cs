@@ -1,11 +1,7 @@
 using TorteMex.PPS.CPA.Contracts;
-using TorteMex.PPS.SPG.Core.PropertyGrid.Controls.Editors;
-using TorteMex.PPS.SPG.Core.PropertyGrid.Controls.Editors.SendWaypointsButton;
 using System.ComponentModel;
 using System.Drawing.Design;
 using System.Xml.Serialization;
-using TorteMex.PPS.SPG.Core.PropertyGrid.Editors;
-using TorteMex.PPS.SPG.Core.Structures;
 
 
 
