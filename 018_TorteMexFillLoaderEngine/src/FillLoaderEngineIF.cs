@@ -1,6 +1,5 @@
 using System.Reflection;
 using System.Runtime.Serialization.Formatters.Binary;
-using TorteMex.PPS.Plugin.RF7800S.Core.UI;
 
 namespace TorteMex.FillLoaderEngine
 {
@@ -14,22 +13,15 @@ namespace TorteMex.FillLoaderEngine
         Timeout,
         SendFailed,
         CommsLost,
-        Disabled
+        Disabled,
+        // The other spellings of the programming plug-in's engines. A Next response leads on to the next request,
+        // and the scripts chain their requests through their success responses.
+        SUCCESS = Success,
+        Expected = Success,
+        Next = Success,
+        ERROR = Error,
+        Expectederror = Error
     };
-
-    public enum TransportParams
-    {
-        /// <summary>
-        /// Members after BitRate take consecutive values from zero, so inserting one shifts every
-        /// later code.
-        /// </summary>
-        BitRate = 0,
-        Parity,
-        StopBits,
-        DataBits,
-        Handshake,
-        DHCPEnable
-    }
 
     public enum USBDescriptorType
     {

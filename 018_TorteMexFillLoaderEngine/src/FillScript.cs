@@ -183,7 +183,7 @@ namespace TorteMex.FillLoaderEngine
                 {
                     foreach (RequestResponse resp in request.Responses)
                     {
-                        if (resp.Type == RequestResponse.ResponseType.Next)
+                        if (resp.Type == ResponseType.Next)
                         {
                             // A Next response that points at ID -1 is not followed; other branches
                             // are still tried, so a null here can be replaced by a later response.

@@ -10,8 +10,10 @@
  * CreateEvent with the same name opens the same semaphore and reports ERROR_ALREADY_EXISTS.
  * SetEvent posts the semaphore and WaitForSingleObject waits on it.
  */
+#include <dirent.h>
 #include <errno.h>
 #include <fcntl.h>
+#include <limits.h>
 #include <semaphore.h>
 #include <stdint.h>
 #include <stdio.h>
@@ -128,9 +130,55 @@ int WaitForSingleObject(void *handle, uint32_t milliseconds)
     return WAIT_OBJECT_0;
 }
 
+/*
+ * kernel32: the serial port calls of the fill loader's transports (the Win32 classes of TorteMex.Utility and of the
+ * RF-7800S radio library, mapped here by the .config files beside them). CreateFile tells whether the port can be
+ * opened now with the sharing asked for: without sharing, a port this process already holds open is refused, as on
+ * Windows. It keeps nothing open, so the handle it gives is a token that ClearCommError (no errors pending) and
+ * CloseHandle accept.
+ */
+static char portToken;
+
+void *CreateFile(const char *name, uint32_t access, uint32_t shareMode, void *security, uint32_t creation,
+                 uint32_t flags, void *templateFile)
+{
+    char path[PATH_MAX], held[PATH_MAX], fdPath[300];
+    const char *device = strncmp(name, "\\\\.\\", 4) == 0 ? name + 4 : name;
+    if (realpath(device, path) == NULL)
+    {
+        errno = 2; /* ERROR_FILE_NOT_FOUND */
+        return (void *)-1;
+    }
+    DIR *fds = shareMode == 0 ? opendir("/proc/self/fd") : NULL;
+    struct dirent *fd;
+    while (fds != NULL && (fd = readdir(fds)) != NULL)
+    {
+        snprintf(fdPath, sizeof(fdPath), "/proc/self/fd/%s", fd->d_name);
+        ssize_t length = readlink(fdPath, held, sizeof(held) - 1);
+        if (length > 0 && (held[length] = '\0', strcmp(held, path) == 0))
+        {
+            closedir(fds);
+            errno = 5; /* ERROR_ACCESS_DENIED */
+            return (void *)-1;
+        }
+    }
+    if (fds != NULL)
+        closedir(fds);
+    return &portToken;
+}
+
+int ClearCommError(void *handle, uint32_t *errors, void *status)
+{
+    if (errors != NULL)
+        *errors = 0;
+    return handle == &portToken;
+}
+
 int CloseHandle(void *handle)
 {
     NamedEvent *ev = handle;
+    if (handle == &portToken)
+        return 1;
     if (ev == NULL)
         return 0;
     sem_close(ev->semaphore);

@@ -8,7 +8,14 @@ namespace TorteMex.FillLoaderEngine.Transformer
         Aborted,
         Success,
         Success_With_Warnings,
-        Failure
+        Failure,
+        Unknown,
+        PR51Plan,
+        InvalidPlan,
+        // The other spellings of the programming plug-in's engines: a transformed RF-7800S plan is a success.
+        Succeeded = Success,
+        SprPlan = Success,
+        Failed = Failure
     };
 
     public delegate void StartedHandler();

@@ -21,7 +21,12 @@ namespace TorteMex.FillLoaderEngine
         /// because of a device or network fault.
         /// </summary>
         WasShutdown = 4,
-        TimedOut = 5
+        TimedOut = 5,
+        // The other spellings of the programming plug-in's engines.
+        PhyPortOpenFailure = ComPortOpenFailure,
+        COM_PORT_OPEN_FAILURE = ComPortOpenFailure,
+        TargetConnectTimeout = TimedOut,
+        CONNECTION_TIMED_OUT = TimedOut
     }
 
     /// <summary>
