@@ -1,4 +1,5 @@
 using VisualHint.SmartPropertyGrid;
+using PropertyGrid = VisualHint.SmartPropertyGrid.PropertyGrid;
 using System.Windows.Forms;
 
 namespace TorteMex.PPS.Plugin.SPG.Editors

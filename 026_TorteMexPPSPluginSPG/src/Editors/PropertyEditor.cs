@@ -1,5 +1,6 @@
 using System;
 using VisualHint.SmartPropertyGrid;
+using PropertyGrid = VisualHint.SmartPropertyGrid.PropertyGrid;
 using System.Windows.Forms;
 using System.Drawing;
 using TorteMex.PPS.Core.Contracts;

@@ -1,5 +1,6 @@
 using System;
 using VisualHint.SmartPropertyGrid;
+using PropertyGrid = VisualHint.SmartPropertyGrid.PropertyGrid;
 using System.Windows.Forms;
 using TorteMex.PPS.Core.Contracts;
 using TorteMex.PPS.Plugin.SPG.InPlaceControls;

@@ -4,7 +4,6 @@ using Win32Calls = VisualHint.SmartPropertyGrid.Win32Calls;
 using System.Drawing;
 using TorteMex.PPS.Core.Contracts;
 using TorteMex.PPS.Plugin.SPG.Validation;
-using TorteMex.PPS.Plugin.SPG.EditorsAndConverters;
 using TorteMex.PPS.Plugin.SPG.InPlaceControls;
 using System.Windows.Forms;
 using TorteMex.PPS.SPG.Core;
