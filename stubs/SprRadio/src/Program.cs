@@ -4,6 +4,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using Microsoft.Win32;
 
 namespace SprRadio
@@ -34,8 +35,18 @@ namespace SprRadio
                 Option(options, "firmware", "07.04.00"), int.Parse(Option(options, "battery", "90")),
                 double.Parse(position[0], CultureInfo.InvariantCulture), double.Parse(position[1], CultureInfo.InvariantCulture));
 
-            using (SerialLink hostControl = new SerialLink(ports[0]))
-            using (SerialLink asyncStatus = new SerialLink(ports[1]))
+            SerialLink hostControl, asyncStatus;
+            try
+            {
+                hostControl = new SerialLink(ports[0]);
+            }
+            catch (IOException e)
+            {
+                Console.Error.WriteLine("SprRadio: " + e.Message);
+                return 1;
+            }
+            using (hostControl)
+            using (asyncStatus = new SerialLink(ports[1]))
             {
                 // The MI_02 interface is the host control port, MI_06 the async status port;
                 // RadioDetector pairs them by the asset after the '_' of their instance names.

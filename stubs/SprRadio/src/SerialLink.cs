@@ -19,6 +19,12 @@ namespace SprRadio
         public SerialLink(string portName)
         {
             PortName = portName;
+            if (File.Exists(portName))
+            {
+                throw new IOException(portName + " is there already (another radio stand-in?)");
+            }
+            // A link left by a stand-in that was killed points nowhere.
+            File.Delete(portName);
             ProcessStartInfo startInfo = new ProcessStartInfo("socat", "pty,raw,echo=0,link=" + portName + " STDIO");
             startInfo.UseShellExecute = false;
             startInfo.RedirectStandardInput = true;
