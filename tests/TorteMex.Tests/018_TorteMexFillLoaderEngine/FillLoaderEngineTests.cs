@@ -1,0 +1,237 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Security;
+using System.Threading;
+using System.Xml;
+using TorteMex.FillLoaderEngine;
+using TorteMex.FillLoaderEngine.Transformer;
+using Xunit;
+
+namespace TorteMex.Tests.FillLoaderEngine
+{
+    public class FillLoaderEngineTests
+    {
+        private const string CommandFormat = "<?xml version=\"1.0\" encoding=\"utf-8\" ?><ProtocolInfo><MessageTypeCode>{0}</MessageTypeCode>" +
+            "<Source>512</Source><Destination>{1}</Destination><Payload>{2}</Payload></ProtocolInfo>";
+
+        /// <summary>
+        /// Signs in (a failure ends the script), then asks the radio's status, as the programming plug-in's scripts do.
+        /// </summary>
+        private static FillScript SignInAndStatusScript(string password)
+        {
+            FillScript script = new FillScript { StartRequestID = 1, AbortEntryPoint = Request.EndID };
+            Request signIn = new Request(1, 5000, 5000, string.Format(CommandFormat, 32, 16,
+                SecurityElement.Escape("<auth><username name=\"\" pass=\"" + password + "\"/></auth>"))) { DisplayName = "Signing in", EngineOverride = "radio" };
+            signIn.AddResponse(new RequestResponse(2, "result code=\"0\"", ResponseType.SUCCESS, string.Empty));
+            signIn.AddResponse(new RequestResponse(Request.EndID, "result code=\"[^0]\"", ResponseType.ERROR, "Authentication failed"));
+            Request status = new Request(2, 5000, 5000, string.Format(CommandFormat, 33, 17,
+                SecurityElement.Escape("<status><request type=\"radio\" report=\"now\"/></status>"))) { DisplayName = "Radio status", EngineOverride = "radio" };
+            status.AddResponse(new RequestResponse(Request.EndID, "<status>(?s-:.*)</status>", ResponseType.Expected, string.Empty));
+            status.AddResponse(new RequestResponse(Request.EndID, "result code=\"[^0]\"", ResponseType.Expectederror, "No status"));
+            script.AddRequest(signIn);
+            script.AddRequest(status);
+            return script;
+        }
+
+        [Fact]
+        public void FillScriptComesBackFromItsXmlAndIsWalkedThroughItsSuccessResponses()
+        {
+            FillScript script = SignInAndStatusScript("secret");
+            XmlDocument doc = new XmlDocument();
+            doc.AppendChild(script.ToXml(doc));
+
+            FillScript loaded = new FillScript();
+            loaded.FromXml(new XmlDocument { InnerXml = doc.OuterXml }.DocumentElement);
+
+            Assert.Equal(3, loaded.NumberOfRequests);
+            Request status = loaded.GetRequestByCommandText(script.GetRequestByID(2).Command);
+            Assert.Equal(2, status.ID);
+            Assert.Equal("radio", status.EngineOverride);
+            Assert.Equal(5000, status.ReceiveTimeout);
+            Assert.Equal(ResponseType.Error, status.Responses[1].Type);
+            Assert.Equal("No status", status.Responses[1].Message);
+            Assert.Equal("<status>(?s-:.*)</status>", status.Responses[0].ExpectedResponse);
+            Assert.Null(loaded.GetRequestByCommandText("not in the script"));
+            Assert.Equal(string.Empty, loaded.GetRequestByID(Request.EndID).Command);
+        }
+
+        private sealed class PlanClient : IRPAPlanStatus
+        {
+            public readonly List<string> Calls = new List<string>();
+
+            public void PlanBusy() { Calls.Add("busy"); }
+
+            public void PlanProgress(int value, int max) { }
+
+            public void PlanReady() { Calls.Add("ready"); }
+
+            public void PlanNotReady(PlanFailureType failure) { Calls.Add(failure.ToString()); }
+        }
+
+        private static string WritePlan(string version)
+        {
+            string path = Path.GetTempFileName();
+            File.WriteAllText(path, "<?xml version=\"1.0\" encoding=\"utf-8\"?>\n<Plan version=\"" + version + "\" domain=\"Exercise\">\n" +
+                "  <Name>Exercise North</Name>\n  <ExportRestriction>None</ExportRestriction>\n  <Description>Two VHF radios</Description>\n" +
+                "  <KeyPack><KeyRing><Content>" + new string('A', 200) + "</Content></KeyRing></KeyPack>\n  <Stations>\n" +
+                "    <Station><Name>Mobile1</Name><RadioType>RF-5800V-MP</RadioType></Station>\n" +
+                "    <Station><Name>Hand1</Name><RadioType>RF-5800V-HH</RadioType></Station>\n" +
+                "    <Station><Name>Leader</Name><RadioType>RF-7800S</RadioType></Station>\n  </Stations>\n</Plan>\n");
+            return path;
+        }
+
+        [Fact]
+        public void PlanSummaryListsItsInfoStationsAndKeysAndRefusesAnUnsupportedVersion()
+        {
+            PlanClient client = new PlanClient();
+            using (RPAPlan plan = new RPAPlan())
+            {
+                plan.LoadPlanSummary(WritePlan("3.1"), client);
+
+                Assert.Equal("Version:\t3.1\r\nName:\tExercise North\r\nDescription:\r\n\tTwo VHF radios\r\n", plan.GetPlanInfo());
+                Assert.Equal(new[] { "Mobile1", "Hand1" }, plan.GetStationInfo().ConvertAll(station => station.Name));
+                Assert.Equal(new[] { InterfaceType.ComPort, InterfaceType.PPP }, plan.GetStationInfo()[0].SupportedInterfaces);
+                Assert.True(plan.HasKeys);
+                Assert.Equal(new[] { "busy", "ready" }, client.Calls);
+
+                client.Calls.Clear();
+                plan.LoadPlanSummary(WritePlan("9.9"), client);
+                Assert.Equal(string.Empty, plan.GetPlanInfo());
+                Assert.Equal(new[] { "busy", "UnsupportedVersion", "ready" }, client.Calls);
+            }
+        }
+
+        [Fact]
+        public void ComparitorsPickTheClosestVersionNotAboveTheRadiosAndTheNewest()
+        {
+            Assert.Equal("v2.12b", ComparitorFactory.GetComparitor("RF-5800V-HH").GetClosestFirmwareVersion("v2.13", new[] { "v3.0", "v2.12b", "v2.10" }));
+            Assert.Equal("07.10.01", ComparitorFactory.GetComparitor("RF-7800S").GetNewestFirmwareVersion(new[] { "07.04.00", "07.10.01", "06.99.99" }));
+            Assert.Throws<NoSuchComparitorException>(() => ComparitorFactory.GetComparitor("RF-0000"));
+        }
+
+        /// <summary>
+        /// A transport over the radio stand-in's serial link, opened as a file: Mono's SerialPort does not raise
+        /// DataReceived, which the serial transports wait for.
+        /// </summary>
+        private sealed class PtyTransport : IFillTransport
+        {
+            private readonly string portName;
+            private FileStream stream;
+
+            public PtyTransport(string portName) { this.portName = portName; }
+
+            public ITransportStatus StatusClient { get; set; }
+
+            public void ChangeCommParam(TransportParams paramEnum, object newValue) { }
+
+            public long GetAdjustedTimeout(int initialTimeout) { return initialTimeout; }
+
+            public void Open()
+            {
+                stream = new FileStream(portName, FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite, 1);
+                new Thread(() =>
+                {
+                    byte[] buffer = new byte[4096];
+                    int count;
+                    while ((count = stream.Read(buffer, 0, buffer.Length)) > 0)
+                    {
+                        StatusClient.ReceivedData_A((byte[])buffer.Clone(), count);
+                    }
+                }) { IsBackground = true }.Start();
+                StatusClient.TransportReady_A(portName);
+            }
+
+            public void Open_A() { ThreadPool.QueueUserWorkItem(state => Open()); }
+
+            public void Close() { StatusClient.ShutdownComplete_A(); }
+
+            public void Close_A() { ThreadPool.QueueUserWorkItem(state => Close()); }
+
+            public void Write(byte[] dataOut, int dataLength) { stream.Write(dataOut, 0, dataLength); stream.Flush(); }
+
+            public void Dispose() { }
+        }
+
+        private sealed class SessionClient : IProgSessionStatus, IStatusDisplay
+        {
+            public readonly BlockingCollection<object> Reports = new BlockingCollection<object>();
+
+            public object Next()
+            {
+                object report;
+                return Reports.TryTake(out report, 20000) ? report : "nothing";
+            }
+
+            public void ProgSessionReady() { Reports.Add("ready"); }
+            public void ProgSessionReady_A() { ProgSessionReady(); }
+            public void ProgSessionComplete(ProgSessionCompleteResult result, string info) { Reports.Add(Tuple.Create(result, info)); }
+            public void ProgSessionComplete_A(ProgSessionCompleteResult result, string info) { ProgSessionComplete(result, info); }
+            public void ShutdownComplete() { Reports.Add("shutdown"); }
+            public void ShutdownComplete_A() { ShutdownComplete(); }
+            public void SessionInitializeFailure(EngineInitFailure reason) { Reports.Add(reason); }
+            public void SessionInitializeFailure_A(EngineInitFailure reason) { SessionInitializeFailure(reason); }
+            public void FatalError(string infoText) { Reports.Add(infoText); }
+            public void FatalError_A(string infoText) { FatalError(infoText); }
+            public void StartWaitCursor() { }
+            public void KillWaitCursor() { }
+            public void OverallProgress(string status, long overallValue, long overallMax) { }
+            public void EnableAbortButton(bool enable) { }
+            public void AtomicProgress(string status, long value, long max) { }
+            public void AdvanceOverall() { }
+            public void AdvanceAtomic() { }
+            public void AppFatalError(string strError) { }
+            public void AddNotification(string strNote) { }
+            public void ClearNotifications() { }
+            public void RemoveNotification(string messageToRemove) { }
+        }
+
+        [Fact]
+        public void SessionRunsScriptsOnTheRadioThroughItsStateMachineAndStopsAtAWrongPassword()
+        {
+            // The radio stand-in (stubs/SprRadio) makes its serial ports and registry entries, then prints a line.
+            ProcessStartInfo startInfo = new ProcessStartInfo("mono",
+                "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SprRadio.exe") + "\" --password secret --serial 424250 --ports /dev/ttyS94,/dev/ttyS95");
+            startInfo.UseShellExecute = false;
+            startInfo.RedirectStandardOutput = true;
+            using (Process device = Process.Start(startInfo))
+            {
+                try
+                {
+                    Assert.StartsWith("SprRadio 424250", device.StandardOutput.ReadLine());
+
+                    PtyTransport transport = new PtyTransport("/dev/ttyS94");
+                    SPRProtocol protocol = new SPRProtocol(transport);
+                    FillEngine engine = new FillEngine(protocol) { Name = "radio" };
+                    SessionClient client = new SessionClient();
+                    using (ProgrammingSession session = new ProgrammingSession(client, engine, new IFillEngine[] { engine }, null))
+                    {
+                        session.Initialize_A(client);
+                        Assert.Equal("ready", client.Next());
+
+                        FillScript refused = SignInAndStatusScript("wrong");
+                        session.StartMultiSession_A(refused);
+                        Assert.Equal(Tuple.Create(ProgSessionCompleteResult.ScriptFailure, "Authentication failed"), client.Next());
+                        Assert.Null(refused.GetRequestByID(2).RXdResponse);
+
+                        FillScript signedIn = SignInAndStatusScript("secret");
+                        session.StartMultiSession_A(signedIn);
+                        Assert.Equal(Tuple.Create(ProgSessionCompleteResult.ScriptComplete, string.Empty), client.Next());
+                        Assert.Contains("<serial_num>424250</serial_num>", signedIn.GetRequestByID(2).RXdResponse.ResponseText);
+
+                        session.Shutdown_A();
+                        Assert.Equal("shutdown", client.Next());
+                        Assert.False(engine.IsInitialized);
+                    }
+                    engine.Dispose();
+                }
+                finally
+                {
+                    device.Kill();
+                }
+            }
+        }
+    }
+}
