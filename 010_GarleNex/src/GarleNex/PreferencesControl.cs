@@ -102,7 +102,7 @@ namespace GarleNex
             m_cbAppCombo.Items.Clear();
             
             m_cbAppCombo.Items.Add("Ground Force Tracker");
-            List<string> conFig = m_prefsManager.GetAppNames();
+            List<string> conFig = new List<string>(m_prefsManager.GetAppNames());
             foreach (string application in conFig)
             {
                 m_cbAppCombo.Items.Add(application);

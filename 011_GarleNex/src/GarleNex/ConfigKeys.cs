@@ -2,11 +2,8 @@ using System.Windows.Forms;
 using System.Resources;
 
 using Jalvelin.Utility.Config;
-using Jalvelin.Utility.Logging;
 using TorteMex.Utility.Threading;
 
-using Common;
-using Interfaces;
 
 namespace GarleNex
 {

@@ -17,7 +17,7 @@ namespace GarleNex
     /// <summary>
     /// Implements ISAHandler interface
     /// </summary>
-    public class CoTDataProtocol : Common.IRawSADataConsumer, Common.IRawSADataSource, ISAHandler
+    public class CoTDataProtocol : IRawSADataConsumer, IRawSADataSource, ISAHandler
     {
 
         //Constants

@@ -1,5 +1,4 @@
 using System;
-using TorteMex.Mapping.UI;
 using GarleNex;
 using Tools;
 using System.Drawing;

@@ -1,8 +1,5 @@
 using System.Drawing;
 
-using Interfaces;
-using Interfaces.Geodesy;
-using Trackpoint = Interfaces.ITrackpoint;
 
 namespace GarleNex
 {

@@ -119,7 +119,7 @@ namespace GarleNex
                     receivePort = routerConfiguration.ReceivePort;
                     // The pipeline is kept even when initOk comes back false, so a later
                     // Initialize reports it as already initialized.
-                    m_udpPipeline = new UDPPipeLine(routerConfiguration.ReceivePort, routerConfiguration.TransmitPort, ReceivedSAReport, out initOk);
+                    m_udpPipeline = new UDPPipeLine(routerConfiguration.ReceivePort, routerConfiguration.TransmitPort, ReceivedSAReport, ref initOk);
                 }
                 else
                 {
@@ -130,7 +130,7 @@ namespace GarleNex
                     m_udpPipeline = new UDPPipeLine(receivePort,
                                                             Jalvelin.Utility.Config.AppConfig.GetIntegerVal("SOLBENIA_SEND_PORT", 11000),
                                                             ReceivedSAReport,
-                                                            out initOk);
+                                                            ref initOk);
                 }
                 if (!initOk)
                 {

@@ -8,13 +8,6 @@ using System.Runtime.InteropServices;
 using TorteMex.Utility.Log;
 
 using Jalvelin.Utility.Config;
-using Jalvelin.IPluggableArch.Rendering;
-using Jalvelin.IPluggableArch.Lookup;
-using Jalvelin.IPluggableArch.Import;
-using Jalvelin.IPluggableArch.Situation;
-using Jalvelin.IPluggableArch.SituationAwareness;
-using Jalvelin.IPluggableArch.Utility;
-using Jalvelin.IPluggableArch.Routing;
 
 using TorteMex.SUS.Interfaces.SA;
 using TorteMex.SUS.Interfaces;
