@@ -8,14 +8,15 @@ using Xunit;
 namespace TorteMex.Tests.SUS.Firmware
 {
     /// <summary>
-    /// Tests that change a SUS preference run alone, after the tests that run in parallel.
+    /// Tests that change a SUS preference or use the radio stand-in through RadioManager run alone,
+    /// after the tests that run in parallel.
     /// </summary>
-    [CollectionDefinition("SUS preferences", DisableParallelization = true)]
-    public class SusPreferencesCollection
+    [CollectionDefinition("SUS singletons", DisableParallelization = true)]
+    public class SusSingletonsCollection
     {
     }
 
-    [Collection("SUS preferences")]
+    [Collection("SUS singletons")]
     public class FirmwareTests
     {
         [Fact]

@@ -10,7 +10,7 @@ namespace TorteMex.Tests.SUS.DownloadItems
 {
     public class DataDownloaderTests
     {
-        private class Callback : IDataDownloaderCallback
+        internal class Callback : IDataDownloaderCallback
         {
             public readonly List<string> States = new List<string>();
             public DataDownloader DownloadManager { get; set; }
