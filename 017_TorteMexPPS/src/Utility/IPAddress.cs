@@ -341,6 +341,19 @@ namespace TorteMex.PPS.Utility
             return m_address > rhs.ToUInt32();
         }
 
+        /// <summary>
+        /// Two addresses are equal when both hold the same value, or both are blank.
+        /// </summary>
+        public static bool operator ==(IPAddress lhs, IPAddress rhs)
+        {
+            return object.ReferenceEquals(lhs, rhs) || (!object.ReferenceEquals(lhs, null) && lhs.Equals(rhs));
+        }
+
+        public static bool operator !=(IPAddress lhs, IPAddress rhs)
+        {
+            return !(lhs == rhs);
+        }
+
         public static bool operator <(IPAddress lhs, IPAddress rhs)
         {
             return lhs.LessThan(rhs);

@@ -18,7 +18,7 @@ namespace TorteMex.PPS.Plugin.RF7800S.Core
 
     public partial class RF7800S_ConfigurationOptions
     {
-        public new class RF7800S_ConfigurationOptions_TypeConverter_ForceExpand : AbstractConfigurationOptions.AbstractConfigurationOptions_TypeConverter_ForceExpand
+        public class RF7800S_ConfigurationOptions_TypeConverter_ForceExpand : AbstractConfigurationOptions.AbstractConfigurationOptions_TypeConverter_ForceExpand
         {
         }
     }

@@ -1,0 +1,41 @@
+using System;
+using TorteMex.PPS.Core.Contracts;
+using TorteMex.PPS.Plugin.SPG;
+using TorteMex.PPS.UI.Core;
+using TorteMex.PPS.Utility;
+using Xunit;
+
+namespace TorteMex.Tests.PPS.Core
+{
+    public class ValidatorAndConverterTests
+    {
+        [Fact]
+        public void IPAddressConverterReadsADottedQuadAndRefusesOthers()
+        {
+            IPAddressTypeConverter converter = new IPAddressTypeConverter();
+
+            IIPAddress address = (IIPAddress)converter.ConvertFrom("192.168.1.20");
+            Assert.Equal(0xC0A80114u, address.ToUInt32());
+            Assert.Equal("192.168.1.20", converter.ConvertToString(address));
+
+            Assert.Throws<ToolTipException>(() => converter.ConvertFrom("192.168.1"));
+            Assert.Throws<ToolTipException>(() => converter.ConvertFrom("192.168.1.256"));
+            Assert.Throws<ToolTipException>(() => converter.ConvertFrom("192.168.one.1"));
+        }
+
+        [Fact]
+        public void TelephonyNumberValidatorTakesFourDigitsButNot0000()
+        {
+            TelephonyNumberValidatorAttribute validator = new TelephonyNumberValidatorAttribute();
+            Exception ex;
+
+            Assert.True(validator.Validate("1234", out ex));
+            Assert.Null(ex);
+
+            Assert.False(validator.Validate("0000", out ex));
+            Assert.IsType<ToolTipException>(ex);
+            Assert.False(validator.Validate("12a4", out ex));
+            Assert.False(validator.Validate("123", out ex));
+        }
+    }
+}
