@@ -391,7 +391,7 @@ namespace VisualHint.SmartPropertyGrid
             {
                 value.Feel = registered;
             }
-            else if (!pd.IsReadOnly && pd.Converter.CanConvertFrom(new PropertyValue.Context(value), typeof(string)))
+            else if (!pd.IsReadOnly && value.Converter.CanConvertFrom(new PropertyValue.Context(value), typeof(string)))
             {
                 value.Feel = mTextboxFeel;
             }
@@ -409,7 +409,7 @@ namespace VisualHint.SmartPropertyGrid
                 return;
             }
             object instance = value.GetValue();
-            TypeConverter converter = value.PropertyDescriptor.Converter;
+            TypeConverter converter = value.Converter;
             PropertyValue.Context context = new PropertyValue.Context(value);
             if (instance == null || converter == null || !converter.GetPropertiesSupported(context))
             {

@@ -154,7 +154,7 @@ namespace VisualHint.SmartPropertyGrid
         /// can't.</summary>
         public object ConvertDisplayedStringToValue(string text)
         {
-            return PropertyDescriptor.Converter.ConvertFromString(new Context(this), CultureInfo.CurrentCulture, text);
+            return Converter.ConvertFromString(new Context(this), CultureInfo.CurrentCulture, text);
         }
 
         /// <summary>Writes the value into every target. A setter that throws (a validator that refuses the
@@ -202,7 +202,27 @@ namespace VisualHint.SmartPropertyGrid
                 return string.Empty;
             }
             object value = GetValue();
-            return PropertyDescriptor.Converter.ConvertToString(new Context(this), CultureInfo.CurrentCulture, value) ?? string.Empty;
+            return Converter.ConvertToString(new Context(this), CultureInfo.CurrentCulture, value) ?? string.Empty;
+        }
+
+        /// <summary>The property's TypeConverter; where the declared type gives only a general one (an interface
+        /// or object property), the converter of the value itself.</summary>
+        internal TypeConverter Converter
+        {
+            get
+            {
+                TypeConverter converter = PropertyDescriptor.Converter;
+                Type type = converter == null ? null : converter.GetType();
+                if (type == null || type == typeof(TypeConverter) || type == typeof(ReferenceConverter))
+                {
+                    object value = GetValue();
+                    if (value != null)
+                    {
+                        converter = TypeDescriptor.GetConverter(value);
+                    }
+                }
+                return converter;
+            }
         }
 
         public Rectangle GetStringValueRect(Graphics graphics, Rectangle valueRect, Point point)
