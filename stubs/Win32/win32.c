@@ -207,3 +207,27 @@ int SetForegroundWindow(void *window)
 {
     return 1;
 }
+
+/*
+ * setupapi: the device calls FirmwareUpdater makes (through 004's DeviceHelper) to switch the
+ * RNDIS network adapters off during a firmware download. This machine has no Windows network
+ * adapters, so the device set is empty: enumeration ends at once with ERROR_NO_MORE_ITEMS.
+ */
+#define ERROR_NO_MORE_ITEMS 259
+static int deviceSetToken;
+
+void *SetupDiGetClassDevs(const void *classGuid, const void *enumerator, void *parent, uint32_t flags)
+{
+    return &deviceSetToken;
+}
+
+int SetupDiEnumDeviceInfo(void *deviceInfoSet, uint32_t memberIndex, void *deviceInfoData)
+{
+    errno = ERROR_NO_MORE_ITEMS;
+    return 0;
+}
+
+int SetupDiDestroyDeviceInfoList(void *deviceInfoSet)
+{
+    return deviceInfoSet == &deviceSetToken;
+}
