@@ -8,6 +8,7 @@ using TorteMex.PPS.Plugin.SPG.Validation;
 using TorteMex.PPS.Plugin.SPG.Viewers;
 using VisualHint.SmartPropertyGrid;
 using Xunit;
+using IPAddress = TorteMex.PPS.Utility.IPAddress;
 using PropertyGrid = VisualHint.SmartPropertyGrid.PropertyGrid;
 
 namespace TorteMex.Tests.PPS.Plugin.SPG
@@ -120,6 +121,18 @@ namespace TorteMex.Tests.PPS.Plugin.SPG
             // The first octet of a host address is 1 to 223.
             Assert.False(validator.Validate("224.0.0.1", out ex));
             Assert.Contains("223", ex.InnerException.Message);
+        }
+
+        [Fact]
+        public void SubnetMaskValidatorRefusesNonContiguousMaskAndMaskLongerThanItsMaximum()
+        {
+            IPAddressSubnetMaskPropertyValidator validator = new IPAddressSubnetMaskPropertyValidator(24);
+            Exception ex;
+
+            Assert.True(validator.Validate(new IPAddress("255.255.255.0"), out ex));
+            Assert.False(validator.Validate(new IPAddress("255.0.255.0"), out ex));
+            Assert.IsType<ToolTipException>(ex);
+            Assert.False(validator.Validate(new IPAddress("255.255.255.128"), out ex));
         }
 
         [Fact]
