@@ -17,7 +17,7 @@ namespace TorteMex.SUS.Display
         public SplashScreen()
         {
             this.InitializeComponent();
-            this.versionLabel.Text = "Version " + Assembly.GetEntryAssembly().GetName().Version;
+            this.versionLabel.Text = "Version " + (Assembly.GetEntryAssembly() ?? Assembly.GetExecutingAssembly()).GetName().Version;
         }
 
         /// <summary>

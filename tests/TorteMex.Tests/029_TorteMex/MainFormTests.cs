@@ -1,0 +1,42 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using TorteMex.SUS.Display;
+using TorteMex.SUSPC;
+using Xunit;
+
+namespace TorteMex.Tests.SUSPC
+{
+    public class MainFormTests
+    {
+        [Fact]
+        public void StartsToTheMainMenuWhoseToolsTheStatusBarLeavesWithAClick()
+        {
+            using (MainForm form = new MainForm())
+            {
+                form.Show();
+                Application.DoEvents();
+
+                Control content = form.Controls["panelContentWindow"];
+                SusMainMenu mainMenu = Assert.IsType<SusMainMenu>(content.Controls[0]);
+                SusStatusBar statusBar = Assert.IsType<SusStatusBar>(form.Controls["panelStatusBar"].Controls[0]);
+
+                // The first button after the module buttons opens the tools menu.
+                mainMenu.Controls.OfType<MenuButton>().First(button => !(button is ModuleButton)).PerformNavigation();
+                Assert.IsType<ToolsMenu>(content.Controls[0]);
+
+                // A single click on the status bar goes up one level once the double-click time has passed.
+                typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(statusBar, new object[] { EventArgs.Empty });
+                for (int i = 0; i < 40 && !(content.Controls[0] is SusMainMenu); i++)
+                {
+                    Thread.Sleep(50);
+                    Application.DoEvents();
+                }
+                Assert.Same(mainMenu, content.Controls[0]);
+                Assert.Equal(1, content.Controls.Count);
+            }
+        }
+    }
+}
