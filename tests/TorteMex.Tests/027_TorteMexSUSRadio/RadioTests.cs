@@ -1,5 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Runtime.InteropServices;
+using System.Windows.Forms;
+using Microsoft.Win32;
 using System.Xml;
 using TorteMex.SUS.Radio;
 using TorteMex.SUS.Utility;
@@ -95,6 +99,51 @@ namespace TorteMex.Tests.SUS.Radio
             XmlDocument other = new XmlDocument();
             other.LoadXml("<fill/>");
             Assert.False(new RoleResponse(other).IsValid());
+        }
+
+        private class Detector : RadioDetector
+        {
+            public Detector() : base(RadioDetector.SUS_CLIENT) { }
+
+            public void DeviceChange(int change, string portName)
+            {
+                // DEV_BROADCAST_PORT: size, device type (3, a port), reserved, then the port name.
+                IntPtr broadcast = Marshal.AllocHGlobal(12 + 2 * (portName.Length + 1));
+                Marshal.WriteInt32(broadcast, 0, 12 + 2 * (portName.Length + 1));
+                Marshal.WriteInt32(broadcast, 4, 3);
+                Marshal.WriteInt32(broadcast, 8, 0);
+                Marshal.Copy((portName + "\0").ToCharArray(), 0, new IntPtr(broadcast.ToInt64() + 12), portName.Length + 1);
+                Message message = Message.Create(IntPtr.Zero, 0x0219, new IntPtr(change), broadcast);
+                WndProc(ref message);
+                Marshal.FreeHGlobal(broadcast);
+            }
+        }
+
+        [Fact]
+        public void DeviceChangeMessagesScanOnceARadiosFivePortsArriveAndNameARemovedPort()
+        {
+            // The scan reports only where the radio's USB interfaces have registry keys (with or without radios).
+            foreach (string mi in new[] { "02", "06" })
+            {
+                Registry.LocalMachine.CreateSubKey(@"SYSTEM\CurrentControlSet\Enum\usbcdcacm\Vid_19a5&Pid_0012&MI_" + mi).Close();
+            }
+            List<PortStateChangedEventArgs> updates = new List<PortStateChangedEventArgs>();
+            Detector detector = new Detector();
+            detector.PortStateUpdate += (sender, e) => updates.Add(e);
+
+            for (int port = 0; port < 4; port++)
+            {
+                detector.DeviceChange(0x8000, "/dev/ttyUSB" + port);
+            }
+            Assert.Empty(updates);
+            detector.DeviceChange(0x8000, "/dev/ttyUSB4");
+            Assert.Equal(DeviceState.DeviceArrival, Assert.Single(updates).DeviceState);
+
+            detector.DeviceChange(0x8004, "/dev/ttyUSB2");
+            Assert.Equal(DeviceState.DeviceRemoved, updates[1].DeviceState);
+            Assert.Equal("/dev/ttyUSB2", updates[1].PortName);
+            Assert.Empty(updates[1].PortNames);
+            detector.Dispose();
         }
     }
 }
