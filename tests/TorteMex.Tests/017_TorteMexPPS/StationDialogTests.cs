@@ -31,17 +31,37 @@ namespace TorteMex.Tests.PPS.Core
         }
 
         [Fact]
-        public void NetSwitchesDialogShowsOneRowPerSwitch()
+        public void NetSwitchesDialogShowsEachSwitchWithItsNetworksPTTsAndEditsACopy()
         {
             TestStation station = CreateStation(new TestHost());
+            RouteGeneratorTests.Network net = new RouteGeneratorTests.Network { Name = "ALPHA" };
+            for (int ptt = 1; ptt <= 5; ptt++)
+            {
+                net.Values["PTT" + ptt] = "Talk";
+            }
+            station.NetworkSwitches.AddNetSwitch(new NetSwitchSetting(2, net));
+
             using (NetSwitchesConfigDialog dialog = new NetSwitchesConfigDialog(station.NetworkSwitches))
             {
                 dialog.Show();
                 Application.DoEvents();
                 DataGridView grid = FindGrid(dialog);
                 Assert.Equal(NetSwitches.MAX_NET_SWITCHES, grid.Rows.Count);
+                Assert.Equal(CoreResourceText("NOT_ASSIGNED"), grid.Rows[0].Cells["NetworkNameColumn"].Value);
+                Assert.Equal("ALPHA", grid.Rows[1].Cells["NetworkNameColumn"].Value);
+                // Without an override the switch shows the network's own PTT settings, read only.
+                Assert.Equal("Talk", grid.Rows[1].Cells["PTT1Column"].Value);
+                Assert.True(grid.Rows[1].Cells["PTT1Column"].ReadOnly);
+
+                dialog.NetSwiches.RemoveNetSwitch(2);
+                Assert.NotNull(station.NetworkSwitches.GetNetSwitch(2));
                 dialog.Close();
             }
+        }
+
+        private static string CoreResourceText(string key)
+        {
+            return new System.Resources.ResourceManager("TorteMex.PPS.Plugin.RF7800S.Core.CoreResource", typeof(NetSwitches).Assembly).GetString(key);
         }
 
         [Fact]
