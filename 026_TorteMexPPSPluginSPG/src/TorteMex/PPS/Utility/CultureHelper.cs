@@ -9,7 +9,7 @@ namespace TorteMex.PPS.Utility
     /// Static helpers for the current thread's number symbols and for formatting with a given
     /// culture.
     /// </summary>
-    class CultureHelper
+    public class CultureHelper
     {
         #region Members
 
