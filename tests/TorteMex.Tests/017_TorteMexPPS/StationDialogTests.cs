@@ -1,9 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Runtime.Serialization.Formatters.Binary;
 using System.Windows.Forms;
 using System.Xml;
 using TorteMex.PPS.CPA.Contracts;
 using TorteMex.PPS.Plugin.RF7800S.Core;
+using TorteMex.PPS.Utility;
 using Xunit;
 
 namespace TorteMex.Tests.PPS.Core
@@ -56,6 +59,35 @@ namespace TorteMex.Tests.PPS.Core
                 dialog.NetSwiches.RemoveNetSwitch(2);
                 Assert.NotNull(station.NetworkSwitches.GetNetSwitch(2));
                 dialog.Close();
+            }
+        }
+
+        [Fact]
+        public void StationOptionsAreSavedAsTheTypesConfigFile()
+        {
+            TestHost host = new TestHost { UserApplicationDataFolderPath = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N")) };
+            Directory.CreateDirectory(host.UserApplicationDataFolderPath);
+            try
+            {
+                TestStation station = CreateStation(host);
+                station.InitializePlugin();
+                AbstractRF7800SConfigurationOption options = (AbstractRF7800SConfigurationOption)station.Configuration;
+                Assert.Equal("Node", options.RoleIDNamePrefix);
+
+                options.RoleIDNamePrefix = "TEAM";
+                station.Commit();
+
+                string path = Path.Combine(host.UserApplicationDataFolderPath, typeof(TestStation).FullName + ".config");
+                using (FileStream file = File.OpenRead(path))
+                {
+                    BinaryFormatter formatter = new BinaryFormatter();
+                    formatter.Binder = new CPASerializationBinder();
+                    Assert.Equal("TEAM", ((AbstractRF7800SConfigurationOption)formatter.Deserialize(file)).RoleIDNamePrefix);
+                }
+            }
+            finally
+            {
+                Directory.Delete(host.UserApplicationDataFolderPath, true);
             }
         }
 

@@ -6,10 +6,10 @@ using TorteMex.PPS.CPA.Contracts;
 namespace TorteMex.Tests.PPS.Core
 {
     /// <summary>
-    /// The host's part for the tests: a plan data store, name registries, a property grid and a notification list; the other
+    /// The host's part for the tests: a plan data store, name registries, a property grid, a settings folder and a notification list; the other
     /// services are absent.
     /// </summary>
-    public class TestHost : IPlatformServiceResolver, IDataManager, IUserNotificationService, IUniqueEntryRegistryServer
+    public class TestHost : IPlatformServiceResolver, IDataManager, IUserNotificationService, IUniqueEntryRegistryServer, IApplicationInfoProvider
     {
         private readonly VisualHint.SmartPropertyGrid.PropertyGrid m_propertyEditor = new VisualHint.SmartPropertyGrid.PropertyGrid();
         private readonly Dictionary<string, Registry> m_registries = new Dictionary<string, Registry>();
@@ -19,7 +19,9 @@ namespace TorteMex.Tests.PPS.Core
         public readonly List<IStation> Stations = new List<IStation>();
         public readonly List<INetwork> Networks = new List<INetwork>();
 
-        public IApplicationInfoProvider ApplicationInfoProvider { get { return null; } }
+        public IApplicationInfoProvider ApplicationInfoProvider { get { return this; } }
+        public string UserApplicationDataFolderPath { get; set; }
+        public string CommonApplicationDataFolderPath { get { return UserApplicationDataFolderPath; } }
         public Form ApplicationWindow { get { return null; } }
         public IDataManager DataManager { get { return this; } }
         public IKeyManager KeyManager { get { return null; } }
