@@ -8,6 +8,8 @@ namespace TorteMex.SUS.Display
     public enum NavigationLocation
     {
         Home,
-        Up
+        Up,
+        // the PDA program's main form names one level up Back
+        Back = Up
     }
 }

@@ -189,10 +189,29 @@ int CloseHandle(void *handle)
 }
 
 /*
- * user32: the window calls AppExecutionManager makes to bring the first instance forward. Mono's
- * window handles are not windows of this desktop, so there is no window to act on: the calls
- * leave the window as it is (SetFocus reports no previously focused window).
+ * The drives FileExplorer lists at its root: this file system has one, "/". Like the Windows call it
+ * writes each drive followed by '\0', then one more '\0', and returns the length without that last one
+ * (0 when the buffer is too small).
  */
+uint32_t GetLogicalDriveStrings(uint32_t bufferLength, char *buffer)
+{
+    if (bufferLength < 3)
+        return 0;
+    memcpy(buffer, "/\0\0", 3);
+    return 2;
+}
+
+/*
+ * user32: the window calls AppExecutionManager makes to bring the first instance forward, and
+ * GetCapture, by which the PDA program's main form looks for its own window. Mono's window handles
+ * are not windows of this desktop, so there is no window to act on: the calls leave the window as
+ * it is (SetFocus reports no previously focused window, GetCapture no window holding the mouse).
+ */
+void *GetCapture(void)
+{
+    return NULL;
+}
+
 void *SetFocus(void *window)
 {
     return NULL;
