@@ -9,6 +9,8 @@ using Xunit;
 
 namespace TorteMex.Tests.SUSPC
 {
+    // MainForm starts the RadioManager singleton, so it runs apart from the other radio tests.
+    [Collection("SUS singletons")]
     public class MainFormTests
     {
         [Fact]
