@@ -35,18 +35,23 @@ namespace SprRadio
                 Option(options, "firmware", "07.04.00"), int.Parse(Option(options, "battery", "90")),
                 double.Parse(position[0], CultureInfo.InvariantCulture), double.Parse(position[1], CultureInfo.InvariantCulture));
 
-            SerialLink hostControl, asyncStatus;
+            SerialLink hostControl = null, asyncStatus = null;
             try
             {
                 hostControl = new SerialLink(ports[0]);
+                asyncStatus = new SerialLink(ports[1]);
             }
             catch (IOException e)
             {
                 Console.Error.WriteLine("SprRadio: " + e.Message);
+                if (hostControl != null)
+                {
+                    hostControl.Dispose();
+                }
                 return 1;
             }
             using (hostControl)
-            using (asyncStatus = new SerialLink(ports[1]))
+            using (asyncStatus)
             {
                 // The MI_02 interface is the host control port, MI_06 the async status port;
                 // RadioDetector pairs them by the asset after the '_' of their instance names.
