@@ -325,8 +325,8 @@ namespace SprRadio
         }
 
         /// <summary>
-        /// Sends the fill or role held in segments, each acknowledged by the program, which then
-        /// sends its own RESP for the whole.
+        /// Sends the fill or role held (without a signature that came with it) in segments, each
+        /// acknowledged by the program, which then sends its own RESP for the whole.
         /// </summary>
         private void Upload(SerialLink host, Frame frame, string type)
         {
@@ -335,11 +335,11 @@ namespace SprRadio
             {
                 if (type == "fill")
                 {
-                    xml = fill != null ? fill.OuterXml : "<radio-fill />";
+                    xml = fill != null ? fill.DocumentElement.OuterXml : "<radio-fill />";
                 }
                 else if (type == "role")
                 {
-                    xml = role != null ? role.OuterXml : new XElement("role", new XElement("id", new XAttribute("name", string.Empty)),
+                    xml = role != null ? role.DocumentElement.OuterXml : new XElement("role", new XElement("id", new XAttribute("name", string.Empty)),
                         new XElement("echelon", new XAttribute("id", string.Empty)), new XElement("config-id", new XAttribute("name", string.Empty))).ToString(SaveOptions.DisableFormatting);
                 }
             }
