@@ -6,9 +6,10 @@
  * kernel32.dll/user32.dll by the <dllmap> entries of the .config files there.
  *
  * A named event is a lock file plus a POSIX named semaphore: the first process to lock
- * /tmp/<name>.lock creates the event (error 0); while that process holds the lock, another
+ * /tmp/<name>-<session>.lock creates the event (error 0); while that process holds the lock, another
  * CreateEvent with the same name opens the same semaphore and reports ERROR_ALREADY_EXISTS.
- * SetEvent posts the semaphore and WaitForSingleObject waits on it.
+ * SetEvent posts the semaphore and WaitForSingleObject waits on it. As on Windows, where a name
+ * without "Global\" belongs to the user's session, the session is the user and the X display.
  */
 #include <dirent.h>
 #include <errno.h>
@@ -50,13 +51,15 @@ static void clean_name(const char *name, char *out, size_t size)
 
 void *CreateEvent(void *attributes, int manualReset, int initialState, const char *name)
 {
-    char clean[200], path[260], semName[220];
+    char clean[200], path[320], semName[280];
     NamedEvent *ev = calloc(1, sizeof(NamedEvent));
     int alreadyExists = 0;
 
+    char display[40];
     clean_name(name, clean, sizeof(clean));
-    snprintf(path, sizeof(path), "/tmp/%s.lock", clean);
-    snprintf(semName, sizeof(semName), "/%s", clean);
+    clean_name(getenv("DISPLAY"), display, sizeof(display));
+    snprintf(path, sizeof(path), "/tmp/%s-%u-%s.lock", clean, (unsigned)getuid(), display);
+    snprintf(semName, sizeof(semName), "/%s-%u-%s", clean, (unsigned)getuid(), display);
 
     ev->lockFd = open(path, O_RDWR | O_CREAT, 0666);
     if (ev->lockFd >= 0 && flock(ev->lockFd, LOCK_EX | LOCK_NB) != 0)
