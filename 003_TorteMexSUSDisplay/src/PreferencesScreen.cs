@@ -18,7 +18,7 @@ namespace TorteMex.SUS.Display
         private FlowLayoutPanel preferencesPanel;
 
         /// <summary>
-        /// The boolean preferences this screen edits, in display order.
+        /// The boolean preferences this screen edits, in display order, with their texts.
         /// </summary>
         private static readonly UserPreferences[] BoolPreferences = new UserPreferences[]
         {
@@ -29,16 +29,26 @@ namespace TorteMex.SUS.Display
             UserPreferences.AutoFillLoadPtt,
             UserPreferences.AutoFillLoadSms,
         };
+        private static readonly string[] BoolPreferenceTexts = new string[]
+        {
+            Properties.Resources.PreferencesAutoFirmwareUpdatesText,
+            Properties.Resources.PreferencesAutoFillOptionText,
+            Properties.Resources.PreferencesAutoFillLoadFillText,
+            Properties.Resources.PreferencesAutoFillLoadKeysText,
+            Properties.Resources.PreferencesAutoFillLoadPttText,
+            Properties.Resources.PreferencesAutoFillLoadSmsText,
+        };
 
         public PreferencesScreen()
         {
             this.InitializeComponent();
 
-            foreach (UserPreferences preference in BoolPreferences)
+            for (int i = 0; i < BoolPreferences.Length; i++)
             {
+                UserPreferences preference = BoolPreferences[i];
                 CheckBox preferenceCheckBox = new CheckBox();
                 preferenceCheckBox.AutoSize = true;
-                preferenceCheckBox.Text = preference.ToString();
+                preferenceCheckBox.Text = BoolPreferenceTexts[i];
                 preferenceCheckBox.Tag = preference;
                 preferenceCheckBox.Checked = this.configManager.GetPreferenceBool(preference);
                 preferenceCheckBox.CheckedChanged += new EventHandler(this.PreferenceCheckBoxCheckedChanged);

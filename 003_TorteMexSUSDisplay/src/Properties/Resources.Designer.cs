@@ -333,6 +333,48 @@ namespace TorteMex.SUS.Display.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Automatic fill sends the plan.
+        /// </summary>
+        internal static string PreferencesAutoFillLoadFillText {
+            get { return ResourceManager.GetString("PreferencesAutoFillLoadFillText", resourceCulture); }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Automatic fill sends the keys.
+        /// </summary>
+        internal static string PreferencesAutoFillLoadKeysText {
+            get { return ResourceManager.GetString("PreferencesAutoFillLoadKeysText", resourceCulture); }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Automatic fill sends the role (push-to-talk).
+        /// </summary>
+        internal static string PreferencesAutoFillLoadPttText {
+            get { return ResourceManager.GetString("PreferencesAutoFillLoadPttText", resourceCulture); }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Automatic fill sends the role (messaging).
+        /// </summary>
+        internal static string PreferencesAutoFillLoadSmsText {
+            get { return ResourceManager.GetString("PreferencesAutoFillLoadSmsText", resourceCulture); }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Fill the radio automatically when it connects.
+        /// </summary>
+        internal static string PreferencesAutoFillOptionText {
+            get { return ResourceManager.GetString("PreferencesAutoFillOptionText", resourceCulture); }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Update the radio&#x27;s software automatically.
+        /// </summary>
+        internal static string PreferencesAutoFirmwareUpdatesText {
+            get { return ResourceManager.GetString("PreferencesAutoFirmwareUpdatesText", resourceCulture); }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Preferences.
         /// </summary>
         internal static string PreferencesButtonDisplayText {
