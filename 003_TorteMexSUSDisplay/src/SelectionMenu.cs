@@ -43,7 +43,9 @@ namespace TorteMex.SUS.Display
       // follows this change.
       if (caller.Enabled == true)
       {
-        caller.BackColor = Color.Transparent;
+        // White, the colour MenuButton paints an enabled button: a transparent button paints this
+        // menu behind it, whose OnPaint refreshes every button again, without end.
+        caller.BackColor = Color.White;
       }
       else
       {
