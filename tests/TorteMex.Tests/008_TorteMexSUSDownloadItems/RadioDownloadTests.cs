@@ -31,6 +31,8 @@ namespace TorteMex.Tests.SUS.DownloadItems
                     RadioManager radioManager = RadioManager.GetInstance();
                     radioManager.AuthenticationRequest += (sender, e) => e.Radio.Authenticate(string.Empty, "secret");
                     radioManager.Initialize(IntPtr.Zero);
+                    // RadioManager takes the first radio it finds: another radio stand-in left running on
+                    // this machine can come first.
                     SPRRadio radio = radioManager.CurrentRadio;
                     Assert.Equal("/dev/ttyS94", radio.HostControlPortName);
                     Assert.True(radio.Authenticated && radioManager.RadiosValid);
