@@ -1,14 +1,15 @@
-using System.Threading;
+using System.Collections.Generic;
 
 namespace GarleNex
 {
     /// <summary>
-    /// Keeps a named system mutex for a unique name, so that only one holder of that name can exist
-    /// at a time; the first successful check keeps it for the life of the process.
+    /// Keeps a unique name for its first holder in this program, so that only one holder of that
+    /// name can exist at a time; the name stays taken for the life of the program. (A named system
+    /// mutex would do the same across programs, but under Mono it brings the program down later.)
     /// </summary>
     public class InstanceHelper
     {
-        private static Mutex s_Held;
+        private static readonly List<string> s_Held = new List<string>();
         private readonly string m_Name;
 
         public InstanceHelper(string uniqueName)
@@ -21,15 +22,13 @@ namespace GarleNex
         /// </summary>
         public bool CheckInstance()
         {
-            bool createdNew;
-            Mutex mutex = new Mutex(true, m_Name, out createdNew);
-            if (!createdNew)
+            lock (s_Held)
             {
-                mutex.Close();
-                return false;
+                if (s_Held.Contains(m_Name))
+                    return false;
+                s_Held.Add(m_Name);
+                return true;
             }
-            s_Held = mutex;
-            return true;
         }
     }
 }
