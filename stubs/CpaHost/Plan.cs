@@ -1,0 +1,220 @@
+// Stands in for the PPS host program (the planning application that loads the PPS plug-ins; not in the tree):
+// its plan (topology, networks, stations, plan data) and the plan's XML, written and read by the plug-ins themselves.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Xml;
+using TorteMex.PPS.CPA.Contracts;
+
+namespace CpaHost
+{
+    public class Plan : IDataManager
+    {
+        private readonly PlatformServices m_services;
+        private readonly Dictionary<string, ICommunicationPlanData> m_data = new Dictionary<string, ICommunicationPlanData>();
+
+        public Plan(PlatformServices services)
+        {
+            m_services = services;
+            Topology = new Topology { Name = "Topology 1" };
+        }
+
+        public Topology Topology { get; private set; }
+        public IEnumerable<IStation> PlanStations { get { return Topology.StationList; } }
+        public IEnumerable<INetwork> PlanNetworks { get { return Topology.NetworkList; } }
+        public IEnumerable<ITopology> PlanTopologies { get { return new ITopology[] { Topology }; } }
+
+        public bool Contains(string key) { return m_data.ContainsKey(key); }
+        public void Add(string key, ICommunicationPlanData data) { m_data[key] = data; }
+        public ICommunicationPlanData Find(string key) { return Contains(key) ? m_data[key] : null; }
+        public void Remove(string key) { m_data.Remove(key); }
+
+        /// <summary>
+        /// A small plan: a station of each station plug-in, and a network of each waveform plug-in holding them all.
+        /// </summary>
+        public void Build()
+        {
+            List<IStation> stations = m_services.StationPlugins.Select(template => AddStation(template)).ToList();
+            foreach (IWaveform template in m_services.Plugins.OfType<IWaveform>())
+            {
+                Network network = AddNetwork(template, "NET" + (Topology.NetworkList.Count + 1));
+                stations.ForEach(network.Add);
+            }
+        }
+
+        public IStation AddStation(IStation template)
+        {
+            IStation station = (IStation)template.Clone();
+            Host.Create(station, m_services);
+            Topology.StationList.Add(station);
+            return station;
+        }
+
+        public Network AddNetwork(IWaveform template, string name)
+        {
+            IWaveform preset = (IWaveform)template.Clone();
+            Host.Create(preset, m_services);
+            Network network = new Network { Name = name, Preset = preset };
+            // the host tells the waveform which network it is the preset of
+            Host.Call(preset, "SetAssociatedNetwork", network);
+            Topology.NetworkList.Add(network);
+            return network;
+        }
+
+        /// <summary>
+        /// The plan's XML (/Plan/Stations/Station, /Plan/Networks/Network): each plug-in writes its own part (ToXml).
+        /// </summary>
+        public XmlDocument ToXml()
+        {
+            XmlDocument doc = new XmlDocument();
+            XmlElement plan = (XmlElement)doc.AppendChild(doc.CreateElement("Plan"));
+            Append(plan, "Name", Topology.Name);
+            XmlElement stations = Append(plan, "Stations", null);
+            foreach (IStation station in PlanStations)
+            {
+                if (station is IExportableToXml)
+                {
+                    ((IExportableToXml)station).ToXml(stations);
+                }
+                else
+                {
+                    XmlElement element = Append(stations, "Station", null);
+                    Append(element, "Name", station.Name);
+                    Append(element, "RadioType", station.FriendlyName);
+                }
+            }
+            XmlElement networks = Append(plan, "Networks", null);
+            foreach (INetwork network in PlanNetworks)
+            {
+                XmlElement element = Append(networks, "Network", null);
+                element.SetAttribute("Waveform", network.Preset.FriendlyName);
+                Append(element, "Name", network.Name);
+                XmlElement members = Append(element, "Members", null);
+                foreach (IStation station in network.MemberStations)
+                {
+                    Append(members, "Name", station.Name);
+                }
+                (network.Preset as IExportableToXml)?.ToXml(element);
+            }
+            return doc;
+        }
+
+        /// <summary>
+        /// Rebuilds the plan from its XML: a station or network of the plug-in named there, which reads its own part (FromXml).
+        /// </summary>
+        public void FromXml(XmlDocument doc)
+        {
+            Topology = new Topology { Name = doc.SelectSingleNode("/Plan/Name").InnerText };
+            foreach (XmlElement element in doc.SelectNodes("/Plan/Stations/Station"))
+            {
+                string type = element.SelectSingleNode("RadioType").InnerText;
+                IStation template = m_services.StationPlugins.FirstOrDefault(plugin => plugin.FriendlyName == type);
+                if (template == null)
+                {
+                    m_services.AddNotification(this, "No station plug-in " + type + " is installed.", UserNotificationMessageType.Error);
+                    continue;
+                }
+                IStation station = AddStation(template);
+                ReadXml(station, element);
+            }
+            foreach (XmlElement element in doc.SelectNodes("/Plan/Networks/Network"))
+            {
+                string type = element.GetAttribute("Waveform");
+                IWaveform template = m_services.Plugins.OfType<IWaveform>().FirstOrDefault(plugin => plugin.FriendlyName == type);
+                if (template == null)
+                {
+                    m_services.AddNotification(this, "No waveform plug-in " + type + " is installed.", UserNotificationMessageType.Error);
+                    continue;
+                }
+                Network network = AddNetwork(template, element.SelectSingleNode("Name").InnerText);
+                ReadXml(network.Preset, element.SelectSingleNode("Preset") ?? element);
+                foreach (XmlNode name in element.SelectNodes("Members/Name"))
+                {
+                    IStation station = PlanStations.FirstOrDefault(s => s.Name == name.InnerText);
+                    if (station != null)
+                    {
+                        network.Add(station);
+                    }
+                }
+            }
+        }
+
+        private void ReadXml(IPlugin plugin, XmlNode node)
+        {
+            object read = Host.Call(plugin, "FromXml", node);
+            if (read is bool && !(bool)read)
+            {
+                m_services.AddNotification(plugin, "Its part of the plan was not read completely.", UserNotificationMessageType.Warning);
+            }
+        }
+
+        private static XmlElement Append(XmlElement parent, string name, string text)
+        {
+            XmlElement element = (XmlElement)parent.AppendChild(parent.OwnerDocument.CreateElement(name));
+            if (text != null)
+            {
+                element.InnerText = text;
+            }
+            return element;
+        }
+    }
+
+    public class Topology : ITopology
+    {
+        public string Name { get; set; }
+        public bool IsConnectivity { get { return false; } }
+        public List<Network> NetworkList { get; } = new List<Network>();
+        public List<IStation> StationList { get; } = new List<IStation>();
+        public IEnumerable<INetwork> Networks { get { return NetworkList; } }
+        public IEnumerable<IStation> Stations { get { return StationList; } }
+        public override string ToString() { return Name; }
+    }
+
+    /// <summary>
+    /// A network of the plan: its stations and the waveform (preset) they share.
+    /// </summary>
+    [Serializable]
+    public class Network : INetwork
+    {
+        private readonly List<IStation> m_stations = new List<IStation>();
+
+        public string Name { get; set; }
+        public string Description { get; set; }
+        public IWaveform Preset { get; set; }
+        public IEnumerable<IStation> MemberStations { get { return m_stations; } }
+        [field: NonSerialized] public event StationAddedEventHandler StationAdded;
+        [field: NonSerialized] public event StationRemovedEventHandler StationRemoved;
+        [field: NonSerialized] public event NetworkMembershipEventHandler MultipleStationAdded;
+        [field: NonSerialized] public event NetworkMembershipEventHandler MultipleStationRemoved;
+        [field: NonSerialized] public event EventHandler StateChanged;
+
+        public void Add(IStation station)
+        {
+            m_stations.Add(station);
+            Host.Call(station, "AddContainingNetwork", this);
+            StationAdded?.Invoke(this, station);
+        }
+
+        public void Remove(IStation station)
+        {
+            if (m_stations.Remove(station))
+            {
+                Host.Call(station, "RemoveContainingNetwork", this);
+                StationRemoved?.Invoke(this, station);
+            }
+        }
+
+        public IEnumerable<IPlugin> DiscoveredPlugins { get { return new IPlugin[0]; } }
+        public IEnumerable<IPlugin> Features { get { return new IPlugin[0]; } }
+        public string FriendlyName { get { return "Network"; } }
+        public bool IsExportControlled { get { return false; } }
+        public IPlatformServiceResolver PlatformServices { set { } }
+        public string TargetPlatformVersion { get { return Host.Version; } }
+        public string Version { get { return Host.Version; } }
+        public void InitializePlugin() { }
+        public void OnDeserializationComplete() { }
+        public object Clone() { return new Network { Name = Name, Description = Description, Preset = Preset }; }
+        public override string ToString() { return Name + " (" + Preset.FriendlyName + ")"; }
+    }
+}
