@@ -367,5 +367,19 @@ namespace TorteMex.PPS.Plugin.RF7800S.Programming
             ShutdownComplete = 5,
             FatalError = 6,
         }
+
+        /// <summary>
+        /// The inputs DiscoveryEngine sends, each the SM's own.
+        /// </summary>
+        public enum StateInputID
+        {
+            BeginGetInfoProcess = StateInput.IdentifyRadios,
+            UserCancelledRequest = StateInput.Abort,
+            SessionReady = StateInput.InitComplete,
+            SessionDone = StateInput.SessionComplete,
+            SessionShutdown = StateInput.ShutdownComplete,
+            SessionInitializeFailure = StateInput.InitFailure,
+            FatalError = StateInput.FatalError,
+        }
     }
 }

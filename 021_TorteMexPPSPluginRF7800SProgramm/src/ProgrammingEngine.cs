@@ -12,6 +12,7 @@ using TorteMex.FillLoaderEngine.Transformer;
 using TorteMex.Utility.Log;
 using TorteMex.Utility.StateMachine;
 using TorteMex.Utility.Threading;
+using StateInput = TorteMex.PPS.Plugin.RF7800S.Programming.ProgrammingEngineSM.StateInput;
 
 namespace TorteMex.PPS.Plugin.RF7800S.Programming
 {
@@ -341,6 +342,7 @@ namespace TorteMex.PPS.Plugin.RF7800S.Programming
             // Stored before queuing the input, so the state machine's checks such as WasCommsLoss
             // read this result.
             m_progSessionCompletionStatus = result;
+            m_failureReason = info;
 
             m_stateMachine.AsyncStateInput(StateInput.ProgSessionComplete, null);
         }
@@ -682,13 +684,14 @@ namespace TorteMex.PPS.Plugin.RF7800S.Programming
 
         /// <summary>
         /// The firmware version is taken only from a successful reply. Otherwise FirmwareVersion
-        /// keeps its previous value.
+        /// is empty, so a radio that did not answer (a refused password) stops the run.
         /// </summary>
         public void ConvertQueryResults()
         {
             var queryFirmwareRequest = GetRequest(m_currentScript, QueryFirmwareCommand());
             var port = m_sprPortCollection.FindByFillLoaderName(queryFirmwareRequest.EngineOverride);
 
+            FirmwareVersion = String.Empty;
             if(queryFirmwareRequest.RXdResponse != null && queryFirmwareRequest.RXdResponse.Type == ResponseType.SUCCESS)
             {
                 port.ExtractFirmwareFromResponse(queryFirmwareRequest.RXdResponse.ResponseText);
@@ -734,8 +737,7 @@ namespace TorteMex.PPS.Plugin.RF7800S.Programming
             bool success = true;
 
             // A missing version fails querying only when a UserNotification handler is attached.
-            // With no handler this returns true. A null FirmwareVersion is not equal to
-            // String.Empty.
+            // With no handler this returns true.
             if (FirmwareVersion == String.Empty && UserNotification != null)
             {
                 UserNotification(TorteMex.PPS.Plugin.RF7800S.Programming.Properties.Resources.FirmwareVersionNotAvailable);

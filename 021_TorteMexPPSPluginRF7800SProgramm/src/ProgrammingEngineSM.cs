@@ -28,7 +28,20 @@ namespace TorteMex.PPS.Plugin.RF7800S.Programming
             ShutdownComplete,
             TransformComplete,
             FatalError,
+            // The names ProgrammingEngine sends, each the SM's own input.
+            ProgramStart = Program,
+            AbortCommandSent = Abort,
+            ProgSessionComplete = SessionComplete,
+            ComPortOpenSuccess = InitComplete,
+            ComPortOpenFailure = InitFailure,
+            ProgramFileTransformComplete = TransformComplete,
+            TransformError = FatalError,
         };
+
+        public void AsyncStateInput(StateInput input, object dataObject)
+        {
+            AsyncStateInput((int)input, dataObject);
+        }
 
         #endregion // Enums
 

@@ -15,6 +15,7 @@ using System.IO;
 using System.Xml.Schema;
 using System.Reflection;
 using TorteMex.PPS.Plugin.RF7800S.Core;
+using Transformer = TorteMex.FillLoaderEngine.Transformer;
 
 namespace TorteMex.PPS.Plugin.RF7800S.Programming
 {
@@ -30,9 +31,8 @@ namespace TorteMex.PPS.Plugin.RF7800S.Programming
         {
             get
             {
-                // CodeBase is a URI, so GetDirectoryName yields a path starting with "file:\",
-                // which is stripped below before the path is used with File.Exists.
-                string theAssemblyDir = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
+                // CodeBase is a URI: its local path is the folder the library was loaded from.
+                string theAssemblyDir = Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath);
                 String fullTransformDir = System.IO.Path.Combine(theAssemblyDir, "Transforms");
 
                 // Remove the extra "file:\" from the path name

@@ -23,7 +23,7 @@ namespace TorteMex.PPS.Plugin.RF7800S.Programming
          string location = res.Location;
          if (location != null)
          {
-            int index = location.LastIndexOf('\\');
+            int index = location.LastIndexOf(System.IO.Path.DirectorySeparatorChar);
             return location.Substring(0, index);
          }
          else

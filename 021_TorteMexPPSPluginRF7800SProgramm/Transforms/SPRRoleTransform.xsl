@@ -1,0 +1,14 @@
+<?xml version="1.0" encoding="utf-8"?>
+<!-- Plan to RF-7800S role file: the role the programming engine adds to the plan (RoleID, ConfigID,
+     RoleDescription) and the echelon of that station. -->
+<xsl:stylesheet version="1.0" xmlns:xsl="http://www.w3.org/1999/XSL/Transform">
+  <xsl:output method="xml" indent="yes" />
+  <xsl:template match="/Plan">
+    <role>
+      <description text="{RoleDescription}" />
+      <id name="{RoleID}" />
+      <echelon id="{Stations/Station[Name = current()/RoleID]/Echelon}" />
+      <config-id name="{ConfigID}" />
+    </role>
+  </xsl:template>
+</xsl:stylesheet>
