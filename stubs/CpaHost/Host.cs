@@ -1,5 +1,5 @@
 // Stands in for the PPS host program (the planning application that loads the PPS plug-ins; not in the tree):
-// it finds the plug-ins beside it, creates each as the host does, builds a small plan and runs the plug-in job
+// it finds the plug-ins beside it, creates each as the host does, builds a small plan and runs the plug-in jobs
 // named on its command line.
 using System;
 using System.IO;
@@ -15,13 +15,13 @@ namespace CpaHost
     {
         public const string Version = "1.0";
 
-        private const string Usage = "CpaHost [--exit] [tool NAME | program STATION | export NAME FILE | save FILE | load FILE | validate]";
+        private const string Usage = "CpaHost [--exit] [JOB ...], a JOB: tool NAME | program STATION | export NAME FILE | save FILE | load FILE | validate";
 
         [STAThread]
         public static int Main(string[] args)
         {
             bool exit = args.Length > 0 && args[0] == "--exit";
-            string[] job = exit ? args.Skip(1).ToArray() : args;
+            string[] jobs = exit ? args.Skip(1).ToArray() : args;
             Application.EnableVisualStyles();
             HostForm form = new HostForm();
             PlatformServices services = new PlatformServices(form, form.Grid);
@@ -29,14 +29,28 @@ namespace CpaHost
             IntPtr handle = form.Handle; // plug-ins invoke on the application window
 
             LoadPlugins(services, Path.GetDirectoryName(typeof(Host).Assembly.Location));
-            services.Plan.Build();
+            try
+            {
+                // a plan that is loaded takes the place of the small plan
+                if (jobs.FirstOrDefault() != "load")
+                {
+                    services.Plan.Build();
+                }
+            }
+            catch (Exception e)
+            {
+                Console.Error.WriteLine(e);
+                services.AddNotification("Host", "The plan could not be built: " + (e.InnerException ?? e).Message, UserNotificationMessageType.Error);
+            }
             form.ShowPlan();
 
             int exitCode = 0;
             form.Shown += delegate
             {
-                if (job.Length > 0)
+                // the jobs run one after the other, each with its arguments
+                for (int index = 0; index < jobs.Length && exitCode == 0; index += 1 + Arguments(jobs[index]))
                 {
+                    string[] job = jobs.Skip(index).Take(1 + Arguments(jobs[index])).ToArray();
                     exitCode = RunJob(services, job) ? 0 : 1;
                     form.ShowPlan();
                 }
@@ -47,6 +61,11 @@ namespace CpaHost
             };
             Application.Run(form);
             return exitCode;
+        }
+
+        private static int Arguments(string job)
+        {
+            return job == "export" ? 2 : job == "validate" ? 0 : 1;
         }
 
         /// <summary>
@@ -71,6 +90,7 @@ namespace CpaHost
                 }
                 catch (Exception e)
                 {
+                    Console.Error.WriteLine(e);
                     services.AddNotification(type.FullName, "could not be loaded: " + (e.InnerException ?? e).Message, UserNotificationMessageType.Error);
                 }
             }
@@ -120,8 +140,9 @@ namespace CpaHost
                         XmlDocument doc = new XmlDocument();
                         doc.Load(job[1]);
                         services.Plan.FromXml(doc);
-                        Console.WriteLine("Plan {0} loaded: {1} stations, {2} networks", services.Plan.Topology.Name,
-                            services.Plan.PlanStations.Count(), services.Plan.PlanNetworks.Count());
+                        Console.WriteLine("Plan {0} loaded: stations {1}; networks {2}", services.Plan.Topology.Name,
+                            String.Join(", ", services.Plan.PlanStations.Select(station => station.Name)),
+                            String.Join(", ", services.Plan.PlanNetworks.Select(network => network.Name)));
                         return true;
                     case "validate":
                         IValidationResults results = services.ValidationManager.ValidatePlan(null, null);

@@ -18,11 +18,12 @@ namespace CpaHost
             Text = "CPA host (stand-in)";
             ClientSize = new Size(900, 560);
             Grid = new VisualHint.SmartPropertyGrid.PropertyGrid { Dock = DockStyle.Fill };
-            SplitContainer split = new SplitContainer { Dock = DockStyle.Fill, SplitterDistance = 300 };
+            SplitContainer split = new SplitContainer { Dock = DockStyle.Fill };
             split.Panel1.Controls.Add(m_tree);
             split.Panel2.Controls.Add(Grid);
             Controls.Add(split);
             Controls.Add(m_notifications);
+            Load += (sender, e) => split.SplitterDistance = 340;
             m_tree.AfterSelect += (sender, e) => Grid.SelectedObject = e.Node.Tag;
         }
 
@@ -61,7 +62,7 @@ namespace CpaHost
             TreeNode plugins = m_tree.Nodes.Add("Plug-ins");
             foreach (IPlugin plugin in m_services.Plugins)
             {
-                plugins.Nodes.Add(plugin.FriendlyName).Tag = plugin;
+                plugins.Nodes.Add(plugin.FriendlyName + " (" + plugin.GetType().Name + ")").Tag = plugin;
             }
             m_tree.ExpandAll();
             m_tree.SelectedNode = stations.Nodes.Cast<TreeNode>().Concat(plugins.Nodes.Cast<TreeNode>()).FirstOrDefault() ?? topology;

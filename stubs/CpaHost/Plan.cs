@@ -131,7 +131,7 @@ namespace CpaHost
                 ReadXml(network.Preset, element.SelectSingleNode("Preset") ?? element);
                 foreach (XmlNode name in element.SelectNodes("Members/Name"))
                 {
-                    IStation station = PlanStations.FirstOrDefault(s => s.Name == name.InnerText);
+                    IStation station = PlanStations.FirstOrDefault(s => String.Equals(s.Name, name.InnerText, StringComparison.OrdinalIgnoreCase));
                     if (station != null)
                     {
                         network.Add(station);
