@@ -11,6 +11,7 @@ using Xunit;
 
 namespace TorteMex.Tests.PPS.Core
 {
+    [Collection("TorteMex.PPS controls")]
     public class RouteGeneratorTests
     {
         public class Plugin : IPlugin

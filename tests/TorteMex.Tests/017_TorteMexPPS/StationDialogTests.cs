@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Windows.Forms;
 using System.Xml;
@@ -11,6 +12,7 @@ using Xunit;
 
 namespace TorteMex.Tests.PPS.Core
 {
+    [Collection("TorteMex.PPS controls")]
     public class StationDialogTests
     {
         [Serializable]
@@ -60,6 +62,19 @@ namespace TorteMex.Tests.PPS.Core
                 Assert.NotNull(station.NetworkSwitches.GetNetSwitch(2));
                 dialog.Close();
             }
+        }
+
+        [Fact]
+        public void ReportListsEveryNetSwitchPosition()
+        {
+            TestStation station = CreateStation(new TestHost());
+            station.NetworkSwitches.AddNetSwitch(new NetSwitchSetting(2, new RouteGeneratorTests.Network { Name = "ALPHA" }));
+
+            List<KeyValuePair<string, string>> report = station.NetworkSwitches.GenerateReportableNameValuePairs();
+
+            Assert.Contains(new KeyValuePair<string, string>("Network Switch: 2", "Network: ALPHA"), report);
+            Assert.Contains(new KeyValuePair<string, string>("Network Switch: 1", "NOT ASSIGNED"), report);
+            Assert.Equal(NetSwitches.MAX_NET_SWITCHES, report.Count(pair => pair.Key.StartsWith("Network Switch: ")));
         }
 
         [Fact]

@@ -2,9 +2,19 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using TorteMex.PPS.CPA.Contracts;
+using Xunit;
 
 namespace TorteMex.Tests.PPS.Core
 {
+    /// <summary>
+    /// The tests that make WinForms controls run alone: Mono's GDI+ fails to find fonts when
+    /// controls are made on several threads at once.
+    /// </summary>
+    [CollectionDefinition("TorteMex.PPS controls", DisableParallelization = true)]
+    public class PpsControlsCollection
+    {
+    }
+
     /// <summary>
     /// The host's part for the tests: a plan data store, name registries, a property grid, a settings folder and a notification list; the other
     /// services are absent.

@@ -5,6 +5,7 @@ using Xunit;
 
 namespace TorteMex.Tests.PPS.Core
 {
+    [Collection("TorteMex.PPS controls")]
     public class WaveformManagerTests
     {
         [Serializable]

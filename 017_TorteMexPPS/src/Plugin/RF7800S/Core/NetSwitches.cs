@@ -167,6 +167,33 @@ namespace TorteMex.PPS.Plugin.RF7800S.Core
             return true;
         }
 
+        /// <summary>
+        /// The report: its title, then each switch position with the network it selects, in the
+        /// station's texts (NetSwitches_Report, NetSwitchSetting_NetworkSwitch_Report,
+        /// NetSwitchSetting_Network_Report, NetSwitchSetting_NotAssigned_Report).
+        /// </summary>
+        public override List<KeyValuePair<string, string>> GenerateReportableNameValuePairs()
+        {
+            List<KeyValuePair<string, string>> pairs = new List<KeyValuePair<string, string>>();
+            pairs.Add(new KeyValuePair<string, string>(string.Empty, string.Empty));
+            pairs.Add(new KeyValuePair<string, string>(ReportText("NetSwitches_Report", "Network Switches"), string.Empty));
+            for (int switchNumber = 1; switchNumber <= MAX_NET_SWITCHES; switchNumber++)
+            {
+                NetSwitchSetting setting = GetNetSwitch(switchNumber);
+                pairs.Add(new KeyValuePair<string, string>(
+                    string.Format(ReportText("NetSwitchSetting_NetworkSwitch_Report", "Network Switch: {0}"), switchNumber),
+                    setting != null ? string.Format(ReportText("NetSwitchSetting_Network_Report", "Network: {0}"), setting.NetName)
+                                    : ReportText("NetSwitchSetting_NotAssigned_Report", "NOT ASSIGNED")));
+            }
+            return pairs;
+        }
+
+        private string ReportText(string key, string fallback)
+        {
+            string text = ResourceManager != null ? ResourceManager.GetString(key) : null;
+            return text ?? fallback;
+        }
+
         public override string ToString()
         {
             return string.Join(", ", NetSwitchList.Select(s => s.SwitchNumber + ": " + s.NetName).ToArray());
