@@ -44,6 +44,7 @@ namespace TorteMex.Tests.PPS.Core
             public event NetworkMembershipEventHandler MultipleStationAdded;
             public event NetworkMembershipEventHandler MultipleStationRemoved;
             public void Remove(IStation station) { Members.Remove(station); }
+            public void Add(IStation station) { Members.Add(station); if (StationAdded != null) StationAdded(this, station); }
             public IEnumerable<string> PropertyNames { get { return new string[0]; } }
             public bool RequiresWizard { get { return false; } }
             public object GlobalConfig { get { return null; } }

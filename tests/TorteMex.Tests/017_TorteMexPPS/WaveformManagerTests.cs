@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using TorteMex.PPS.CPA.Contracts;
 using TorteMex.PPS.Plugin.Core;
 using Xunit;
 
@@ -15,6 +17,41 @@ namespace TorteMex.Tests.PPS.Core
             {
                 return new TestWaveform();
             }
+        }
+
+        [Serializable]
+        public class TestFeature : AbstractWaveformFeature
+        {
+            public readonly List<IStation> AddedStations = new List<IStation>();
+
+            public override object Clone()
+            {
+                return new TestFeature();
+            }
+
+            public override void HandleStationAdded(INetwork network, IStation station)
+            {
+                base.HandleStationAdded(network, station);
+                AddedStations.Add(station);
+            }
+        }
+
+        [Fact]
+        public void WaveformFeatureHearsOfTheStationsAddedToTheWaveformsNetwork()
+        {
+            TestWaveform waveform = new TestWaveform();
+            TestFeature feature = new TestFeature();
+            feature.ExtendedWaveform = waveform;
+            RouteGeneratorTests.Network before = new RouteGeneratorTests.Network { Name = "BEFORE" };
+            RouteGeneratorTests.Network network = new RouteGeneratorTests.Network { Name = "NET" };
+            RouteGeneratorTests.Station station = new RouteGeneratorTests.Station { Name = "S1" };
+
+            waveform.SetAssociatedNetwork(before);
+            waveform.SetAssociatedNetwork(network);
+            before.Add(new RouteGeneratorTests.Station { Name = "ELSEWHERE" });
+            network.Add(station);
+
+            Assert.Equal(new IStation[] { station }, feature.AddedStations);
         }
 
         [Fact]
