@@ -363,7 +363,10 @@ namespace TorteMex.PPS.Plugin.RF7800S.AudioPromptsDownloadTool
         /// <summary>
         /// Fallback for any state that is not one of the four recognised transitions.
         /// </summary>
-        UNKNOWN               = 4
+        UNKNOWN               = 4,
+        // The names SPRDeviceListener gives an arrival and a removal.
+        Attached = DEVICEARRIVAL,
+        Removed = DEVICEREMOVED
     }
 
     /// <summary>
@@ -375,7 +378,11 @@ namespace TorteMex.PPS.Plugin.RF7800S.AudioPromptsDownloadTool
         /// Log event severity, where zero marks a fatal event.
         /// </summary>
         FATAL       =  0,
-        NONFATAL    =  1
+        NONFATAL    =  1,
+        /// <summary>
+        /// The radio is unusable: ErrorHandler disconnects it without a message.
+        /// </summary>
+        DISCONNECT  =  2
     }
 
     /// <summary>

@@ -417,7 +417,7 @@ namespace TorteMex.PPS.Plugin.RF7800S.AudioPromptsDownloadTool
 
             // The schema is re-read on every add to refresh the shared schema version.
             ApplicationHelper.SchemaPath = ApplicationHelper.TeamRadioSchemaPath;
-            XmlSchema schema = XmlSchema.Read(XmlReader.Create(new StringReader(AudioPromptsDownloadTool.Properties.Resources.sprdatatypes)), null);
+            XmlSchema schema = XmlSchema.Read(XmlReader.Create(new StringReader(Properties.Resources.sprdatatypes)), null);
             ApplicationHelper.SchemaVersion = schema.Version;
                         
             // Authentication is requested before ListUpdate fires, so listeners may see an

@@ -1,0 +1,41 @@
+using System.Xml;
+
+namespace TorteMex.PPS.Plugin.RF7800S.AudioPromptsDownloadTool
+{
+    /// <summary>
+    /// Base of the radio's status responses: keeps its own copy of the response XML, whose root
+    /// is a status element. Subclasses parse their elements below it.
+    /// </summary>
+    public class StatusResponse
+    {
+        protected const string STATUS_NODENAME = "status";
+
+        protected XmlDocument responseDocument;
+
+        /// <summary>
+        /// A null node, or one that is not well formed XML, leaves the response invalid.
+        /// </summary>
+        public StatusResponse(XmlNode responseNode)
+        {
+            if (responseNode != null)
+            {
+                try
+                {
+                    XmlDocument document = new XmlDocument();
+                    document.XmlResolver = null;
+                    document.LoadXml(responseNode.OuterXml);
+                    responseDocument = document;
+                }
+                catch (XmlException)
+                {
+                    responseDocument = null;
+                }
+            }
+        }
+
+        public virtual bool IsValid()
+        {
+            return responseDocument != null && responseDocument.SelectSingleNode(STATUS_NODENAME) != null;
+        }
+    }
+}
