@@ -153,7 +153,7 @@ namespace TorteMex.FillLoaderEngine
                     // The handler is attached only after both buffers are discarded, so bytes left
                     // over from before the open are never delivered.
                     this.m_serialPort.DataReceived += this.SerialPort_DataReceived;
-
+                    this.RaiseDataReceivedOnMono();
 
                     if ( this.m_statusClient != null )
                     {
@@ -337,6 +337,42 @@ namespace TorteMex.FillLoaderEngine
         #endregion
 
         #region Methods
+
+        /// <summary>
+        /// Mono's SerialPort never raises DataReceived: there a thread watches the open port and
+        /// takes the bytes in as the event would.
+        /// </summary>
+        protected void RaiseDataReceivedOnMono()
+        {
+            SerialPort port = this.m_serialPort;
+            if ( Type.GetType("Mono.Runtime") == null )
+            {
+                return;
+            }
+            Thread watcher = new Thread(() =>
+            {
+                try
+                {
+                    while ( port.IsOpen )
+                    {
+                        if ( port.BytesToRead > 0 )
+                        {
+                            this.OnSerialPortDataReceived();
+                        }
+                        else
+                        {
+                            Thread.Sleep(5);
+                        }
+                    }
+                }
+                catch ( Exception )
+                {
+                    // the port was closed under the watcher
+                }
+            });
+            watcher.IsBackground = true;
+            watcher.Start();
+        }
 
         protected virtual void OnSerialPortDataReceived()
         {

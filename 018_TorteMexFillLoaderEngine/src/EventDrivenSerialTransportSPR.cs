@@ -95,6 +95,7 @@ namespace TorteMex.FillLoaderEngine
                     m_incomingTimerRunning = false;
 
                     m_serialPort.DataReceived += SerialPort_DataReceived;
+                    RaiseDataReceivedOnMono();
 
                     if ( m_statusClient != null )
                     {

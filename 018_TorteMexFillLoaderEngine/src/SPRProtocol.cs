@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Text;
 using System.Threading;
 using System.Xml;
@@ -14,13 +15,16 @@ namespace TorteMex.FillLoaderEngine
     /// source (16-bit little-endian words), then the payload. Downloads of files (fill, keys,
     /// sounds, role, firmware, CAM) go in numbered segments, each acknowledged by the radio before
     /// the next is sent. Of the radio's messages, ACK, WAIT and NACK pace the sending; the payload
-    /// of any other message is handed to the status client as reply text.
+    /// of any other message is handed to the status client as reply text. A payload document whose
+    /// root asks for signContents goes out signed by DssController, without that attribute.
     /// </summary>
     public class SPRProtocol : IFillProtocol, ITransportStatus
     {
         private const ushort ACK = 0, WAIT = 2, NACK = 3;
         private const int HEADER_LENGTH = 8;
         private const int SEGMENT_DATA_LENGTH = 4086;
+        private const string SIGN_CONTENTS = "signContents";
+        private const string PUBLIC_KEY_FILE = "FillFileDSSPublicTF.pkey";
         private static readonly ushort[] SEGMENTED_TYPES = { 16, 17, 19, 21, 23, 53 };
 
         private readonly IFillTransport m_transport;
@@ -59,7 +63,7 @@ namespace TorteMex.FillLoaderEngine
             ushort type = ushort.Parse(envelope.SelectSingleNode("/ProtocolInfo/MessageTypeCode").InnerText);
             ushort source = ushort.Parse(envelope.SelectSingleNode("/ProtocolInfo/Source").InnerText);
             ushort destination = ushort.Parse(envelope.SelectSingleNode("/ProtocolInfo/Destination").InnerText);
-            byte[] payload = Encoding.UTF8.GetBytes(envelope.SelectSingleNode("/ProtocolInfo/Payload").InnerText);
+            byte[] payload = PayloadBytes(envelope.SelectSingleNode("/ProtocolInfo/Payload").InnerText);
 
             m_paceEvent.Reset();
             if (Array.IndexOf(SEGMENTED_TYPES, type) < 0)
@@ -83,6 +87,40 @@ namespace TorteMex.FillLoaderEngine
             }
             while (offset < payload.Length);
             return true;
+        }
+
+        private static byte[] PayloadBytes(string payloadText)
+        {
+            if (payloadText.IndexOf(SIGN_CONTENTS, StringComparison.Ordinal) < 0)
+            {
+                return Encoding.UTF8.GetBytes(payloadText);
+            }
+            XmlDocument document = new XmlDocument();
+            document.LoadXml(payloadText);
+            XmlAttribute signContents = document.DocumentElement.Attributes[SIGN_CONTENTS];
+            if (signContents == null)
+            {
+                return Encoding.UTF8.GetBytes(payloadText);
+            }
+            document.DocumentElement.Attributes.Remove(signContents);
+
+            string sourceFile = Path.GetTempFileName();
+            string signedFile = Path.GetTempFileName();
+            string keyFile = Path.GetTempFileName();
+            try
+            {
+                File.Delete(signedFile);
+                document.Save(sourceFile);
+                File.WriteAllText(keyFile, global::FillLoaderEngine.Properties.Resources.PrivateKeyContents);
+                DssController.SignFile(sourceFile, signedFile, keyFile, PUBLIC_KEY_FILE);
+                return File.ReadAllBytes(signedFile);
+            }
+            finally
+            {
+                File.Delete(sourceFile);
+                File.Delete(signedFile);
+                File.Delete(keyFile);
+            }
         }
 
         /// <summary>
@@ -150,6 +188,8 @@ namespace TorteMex.FillLoaderEngine
                     && data.Length - offset >= HEADER_LENGTH + BitConverter.ToUInt16(data, offset + 2))
                 {
                     ushort type = BitConverter.ToUInt16(data, offset);
+                    ushort destination = BitConverter.ToUInt16(data, offset + 4);
+                    ushort source = BitConverter.ToUInt16(data, offset + 6);
                     byte[] payload = new byte[BitConverter.ToUInt16(data, offset + 2)];
                     Buffer.BlockCopy(data, offset + HEADER_LENGTH, payload, 0, payload.Length);
                     offset += HEADER_LENGTH + payload.Length;
@@ -159,6 +199,16 @@ namespace TorteMex.FillLoaderEngine
                     {
                         m_paceType = type;
                         m_paceEvent.Set();
+                    }
+                    else if (Array.IndexOf(SEGMENTED_TYPES, type) >= 0 && payload.Length >= 2)
+                    {
+                        // A file the radio uploads comes in numbered segments too: each is acknowledged
+                        // (type and sequence number) and its data goes on without the number.
+                        byte[] acknowledge = new byte[4];
+                        Buffer.BlockCopy(BitConverter.GetBytes(type), 0, acknowledge, 0, 2);
+                        Buffer.BlockCopy(payload, 0, acknowledge, 2, 2);
+                        Write(ACK, source, destination, acknowledge, 0, acknowledge.Length, null);
+                        StatusClient.ReceivedData_A(payload.Skip(2).ToArray(), payload.Length - 2);
                     }
                     else
                     {

@@ -92,5 +92,14 @@ namespace FillLoaderEngine.Properties {
                 return ResourceManager.GetString("DssController_UnknownError", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up the private key used for signing.
+        /// </summary>
+        internal static string PrivateKeyContents {
+            get {
+                return ResourceManager.GetString("PrivateKeyContents", resourceCulture);
+            }
+        }
     }
 }

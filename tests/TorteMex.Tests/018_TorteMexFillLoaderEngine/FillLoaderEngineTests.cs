@@ -3,7 +3,9 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Security;
+using System.Text;
 using System.Threading;
 using System.Xml;
 using TorteMex.FillLoaderEngine;
@@ -12,6 +14,15 @@ using Xunit;
 
 namespace TorteMex.Tests.FillLoaderEngine
 {
+    /// <summary>
+    /// DssController.SignFile moves the process into the signing utility's folder, so these tests do not run beside others.
+    /// </summary>
+    [CollectionDefinition("FillLoaderEngine", DisableParallelization = true)]
+    public class FillLoaderEngineCollection
+    {
+    }
+
+    [Collection("FillLoaderEngine")]
     public class FillLoaderEngineTests
     {
         private const string CommandFormat = "<?xml version=\"1.0\" encoding=\"utf-8\" ?><ProtocolInfo><MessageTypeCode>{0}</MessageTypeCode>" +
@@ -110,6 +121,67 @@ namespace TorteMex.Tests.FillLoaderEngine
             Assert.Equal("v2.12b", ComparitorFactory.GetComparitor("RF-5800V-HH").GetClosestFirmwareVersion("v2.13", new[] { "v3.0", "v2.12b", "v2.10" }));
             Assert.Equal("07.10.01", ComparitorFactory.GetComparitor("RF-7800S").GetNewestFirmwareVersion(new[] { "07.04.00", "07.10.01", "06.99.99" }));
             Assert.Throws<NoSuchComparitorException>(() => ComparitorFactory.GetComparitor("RF-0000"));
+        }
+
+        /// <summary>
+        /// Takes what the protocol writes, and acknowledges each message as the radio does.
+        /// </summary>
+        private sealed class AcknowledgingTransport : IFillTransport
+        {
+            public readonly List<byte[]> Written = new List<byte[]>();
+
+            public ITransportStatus StatusClient { get; set; }
+
+            public void ChangeCommParam(TransportParams paramEnum, object newValue) { }
+
+            public long GetAdjustedTimeout(int initialTimeout) { return initialTimeout; }
+
+            public void Open() { }
+
+            public void Open_A() { }
+
+            public void Close() { }
+
+            public void Close_A() { }
+
+            public void Write(byte[] dataOut, int dataLength)
+            {
+                Written.Add(dataOut.Take(dataLength).ToArray());
+                StatusClient.ReceivedData(new byte[8], 8);
+            }
+
+            public void Dispose() { }
+        }
+
+        [Fact]
+        public void ProtocolSendsFilesInNumberedSegmentsAndSignsADocumentMarkedSignContents()
+        {
+            AcknowledgingTransport transport = new AcknowledgingTransport();
+            SPRProtocol protocol = new SPRProtocol(transport);
+
+            string fill = "<fill>" + new string('F', 5000) + "</fill>";
+            Assert.True(protocol.Send(string.Format(CommandFormat, 16, 3, SecurityElement.Escape(fill)), 5000));
+            Assert.Equal(new[] { 4096, 8 + 2 + fill.Length - 4086 }, transport.Written.Select(message => message.Length));
+            Assert.Equal(new[] { 1, 2 }, transport.Written.Select(message => (int)BitConverter.ToUInt16(message, 8)));
+            Assert.Equal(4088, BitConverter.ToUInt16(transport.Written[0], 2));
+
+            transport.Written.Clear();
+            string keys = "<keys signContents=\"True\"><key tag=\"1\" /></keys>";
+            string directory = Environment.CurrentDirectory;
+            try
+            {
+                Assert.True(protocol.Send(string.Format(CommandFormat, 17, 3, SecurityElement.Escape(keys)), 5000));
+            }
+            finally
+            {
+                Environment.CurrentDirectory = directory;
+            }
+            byte[] segment = transport.Written.Single();
+            Assert.Equal(17, BitConverter.ToUInt16(segment, 0));
+            string sent = Encoding.UTF8.GetString(segment, 10, segment.Length - 10);
+            Assert.StartsWith("<keys>", sent);
+            Assert.DoesNotContain("signContents", sent);
+            Assert.Contains("<!--DSS-SHA1:", sent);
         }
 
         /// <summary>
