@@ -20,7 +20,7 @@ namespace TorteMex.FillLoaderEngine
     public class FillEngine : IFillEngine, ITransportStatus
     {
         private readonly IFillProtocol m_protocol;
-        private AsyncCaller m_asyncCaller;
+        private readonly AsyncCaller m_asyncCaller;
         private StateBase.SM_StateInputDelegate m_sessionInput;
         private Request m_request;
         private readonly StringBuilder m_replyText = new StringBuilder();
@@ -238,13 +238,12 @@ namespace TorteMex.FillLoaderEngine
 
         #endregion
 
+        /// <summary>
+        /// Reports that arrive afterwards are dropped by the closed AsyncCaller.
+        /// </summary>
         public void Dispose()
         {
-            if (m_asyncCaller != null)
-            {
-                m_asyncCaller.Close();
-                m_asyncCaller = null;
-            }
+            m_asyncCaller.Close();
             if (m_receiveTimer != null)
             {
                 m_receiveTimer.Dispose();

@@ -26,6 +26,7 @@ namespace TorteMex.FillLoaderEngine
         private bool m_isMultiSession;
         private bool m_abortRequested;
         private bool m_sendSuccessful;
+        private bool m_isDisposed;
         private int m_requestsDone;
         private EngineInitFailure m_initFailure;
         private ProgSessionCompleteResult m_result = ProgSessionCompleteResult.ScriptFailure;
@@ -72,6 +73,7 @@ namespace TorteMex.FillLoaderEngine
 
         public void Dispose()
         {
+            m_isDisposed = true;
             m_stateMachine.Dispose();
         }
 
@@ -79,10 +81,14 @@ namespace TorteMex.FillLoaderEngine
 
         /// <summary>
         /// The engines' reports; what the state machine's predicates read is kept before the input
-        /// is queued.
+        /// is queued. Once the session is disposed they are dropped.
         /// </summary>
         public void EngineInput(int inputID, object dataObject)
         {
+            if (m_isDisposed)
+            {
+                return;
+            }
             if (inputID == (int)PS_StateInput.PS_ENGINE_NOT_READY && dataObject is EngineInitFailure)
             {
                 m_initFailure = (EngineInitFailure)dataObject;

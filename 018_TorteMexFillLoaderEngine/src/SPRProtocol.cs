@@ -252,9 +252,12 @@ namespace TorteMex.FillLoaderEngine
 
         #endregion
 
+        /// <summary>
+        /// The transport stops reporting here.
+        /// </summary>
         public void Dispose()
         {
-            m_paceEvent.Close();
+            m_transport.StatusClient = null;
         }
     }
 }
