@@ -17,7 +17,19 @@ namespace TorteMex.Tests.SUSPC
         public void StartsToTheMainMenuWhoseToolsTheStatusBarLeavesWithAClick()
         {
             using (MainForm form = new MainForm())
+            using (System.Windows.Forms.Timer dialogCloser = new System.Windows.Forms.Timer())
             {
+                // A radio left running on the machine would make the program ask for its password
+                // (a modal dialog on Shown); any such window is cancelled so the test goes on.
+                dialogCloser.Interval = 500;
+                dialogCloser.Tick += delegate
+                {
+                    foreach (Form open in Application.OpenForms.Cast<Form>().Where(open => open != form && open.Modal).ToList())
+                    {
+                        open.DialogResult = DialogResult.Cancel;
+                    }
+                };
+                dialogCloser.Start();
                 form.Show();
                 Application.DoEvents();
 
