@@ -2,7 +2,7 @@ using System;
 
 namespace TorteMex.PPS.Core.Contracts
 {
-    public interface ITGW2Waveform
+    public interface ITGW2Waveform : ICheckSituationalAwareness
     {
     }
 }

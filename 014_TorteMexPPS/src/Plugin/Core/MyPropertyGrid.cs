@@ -1,6 +1,6 @@
 using VisualHint.SmartPropertyGrid;
 
-namespace TorteMex.PPS.Plugin.Core
+namespace TorteMex.PPS.Plugin.TGW2.Core
 {
     /// <summary>
     /// Subclass of the SmartPropertyGrid grid with no added behaviour; it only gives the plug-in

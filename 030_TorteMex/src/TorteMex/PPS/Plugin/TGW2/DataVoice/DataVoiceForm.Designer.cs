@@ -830,7 +830,7 @@ namespace TorteMex.PPS.Plugin.TGW2.DataVoice
             dataGridViewCellStyle2.WrapMode = System.Windows.Forms.DataGridViewTriState.False;
             this.OtherNetsTable.DefaultCellStyle = dataGridViewCellStyle2;
             this.OtherNetsTable.DisableLastChecked = false;
-            this.OtherNetsTable.EnterKeyBehavior = TorteMex.PPS.UI.Core.DataGridViewExEnterBehavior.EnterLeavesCell;
+            this.OtherNetsTable.EnterKeyBehavior = TorteMex.PPS.UI.Core.DataGridViewExEnterBehavior.Normal;
             this.OtherNetsTable.FirstEditColumnIndex = 0;
             this.OtherNetsTable.LastEditColumnIndex = 2;
             this.OtherNetsTable.Location = new System.Drawing.Point(10, 11);
@@ -856,7 +856,7 @@ namespace TorteMex.PPS.Plugin.TGW2.DataVoice
             this.OtherNetsTable.SelectionMode = System.Windows.Forms.DataGridViewSelectionMode.FullRowSelect;
             this.OtherNetsTable.Size = new System.Drawing.Size(477, 133);
             this.OtherNetsTable.TabIndex = 4;
-            this.OtherNetsTable.TabKeyBehavior = TorteMex.PPS.UI.Core.DataGridViewExTabBehavior.RestrictToCells;
+            this.OtherNetsTable.TabKeyBehavior = TorteMex.PPS.UI.Core.DataGridViewExTabBehavior.UseStandardTabProperty;
             // 
             // NetworkColumn
             // 
@@ -895,7 +895,7 @@ namespace TorteMex.PPS.Plugin.TGW2.DataVoice
             this.KeyColumn.StringOptions.CultureAware = false;
             this.KeyColumn.StringOptions.MaxLength = 32767;
             this.KeyColumn.StringOptions.MinLength = 0;
-            this.KeyColumn.Type = TorteMex.PPS.UI.Core.TextBoxExType.Numeric_String;
+            this.KeyColumn.Type = TorteMex.PPS.UI.Core.TextBoxExType.String;
             this.KeyColumn.UnsignedIntegerOptions.AllowLeadingZeros = false;
             this.KeyColumn.UnsignedIntegerOptions.Max = ((uint)(100u));
             this.KeyColumn.UnsignedIntegerOptions.Min = ((uint)(0u));
@@ -930,7 +930,6 @@ namespace TorteMex.PPS.Plugin.TGW2.DataVoice
             this.myPropertyGrid1.NeedsControlKeyForHyperlinks = true;
             this.myPropertyGrid1.PropertyLabelBackColor = System.Drawing.SystemColors.Window;
             this.myPropertyGrid1.PropertyValueBackColor = System.Drawing.SystemColors.Window;
-            this.myPropertyGrid1.propInPlaceTextBoxType = null;
             this.myPropertyGrid1.Size = new System.Drawing.Size(629, 262);
             this.myPropertyGrid1.TabIndex = 3;
             this.myPropertyGrid1.Text = "myPropertyGrid1";
