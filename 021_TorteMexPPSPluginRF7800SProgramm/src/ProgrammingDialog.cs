@@ -128,7 +128,11 @@ namespace TorteMex.PPS.Plugin.RF7800S.Programming
                     SetProgramming(false);
                     break;
             }
-            m_statusLabel.Text = status;
+            // a radio's reset is shown on its row; the status line keeps the run's result
+            if (action != ProgrammingEngine.ActionType.ResetInProgress)
+            {
+                m_statusLabel.Text = status;
+            }
             if (m_ports.Contains(portName))
             {
                 SPRPort port = m_ports[portName];
@@ -146,7 +150,11 @@ namespace TorteMex.PPS.Plugin.RF7800S.Programming
 
         private void EngineProgressChanged(string status, long value, long max)
         {
-            m_statusLabel.Text = status;
+            // the session's shutdown after the run's end leaves the result shown
+            if (m_programming)
+            {
+                m_statusLabel.Text = status;
+            }
             m_progressBar.Maximum = (int)Math.Max(max, 1);
             m_progressBar.Value = (int)Math.Max(0, Math.Min(value, m_progressBar.Maximum));
         }

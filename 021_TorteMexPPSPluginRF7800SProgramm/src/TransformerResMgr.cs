@@ -20,7 +20,8 @@ namespace TorteMex.PPS.Plugin.RF7800S.Programming
       public static string GetApplicationPath()
       {
          Assembly res = System.Reflection.Assembly.GetEntryAssembly();
-         string location = res.Location;
+         // no entry assembly when a host that is not a managed program loads the library
+         string location = res == null ? null : res.Location;
          if (location != null)
          {
             int index = location.LastIndexOf(System.IO.Path.DirectorySeparatorChar);

@@ -1,7 +1,8 @@
 // Stands in for the SPR radio: the radio's side of the protocol that TorteMex.SUS.Communication
-// frames (8-byte header of type code, payload length, destination and source, 16-bit little-endian;
-// sequenced segments for fill, keys, role, sounds and firmware; ACK, WAIT and NACK), with the state
-// the radio keeps: sign-in, fill, keys, role, sounds, firmware version, battery, GPS and the async
+// and the programming library's SPRProtocol (its <ProtocolInfo> messages) frame (8-byte header of
+// type code, payload length, destination and source, 16-bit little-endian; sequenced segments for
+// fill, keys, role, CAM, sounds and firmware; ACK, WAIT and NACK), with the state the radio keeps:
+// sign-in, fill, keys, role, CAM, sounds, firmware version, battery, GPS and the async
 // status reports that are switched on. Every answer is made from the request and that state.
 using System;
 using System.Collections.Generic;
@@ -20,7 +21,7 @@ namespace SprRadio
     {
         // Type codes on the wire.
         private const ushort ACK = 0, RESP = 1, WAIT = 2, NACK = 3, FILL = 16, KEY = 17, AUDO = 19, ROLE = 21,
-            UPLD = 22, FIRM = 23, AUTH = 32, STRQ = 33, STAT = 35, BTRQ = 36, BIT = 37, RST = 38, CHK = 39,
+            UPLD = 22, FIRM = 23, CAM = 53, AUTH = 32, STRQ = 33, STAT = 35, BTRQ = 36, BIT = 37, RST = 38, CHK = 39,
             SARQ = 48, EXT_SA = 49, SA = 52;
         private const ushort HostAsyncStatus = 0x202, RadioStatusMgr = 0x011;
         // Result codes of a RESP.
@@ -37,7 +38,7 @@ namespace SprRadio
         private DateTime powerOn;
         private string firmwareVersion, powerOnBitResult;
         private bool signedIn;
-        private XmlDocument fill, keys, role;
+        private XmlDocument fill, keys, role, cam;
         private string fillDetails = string.Empty, keyDetails = string.Empty, roleDetails = string.Empty;
         private readonly Dictionary<ushort, byte[]> sounds = new Dictionary<ushort, byte[]>();
         private DateTime transmittingUntil;
@@ -100,6 +101,7 @@ namespace SprRadio
                 case AUDO:
                 case ROLE:
                 case FIRM:
+                case CAM:
                     ReceiveSegment(host, frame);
                     break;
                 case ACK:
@@ -313,6 +315,10 @@ namespace SprRadio
                             keys = document;
                             keyDetails = text;
                         }
+                        else if (frame.Type == CAM)
+                        {
+                            cam = document;
+                        }
                         else
                         {
                             role = document;
@@ -370,9 +376,14 @@ namespace SprRadio
                     return;
                 }
             }
+            // A program may answer the whole with its own RESP; one that does not goes on with its next request.
             Frame result = ReadFrame(host, 5000);
             Log("UPLD {0}: {1} bytes in {2} segments, program answered {3}", type, data.Length, sequence,
-                result == null ? "nothing" : Encoding.UTF8.GetString(result.Payload));
+                result == null || result.Type != RESP ? "nothing" : Encoding.UTF8.GetString(result.Payload));
+            if (result != null && result.Type != RESP)
+            {
+                Handle(host, result);
+            }
         }
 
         private XElement BuildStatus(string type)
@@ -601,8 +612,10 @@ namespace SprRadio
 
         private static void Respond(SerialLink host, Frame frame, int code, string text)
         {
+            // A request done is answered "Succeeded"; the details stay in the log.
             Log("type {0}: result {1}, {2}", frame.Type, code, text);
-            Reply(host, frame, RESP, Utf8(new XElement("response", new XElement("result", new XAttribute("code", code), new XAttribute("string", text)))));
+            Reply(host, frame, RESP, Utf8(new XElement("response", new XElement("result", new XAttribute("code", code),
+                new XAttribute("string", code == OK ? "Succeeded" : text)))));
         }
 
         private static void Reply(SerialLink link, Frame frame, ushort type, byte[] payload)
