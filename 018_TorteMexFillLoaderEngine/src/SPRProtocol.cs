@@ -15,13 +15,16 @@ namespace TorteMex.FillLoaderEngine
     /// source (16-bit little-endian words), then the payload. Downloads of files (fill, keys,
     /// sounds, role, firmware, CAM) go in numbered segments, each acknowledged by the radio before
     /// the next is sent. Of the radio's messages, ACK, WAIT and NACK pace the sending; the payload
-    /// of any other message is handed to the status client as reply text.
+    /// of any other message is handed to the status client as reply text. A payload document whose
+    /// root asks for signContents goes out signed by DssController, without that attribute.
     /// </summary>
     public class SPRProtocol : IFillProtocol, ITransportStatus
     {
         private const ushort ACK = 0, WAIT = 2, NACK = 3;
         private const int HEADER_LENGTH = 8;
         private const int SEGMENT_DATA_LENGTH = 4086;
+        private const string SIGN_CONTENTS = "signContents";
+        private const string PUBLIC_KEY_FILE = "FillFileDSSPublicTF.pkey";
         private static readonly ushort[] SEGMENTED_TYPES = { 16, 17, 19, 21, 23, 53 };
 
         private readonly IFillTransport m_transport;
@@ -60,7 +63,7 @@ namespace TorteMex.FillLoaderEngine
             ushort type = ushort.Parse(envelope.SelectSingleNode("/ProtocolInfo/MessageTypeCode").InnerText);
             ushort source = ushort.Parse(envelope.SelectSingleNode("/ProtocolInfo/Source").InnerText);
             ushort destination = ushort.Parse(envelope.SelectSingleNode("/ProtocolInfo/Destination").InnerText);
-            byte[] payload = Encoding.UTF8.GetBytes(envelope.SelectSingleNode("/ProtocolInfo/Payload").InnerText);
+            byte[] payload = PayloadBytes(envelope.SelectSingleNode("/ProtocolInfo/Payload").InnerText);
 
             m_paceEvent.Reset();
             if (Array.IndexOf(SEGMENTED_TYPES, type) < 0)
@@ -84,6 +87,40 @@ namespace TorteMex.FillLoaderEngine
             }
             while (offset < payload.Length);
             return true;
+        }
+
+        private static byte[] PayloadBytes(string payloadText)
+        {
+            if (payloadText.IndexOf(SIGN_CONTENTS, StringComparison.Ordinal) < 0)
+            {
+                return Encoding.UTF8.GetBytes(payloadText);
+            }
+            XmlDocument document = new XmlDocument();
+            document.LoadXml(payloadText);
+            XmlAttribute signContents = document.DocumentElement.Attributes[SIGN_CONTENTS];
+            if (signContents == null)
+            {
+                return Encoding.UTF8.GetBytes(payloadText);
+            }
+            document.DocumentElement.Attributes.Remove(signContents);
+
+            string sourceFile = Path.GetTempFileName();
+            string signedFile = Path.GetTempFileName();
+            string keyFile = Path.GetTempFileName();
+            try
+            {
+                File.Delete(signedFile);
+                document.Save(sourceFile);
+                File.WriteAllText(keyFile, global::FillLoaderEngine.Properties.Resources.PrivateKeyContents);
+                DssController.SignFile(sourceFile, signedFile, keyFile, PUBLIC_KEY_FILE);
+                return File.ReadAllBytes(signedFile);
+            }
+            finally
+            {
+                File.Delete(sourceFile);
+                File.Delete(signedFile);
+                File.Delete(keyFile);
+            }
         }
 
         /// <summary>
@@ -215,9 +252,12 @@ namespace TorteMex.FillLoaderEngine
 
         #endregion
 
+        /// <summary>
+        /// The transport stops reporting here.
+        /// </summary>
         public void Dispose()
         {
-            m_paceEvent.Close();
+            m_transport.StatusClient = null;
         }
     }
 }
