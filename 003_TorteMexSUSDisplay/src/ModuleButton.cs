@@ -85,7 +85,7 @@ namespace TorteMex.SUS.Display
             this.modInfo = (ModuleInfo)mi.Clone();
 
             /* Internal module */
-            if ( this.modInfo.ModType == ModuleType.TroposcatterModule )
+            if ( this.modInfo.ModType == ModuleType.PLUGIN )
             {
                  // The plug-in is looked up again on each refresh. Only Connected and Disconnected
                  // act on it; any other list state leaves it as it is. When connected,
@@ -214,7 +214,7 @@ namespace TorteMex.SUS.Display
             Boolean moduleRun = false;
 
             /* Internal module */
-            if ( this.modInfo.ModType == ModuleType.TroposcatterModule )
+            if ( this.modInfo.ModType == ModuleType.PLUGIN )
             {
                 ISusSAPlugIn plugin = ConfigurationManager.GetInstance().GetPlugin( this.appType );
                 if (plugin != null)

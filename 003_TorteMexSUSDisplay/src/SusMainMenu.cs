@@ -132,7 +132,7 @@ namespace TorteMex.SUS.Display
         {
             // Only these two application types get buttons. The order of this array sets their
             // order in Controls, ahead of tools and status.
-            ApplicationType[] appTypes = new ApplicationType[] { ApplicationType.VoiceAndDataApplication, ApplicationType.WaveformInstaller };
+            ApplicationType[] appTypes = new ApplicationType[] { ApplicationType.REMOTEACCESS, ApplicationType.WaveformInstaller };
 
             foreach (ApplicationType type in appTypes)
             {

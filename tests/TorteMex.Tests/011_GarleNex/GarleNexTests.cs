@@ -57,9 +57,10 @@ namespace TorteMex.Tests.GarleNexDT
 
     /// <summary>
     /// The GarleNex jobs, one at a time: they share the plug-in's settings (AppConfig) and UDP ports
-    /// on 127.0.0.1.
+    /// on 127.0.0.1, and the plug-in is the program's single instance, so they run with the other
+    /// tests of the SUS singletons.
     /// </summary>
-    [Collection("GarleNex")]
+    [Collection("SUS singletons")]
     public class GarleNexTests
     {
         private const string COT_REPORT = "<event version=\"2.0\" uid=\"UNIT7\" type=\"a-f-G\" time=\"2024-05-01T10:00:00.000Z\" "
