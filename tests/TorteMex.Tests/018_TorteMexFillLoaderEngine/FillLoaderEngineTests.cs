@@ -184,49 +184,6 @@ namespace TorteMex.Tests.FillLoaderEngine
             Assert.Contains("<!--DSS-SHA1:", sent);
         }
 
-        /// <summary>
-        /// A transport over the radio stand-in's serial link, opened as a file: Mono's SerialPort does not raise
-        /// DataReceived, which the serial transports wait for.
-        /// </summary>
-        private sealed class PtyTransport : IFillTransport
-        {
-            private readonly string portName;
-            private FileStream stream;
-
-            public PtyTransport(string portName) { this.portName = portName; }
-
-            public ITransportStatus StatusClient { get; set; }
-
-            public void ChangeCommParam(TransportParams paramEnum, object newValue) { }
-
-            public long GetAdjustedTimeout(int initialTimeout) { return initialTimeout; }
-
-            public void Open()
-            {
-                stream = new FileStream(portName, FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite, 1);
-                new Thread(() =>
-                {
-                    byte[] buffer = new byte[4096];
-                    int count;
-                    while ((count = stream.Read(buffer, 0, buffer.Length)) > 0)
-                    {
-                        StatusClient.ReceivedData_A((byte[])buffer.Clone(), count);
-                    }
-                }) { IsBackground = true }.Start();
-                StatusClient.TransportReady_A(portName);
-            }
-
-            public void Open_A() { ThreadPool.QueueUserWorkItem(state => Open()); }
-
-            public void Close() { StatusClient.ShutdownComplete_A(); }
-
-            public void Close_A() { ThreadPool.QueueUserWorkItem(state => Close()); }
-
-            public void Write(byte[] dataOut, int dataLength) { stream.Write(dataOut, 0, dataLength); stream.Flush(); }
-
-            public void Dispose() { }
-        }
-
         private sealed class SessionClient : IProgSessionStatus, IStatusDisplay
         {
             public readonly BlockingCollection<object> Reports = new BlockingCollection<object>();
@@ -274,7 +231,7 @@ namespace TorteMex.Tests.FillLoaderEngine
                 {
                     Assert.StartsWith("SprRadio 424250", device.StandardOutput.ReadLine());
 
-                    PtyTransport transport = new PtyTransport("/dev/ttyS94");
+                    EventDrivenSerialTransportSpr transport = new EventDrivenSerialTransportSpr("/dev/ttyS94", 115200);
                     SPRProtocol protocol = new SPRProtocol(transport);
                     FillEngine engine = new FillEngine(protocol) { Name = "radio" };
                     SessionClient client = new SessionClient();
@@ -298,6 +255,8 @@ namespace TorteMex.Tests.FillLoaderEngine
                         Assert.False(engine.IsInitialized);
                     }
                     engine.Dispose();
+                    protocol.Dispose();
+                    transport.Dispose();
                 }
                 finally
                 {
