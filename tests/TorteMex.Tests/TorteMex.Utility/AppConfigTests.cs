@@ -4,6 +4,7 @@ using Xunit;
 
 namespace TorteMex.Tests.Utility
 {
+    [Collection("SUS singletons")]
     public class AppConfigTests
     {
         [Fact]
