@@ -222,7 +222,7 @@ namespace TorteMex.Tests.FillLoaderEngine
         {
             // The radio stand-in (stubs/SprRadio) makes its serial ports and registry entries, then prints a line.
             ProcessStartInfo startInfo = new ProcessStartInfo("mono",
-                "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SprRadio.exe") + "\" --password secret --serial 424250 --ports /dev/ttyS94,/dev/ttyS95");
+                "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SprRadio.exe") + "\" --password secret --serial 424250 --ports /dev/ttyS66,/dev/ttyS67");
             startInfo.UseShellExecute = false;
             startInfo.RedirectStandardOutput = true;
             using (Process device = Process.Start(startInfo))
@@ -231,7 +231,7 @@ namespace TorteMex.Tests.FillLoaderEngine
                 {
                     Assert.StartsWith("SprRadio 424250", device.StandardOutput.ReadLine());
 
-                    EventDrivenSerialTransportSpr transport = new EventDrivenSerialTransportSpr("/dev/ttyS94", 115200);
+                    EventDrivenSerialTransportSpr transport = new EventDrivenSerialTransportSpr("/dev/ttyS66", 115200);
                     SPRProtocol protocol = new SPRProtocol(transport);
                     FillEngine engine = new FillEngine(protocol) { Name = "radio" };
                     SessionClient client = new SessionClient();
