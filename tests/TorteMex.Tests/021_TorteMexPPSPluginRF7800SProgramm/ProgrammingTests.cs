@@ -16,6 +16,16 @@ using Xunit;
 
 namespace TorteMex.Tests.PPS.Plugin.RF7800S.Programming
 {
+    /// <summary>
+    /// The radios' ports are found in the registry, where every radio stand-in running registers: these tests run
+    /// apart from the others that start one.
+    /// </summary>
+    [CollectionDefinition("RF-7800S programming", DisableParallelization = true)]
+    public class ProgrammingCollection
+    {
+    }
+
+    [Collection("RF-7800S programming")]
     public class ProgrammingTests
     {
         /// <summary>
