@@ -4,5 +4,6 @@ namespace TorteMex.PPS.Core.Contracts
 {
     public interface IFixedFrequencyLOSWaveform
     {
+        string GetTransform(int radioId);
     }
 }

@@ -54,10 +54,11 @@ namespace CpaHost
         public Network AddNetwork(IWaveform template, string name)
         {
             IWaveform preset = (IWaveform)template.Clone();
-            Host.Create(preset, m_services);
             Network network = new Network { Name = name, Preset = preset };
-            // the host tells the waveform which network it is the preset of
+            // the host tells the waveform which network it is the preset of, before it starts it: the waveform's features
+            // (made as it starts) follow the keys of the plan only when the waveform belongs to a network
             Host.Call(preset, "SetAssociatedNetwork", network);
+            Host.Create(preset, m_services);
             Topology.NetworkList.Add(network);
             return network;
         }

@@ -293,6 +293,36 @@ namespace System.Workflow.Activities.Rules
                     return method.Invoke(staticTarget != null ? null : target, converted);
                 }
             }
+            // a params array takes the trailing arguments (the expanded form of a call)
+            foreach (MethodInfo method in type.GetMethods(flags).Where(m => m.Name == name && m.GetParameters().Length > 0
+                && m.GetParameters().Length - 1 <= args.Length && m.GetParameters().Last().IsDefined(typeof(ParamArrayAttribute), false)))
+            {
+                ParameterInfo[] parameters = method.GetParameters();
+                int last = parameters.Length - 1;
+                Type element = parameters[last].ParameterType.GetElementType();
+                object[] converted = new object[parameters.Length];
+                Array rest = Array.CreateInstance(element, args.Length - last);
+                try
+                {
+                    for (int i = 0; i < args.Length; i++)
+                    {
+                        if (i < last)
+                        {
+                            converted[i] = ConvertTo(args[i], parameters[i].ParameterType);
+                        }
+                        else
+                        {
+                            rest.SetValue(ConvertTo(args[i], element), i - last);
+                        }
+                    }
+                }
+                catch (Exception)
+                {
+                    continue;
+                }
+                converted[last] = rest;
+                return method.Invoke(staticTarget != null ? null : target, converted);
+            }
             throw new MissingMethodException(type.FullName, name);
         }
 
