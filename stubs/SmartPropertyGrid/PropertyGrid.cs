@@ -15,7 +15,7 @@ using VisualHint.SmartPropertyGrid.PropertyEditor;
 
 namespace VisualHint.SmartPropertyGrid
 {
-    public class PropertyGrid : UserControl
+    public class PropertyGrid : UserControl, System.ComponentModel.ISupportInitialize
     {
         public enum ValueNotValidBehaviorModes
         {
@@ -158,6 +158,15 @@ namespace VisualHint.SmartPropertyGrid
         public PropertyEnumerator SelectedPropertyEnumerator
         {
             get { return new PropertyEnumerator(this, mSelected, true); }
+        }
+
+        /// <summary>A form's designer code brackets the grid's settings (030's DataVoiceForm); nothing waits for their end.</summary>
+        public void BeginInit()
+        {
+        }
+
+        public void EndInit()
+        {
         }
 
         /// <summary>Reads the selected objects' properties again (as a new selection of the same objects).</summary>
