@@ -226,7 +226,8 @@ namespace TorteMex.SUS.Display
 
         private XmlElement RoleNode
         {
-            get { return this.roleContents.DocumentElement.SelectSingleNode(RoleNodeName) as XmlElement; }
+            // A role file holds the role element; a RoleKernel (what the fill sends) is the role element.
+            get { return this.roleContents.DocumentElement.SelectSingleNode("self::" + RoleNodeName + "|" + RoleNodeName) as XmlElement; }
         }
 
         private string GetAttribute(string nodeName, string attributeName)

@@ -177,6 +177,18 @@ namespace TorteMex.SUS.Radio
             }
         }
 
+        /// <summary>
+        /// Mono raises no device-change message when a reset radio comes back on its ports, so they are
+        /// scanned again as Windows' arrival message would have them scanned.
+        /// </summary>
+        internal void DetectRadiosAfterReset()
+        {
+            if (Environment.OSVersion.Platform == PlatformID.Unix)
+            {
+                radioDetector.DetectSPRs(DeviceState.DeviceArrival);
+            }
+        }
+
         public void RemoveSingleRadio(SPRRadio radioToRemove)
         {
             RemoveRadio(radioToRemove);

@@ -315,6 +315,7 @@ namespace TorteMex.SUS.Radio
             // communication object.
             SPRComms.Reset( radioType );
             Disconnect();
+            RadioManager.GetInstance().DetectRadiosAfterReset();
 
             Logger.Log(LogLevel.Error, "SPRRadio - End Reset");
         }

@@ -25,6 +25,9 @@ namespace TorteMex.Tests.SUS.Configuration
         internal static void Initialize()
         {
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Path.GetTempPath(), "sus-tests-" + Guid.NewGuid().ToString("N")));
+            // Mono's machine-wide registry (/etc/mono/registry) may name radio stand-ins of other runs on this
+            // machine: the tests and the stand-ins they start use a registry of their own.
+            Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(Environment.GetEnvironmentVariable("XDG_CONFIG_HOME"), "registry"));
             Directory.CreateDirectory(ApplicationHelper.UserDataPath);
             File.WriteAllText(Path.Combine(ApplicationHelper.UserDataPath, "SUS.config"),
                 "<SUSConfig><Preferences><Parameter name=\"AutoFill\">False</Parameter><Parameter name=\"UpdateCallSign\">true</Parameter>"
