@@ -52,13 +52,12 @@ namespace Jalvelin.Utility.Config
         }
 
         /// <summary>
-        /// Replaces the whole configuration with the given XML.
+        /// Replaces the whole configuration with the given XML, in the same document, so that
+        /// nodes its users made from XmlDoc can still be stored.
         /// </summary>
         public static void Initialize(string xml)
         {
-            XmlDocument doc = new XmlDocument();
-            doc.LoadXml(xml);
-            xmlDoc = doc;
+            XmlDoc.LoadXml(xml);
             initialized = true;
         }
 
