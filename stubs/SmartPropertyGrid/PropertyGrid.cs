@@ -52,6 +52,7 @@ namespace VisualHint.SmartPropertyGrid
 
         private readonly Dictionary<string, PropertyFeel> mFeels = new Dictionary<string, PropertyFeel>();
         private readonly PropertyFeel mTextboxFeel;
+        private readonly PropertyFeel mButtonFeel;
         private readonly ToolTip mValueTip = new ToolTip();
         private object[] mSelectedObjects = new object[0];
         private Property mSelected;
@@ -76,6 +77,7 @@ namespace VisualHint.SmartPropertyGrid
             // An invalid value stays in its editor (with the validation warning) until the user corrects it.
             ValueNotValidBehaviorMode = ValueNotValidBehaviorModes.KeepFocus;
             mTextboxFeel = new PropertyTextboxFeel(this);
+            mButtonFeel = new PropertyButtonFeel(this);
             RegisterFeel("checkbox", new PropertyCheckboxFeel(this));
         }
 
@@ -400,6 +402,10 @@ namespace VisualHint.SmartPropertyGrid
             {
                 value.Feel = registered;
             }
+            else if (PropertyButtonFeel.ModalEditor(value) != null)
+            {
+                value.Feel = mButtonFeel;
+            }
             else if (!pd.IsReadOnly && value.Converter.CanConvertFrom(new PropertyValue.Context(value), typeof(string)))
             {
                 value.Feel = mTextboxFeel;
@@ -481,7 +487,7 @@ namespace VisualHint.SmartPropertyGrid
             }
             PropertyEnumerator propEnum = new PropertyEnumerator(this, mSelected, true);
             int index = DisplayedRows().IndexOf(mSelected);
-            if (index < 0 || mSelected.Value.IsReadOnly(propEnum))
+            if (index < 0 || (mSelected.Value.IsReadOnly(propEnum) && mSelected.Value.Feel != mButtonFeel))
             {
                 return;
             }

@@ -43,11 +43,29 @@ namespace VisualHint.SmartPropertyGrid
         }
     }
 
-    /// <summary>Draws a boolean value as a check box.</summary>
+    /// <summary>Draws a boolean value as a check box, a [Flags] enumeration as a check box a flag with its text.</summary>
     public class PropertyCheckboxLook : PropertyLook
     {
         public override void OnDraw(Graphics graphics, Rectangle valueRect, Color textColor, PropertyEnumerator propEnum, string drawAnotherString, bool multipleTexts, PropertyValue.DrawValueIn drawValueIn)
         {
+            if (PropertyEditor.PropertyCheckboxFeel.IsFlags(Value))
+            {
+                int left = valueRect.Left + Value.Grid.GlobalTextMargin;
+                long flags = System.Convert.ToInt64(Value.GetValue());
+                foreach (object flag in PropertyEditor.PropertyCheckboxFeel.Flags(Value))
+                {
+                    long bit = System.Convert.ToInt64(flag);
+                    CheckBoxState flagState = (flags & bit) == bit ? CheckBoxState.CheckedNormal : CheckBoxState.UncheckedNormal;
+                    Size glyph = CheckBoxRenderer.GetGlyphSize(graphics, flagState);
+                    CheckBoxRenderer.DrawCheckBox(graphics, new Point(left, valueRect.Top + (valueRect.Height - glyph.Height) / 2), flagState);
+                    string text = PropertyEditor.PropertyCheckboxFeel.FlagText(Value, flag);
+                    Rectangle textRect = new Rectangle(left + glyph.Width + 2, valueRect.Top, Win32Calls.GetTextExtent(graphics, text, Value.Font).Width, valueRect.Height);
+                    Win32Calls.DrawText(graphics, text, ref textRect, Value.Font, textColor,
+                        (int)(Win32Calls.DrawTextFormatFlags.DT_NOPREFIX | Win32Calls.DrawTextFormatFlags.DT_SINGLELINE | Win32Calls.DrawTextFormatFlags.DT_VCENTER));
+                    left = textRect.Right + 6;
+                }
+                return;
+            }
             CheckBoxState state = multipleTexts ? CheckBoxState.MixedNormal
                 : (true.Equals(Value.GetValue()) ? CheckBoxState.CheckedNormal : CheckBoxState.UncheckedNormal);
             Size size = CheckBoxRenderer.GetGlyphSize(graphics, state);
