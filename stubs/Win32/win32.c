@@ -184,10 +184,11 @@ int CloseHandle(void *handle)
         return 1;
     if (ev == NULL)
         return 0;
-    sem_close(ev->semaphore);
+    /* the semaphore stays open until the process ends: a thread may still be waking in WaitForSingleObject
+       (AppExecutionManager sets its event and closes it at once), and Windows keeps an object while a wait holds it */
     if (ev->lockFd >= 0)
         close(ev->lockFd);
-    free(ev);
+    ev->lockFd = -1;
     return 1;
 }
 

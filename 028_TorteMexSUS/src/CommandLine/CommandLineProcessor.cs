@@ -207,6 +207,7 @@ namespace TorteMex.SUS.CommandLine
                         {
                             Console.WriteLine("Unable to authenticate radio.");
                             applicationExitCode = ExitCode.UnableToAuthenticate;
+                            radioManager.Shutdown();
                             return;
                         }
                     }
