@@ -187,6 +187,16 @@ namespace TorteMex.SUS.CommandLine
                     }
                     else
                     {
+                        // A radio back from a reset is connected anew and asks to be signed in
+                        // again: it gets the credentials of the command line.
+                        radioManager.AuthenticationRequest += delegate(object sender, AuthenticationRequestEventArgs e)
+                        {
+                            try
+                            {
+                                e.Radio.Authenticate(userName, password);
+                            }
+                            catch (RadioException) { }
+                        };
                         //device is authenticated
                         //if firmware is specified, then perform update
                         //if not, then wait until reset is complete
