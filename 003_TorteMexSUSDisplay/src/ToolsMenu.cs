@@ -115,6 +115,13 @@ namespace TorteMex.SUS.Display
             updateSoftwareButton.Navigate += new EventHandler(UpdateSoftwareButtonNavigate);
             this.Controls.Add(updateSoftwareButton);
 
+            // Create privileged mode button
+            MenuButton privilegedModeButton = new MenuButton();
+            privilegedModeButton.DisplayText = Resources.PrivilegedModeButtonDisplayText;
+            privilegedModeButton.Image = Resources.PrivilegedModeImage;
+            privilegedModeButton.Navigate += new EventHandler(PrivilegedModeButtonNavigate);
+            this.Controls.Add(privilegedModeButton);
+
             // Disable the PTR updater
             if (null != radioManager.CurrentRadio)
             {

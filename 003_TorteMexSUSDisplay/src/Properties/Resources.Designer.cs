@@ -662,6 +662,13 @@ namespace TorteMex.SUS.Display.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Privileged Mode.
+        /// </summary>
+        internal static string PrivilegedModeButtonDisplayText {
+            get { return ResourceManager.GetString("PrivilegedModeButtonDisplayText", resourceCulture); }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Update Software.
         /// </summary>
         internal static string UpdateSoftwareButtonDisplayText {
