@@ -45,6 +45,8 @@ namespace TorteMex.SUS.Radio
 
         private bool disposed;
         private Timer systemHardwareResumeSuspendTimer;
+        private Timer portWatchTimer;
+        private List<string> knownPorts;
        
         public RadioDetector(string client)
         {
@@ -56,6 +58,31 @@ namespace TorteMex.SUS.Radio
             this.systemHardwareResumeSuspendTimer.Tick += new System.EventHandler(this.systemHardwareResumeSuspendTimerTick);
 
             this.disposed = false;
+
+            // Mono raises no WM_DEVICECHANGE: serial ports that come or go are reported as Windows reports them.
+            if (Environment.OSVersion.Platform == PlatformID.Unix)
+            {
+                this.knownPorts = new List<string>(SerialPort.GetPortNames());
+                this.portWatchTimer = new Timer();
+                this.portWatchTimer.Interval = 2000;
+                this.portWatchTimer.Tick += new System.EventHandler(this.portWatchTimerTick);
+                this.portWatchTimer.Enabled = true;
+            }
+        }
+
+        private void portWatchTimerTick(object sender, EventArgs e)
+        {
+            List<string> ports = new List<string>(SerialPort.GetPortNames());
+            foreach (string removedPort in this.knownPorts.FindAll(port => !ports.Contains(port)))
+            {
+                this.DetectSPRs(DeviceState.DeviceRemoved, removedPort);
+            }
+            bool arrived = ports.Exists(port => !this.knownPorts.Contains(port));
+            this.knownPorts = ports;
+            if (arrived)
+            {
+                this.DetectSPRs(DeviceState.DeviceArrival);
+            }
         }
 
         public string ClientName
@@ -243,6 +270,10 @@ namespace TorteMex.SUS.Radio
 
                     this.systemHardwareResumeSuspendTimer.Enabled = false;
                     this.systemHardwareResumeSuspendTimer.Dispose();
+                    if (this.portWatchTimer != null)
+                    {
+                        this.portWatchTimer.Dispose();
+                    }
                 }
 
                 this.disposed = true;
