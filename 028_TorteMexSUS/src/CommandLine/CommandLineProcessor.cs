@@ -212,6 +212,19 @@ namespace TorteMex.SUS.CommandLine
                         }
                     }
 
+                    // A radio back from a reset is connected anew and asks to be signed in again:
+                    // it gets the credentials of the command line.
+                    radioManager.AuthenticationRequest += delegate(object sender, AuthenticationRequestEventArgs e)
+                    {
+                        try
+                        {
+                            e.Radio.Authenticate(username, password);
+                        }
+                        catch (RadioException)
+                        {
+                        }
+                    };
+
                     if (fi != null)
                     {
                         FirmwareUpdater updater = new FirmwareUpdater((IFirmwareUpdaterCallback)callback,
