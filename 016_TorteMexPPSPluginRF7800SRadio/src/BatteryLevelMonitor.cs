@@ -8,6 +8,7 @@ using System.Threading;
 using System.Xml;
 using Microsoft.Win32.SafeHandles;
 using TorteMex.Utility.Log;
+using ResponseResultCode = TorteMex.PPS.Plugin.RF7800S.Radio.Response.ResultCode;
 
 namespace TorteMex.PPS.Plugin.RF7800S.Radio
 {

@@ -21,7 +21,11 @@ namespace TorteMex.PPS.Plugin.RF7800S.Radio
             TransferFirmware,
             Reset,
             Delay,
-            Reconnect
+            Reconnect,
+            // the names the firmware loader (019) uses
+            Open = OpenSerialPort,
+            ResetRadio = Reset,
+            ReconnectRadio = Reconnect
         }
 
         /// <summary>

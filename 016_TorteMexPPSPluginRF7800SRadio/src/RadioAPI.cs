@@ -8,6 +8,11 @@ namespace TorteMex.PPS.Plugin.RF7800S.Radio
     #region Enumerations
 
     /// <summary>
+    /// The commands of the radio API (Radio.Command.CommandType, as the firmware loader names it).
+    /// </summary>
+    public static class Command
+    {
+    /// <summary>
     /// Command type of the radio API request.
     /// </summary>
     public enum CommandType : int
@@ -19,6 +24,55 @@ namespace TorteMex.PPS.Plugin.RF7800S.Radio
         Auth = 0x20,
         StatusRequest = 0x21,
         Reset = 0x26,
+        // the names the firmware loader (019) uses
+        AuthenticateX = Auth,
+        Firmware = Firm,
+    }
+    }
+
+    /// <summary>
+    /// The radio's answers: the content format of a message and the result code of a RESP.
+    /// </summary>
+    public static class Response
+    {
+        public enum ContentFormat : int
+        {
+            XML = 0x200,
+        }
+
+        public enum ResultCode : int
+        {
+            RC_SUCCESS = 0,
+            // no radio sends it: the code of a RESP that could not be read
+            RC_FAILURE = -1,
+            GeneralError = RC_FAILURE,
+        }
+    }
+
+    /// <summary>
+    /// Type code of a message the battery level monitor sends or receives.
+    /// </summary>
+    public enum MessageType : int
+    {
+        Ack = ResponseType.Ack,
+        Resp = ResponseType.Resp,
+        Auth = Command.CommandType.Auth,
+        StatusRequest = Command.CommandType.StatusRequest,
+        Status = ResponseType.Status,
+        Reset = Command.CommandType.Reset,
+    }
+
+    /// <summary>
+    /// The word after the length: the destination of a command sent, or the type of the reports
+    /// a 7780-S7 sends instead of a status message.
+    /// </summary>
+    public enum MessageTypeHighlight : int
+    {
+        Auth = DestinationLocation.AuthenticationMgr,
+        StatusRequest = DestinationLocation.RadioStatusMgr,
+        Reset = DestinationLocation.MainController,
+        ExtStatus = ResponseType.ExtSA,
+        BatteryStatus = ResponseType.SA,
     }
 
     /// <summary>
@@ -60,6 +114,11 @@ namespace TorteMex.PPS.Plugin.RF7800S.Radio
         Status = 0x23,
         ExtSA = 0x31,
         SA = 0x34,
+        // the names the firmware loader (019) uses
+        ACK = Ack,
+        RESP = Resp,
+        WAIT = Wait,
+        EXT_SA = ExtSA,
     }
 
     /// <summary>
