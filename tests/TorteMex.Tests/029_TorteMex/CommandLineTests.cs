@@ -16,7 +16,7 @@ namespace TorteMex.Tests.SUSPC
     /// </summary>
     public class CommandLineTests : IDisposable
     {
-        private const string HostPort = "/dev/ttyS74";
+        private const string HostPort = "/dev/ttyS74", AsyncPort = "/dev/ttyS75";
         private readonly string folder = Path.Combine(Path.GetTempPath(), "suspc-cli-" + Guid.NewGuid().ToString("N"));
         private readonly string sampleFirmware = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "firmware", "SPR_APP_07.05.00_20160101-T2.bin");
         private readonly List<string> radioLog = new List<string>();
@@ -39,10 +39,15 @@ namespace TorteMex.Tests.SUSPC
 
         private void StartRadio(string firmware)
         {
-            radio = Process.Start(StartInfo("SprRadio.exe", "--password secret --serial 740074 --firmware " + firmware + " --ports " + HostPort + ",/dev/ttyS75"));
+            ProcessStartInfo startInfo = StartInfo("SprRadio.exe", "--password secret --serial 740074 --firmware " + firmware + " --ports " + HostPort + "," + AsyncPort);
+            startInfo.RedirectStandardError = true;
+            radio = Process.Start(startInfo);
             radio.OutputDataReceived += (sender, e) => { lock (radioLog) { radioLog.Add(e.Data); } };
             radio.BeginOutputReadLine();
-            Assert.StartsWith("SprRadio 740074", RadioLog("^SprRadio"));
+            if (!RadioLog("^SprRadio").StartsWith("SprRadio 740074"))
+            {
+                Assert.Fail("the radio stand-in did not start: " + radio.StandardError.ReadToEnd());
+            }
         }
 
         private ExitCode RunProgram(string arguments)
@@ -80,7 +85,7 @@ namespace TorteMex.Tests.SUSPC
                 radio.Kill();
                 radio.WaitForExit();
                 // socat takes the radio's ports away once the stand-in is gone; the next test makes them again.
-                for (int i = 0; i < 50 && File.Exists(HostPort); i++)
+                for (int i = 0; i < 100 && (File.Exists(HostPort) || File.Exists(AsyncPort)); i++)
                 {
                     Thread.Sleep(100);
                 }
