@@ -20,6 +20,7 @@ using TorteMex.PPS.Plugin.RF7800S.Programming;
 using TorteMex.PPS.Plugin.RF7800S.DeviceStatus;
 using TorteMex.PPS.Plugin.RF7800S.FirmwareDownloadTool.Properties;
 using TorteMex.Utility.Log;
+using DeviceHelper = TorteMex.SUS.Utility.DeviceHelper;
 using Process = System.Diagnostics.Process;
 #endregion Using Directives
 

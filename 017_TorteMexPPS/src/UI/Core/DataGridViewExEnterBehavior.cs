@@ -20,6 +20,8 @@ namespace TorteMex.PPS.UI.Core
         /// <summary>
         /// Commit Value
         /// </summary>
-        CommitValue
+        CommitValue,
+        // the name the firmware download tool's (019) designer uses
+        NextRowFirstCell = RightAndNextRow
     }
 }

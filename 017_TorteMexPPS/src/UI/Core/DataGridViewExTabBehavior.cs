@@ -12,6 +12,8 @@ namespace TorteMex.PPS.UI.Core
         /// <summary>
         /// TAB/Enter key moves to the next cell
         /// </summary>
-        NextCellWhenEditing
+        NextCellWhenEditing,
+        // the name the firmware download tool's (019) designer uses
+        NextCellOrFirstCellNextRow = NextCellWhenEditing
     }
 }
