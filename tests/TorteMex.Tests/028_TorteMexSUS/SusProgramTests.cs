@@ -43,6 +43,7 @@ namespace TorteMex.Tests.SUS.Pda
                 }
                 Assert.Same(mainMenu, content.Controls[0]);
             }
+            TorteMex.Tests.SUSPC.MainFormTests.EndRadioManager();
         }
 
         private static int RunProgram(params string[] args)

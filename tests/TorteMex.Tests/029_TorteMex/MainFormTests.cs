@@ -4,6 +4,7 @@ using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using TorteMex.SUS.Display;
+using TorteMex.SUS.Radio;
 using TorteMex.SUSPC;
 using Xunit;
 
@@ -51,6 +52,18 @@ namespace TorteMex.Tests.SUSPC
                 Assert.Same(mainMenu, content.Controls[0]);
                 Assert.Equal(1, content.Controls.Count);
             }
+            EndRadioManager();
+        }
+
+        /// <summary>
+        /// The program's RadioManager lives as long as its process: a test that started it through a
+        /// main window shuts it down and drops the instance, so no handler of that window answers the
+        /// radios of later tests.
+        /// </summary>
+        internal static void EndRadioManager()
+        {
+            RadioManager.GetInstance().Shutdown();
+            typeof(RadioManager).GetField("theManager", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         }
     }
 }
