@@ -250,8 +250,16 @@ namespace TorteMex.PPS.Plugin.RF7800S.ImportExport
                 case Contracts.TEKType.AES128:
                     comsecVarTypeString = Properties.Resources.AsciiEnumConverter_COMSECVarType_AES128;
                     break;
+                // AES_256 is the name MissingKeyDialog offers the AES-256 keys under
+                case Contracts.TEKType.AES_256:
                 case Contracts.TEKType.AES256:
                     comsecVarTypeString = Properties.Resources.AsciiEnumConverter_COMSECVarType_AES256;
+                    break;
+                // the other key types MissingKeyDialog offers go by their own names
+                case Contracts.TEKType.CCEP_3DES:
+                case Contracts.TEKType.TYPE2_AES:
+                case Contracts.TEKType.TYPE2_DES:
+                    comsecVarTypeString = tekType.ToString();
                     break;
                 case Contracts.TEKType.AVS:
                     comsecVarTypeString = Properties.Resources.AsciiEnumConverter_COMSECVarType_AVS;
@@ -302,6 +310,11 @@ namespace TorteMex.PPS.Plugin.RF7800S.ImportExport
             else if (tekString.Equals(Properties.Resources.AsciiEnumConverter_COMSECVarType_DATOTEK))
             {
                 retType = Contracts.TEKType.Datotek;
+            }
+            else if (Enum.IsDefined(typeof(Contracts.TEKType), tekString))
+            {
+                // the types FromTEKType writes by their own names
+                retType = (Contracts.TEKType)Enum.Parse(typeof(Contracts.TEKType), tekString);
             }
 
             return retType;

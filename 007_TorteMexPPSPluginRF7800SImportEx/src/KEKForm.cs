@@ -4,6 +4,7 @@ using TorteMex.PPS.CPA.Contracts;
 using TorteMex.PPS.Plugin.RF7800S.ImportExport.Properties;
 using System.Resources;
 using TorteMex.PPS.Plugin.RF7800S.Core;
+using TorteMex.PPS.UI.Core;
 
 namespace TorteMex.PPS.Plugin.RF7800S.ImportExport
 {

@@ -15,7 +15,7 @@ namespace CpaHost
     {
         public const string Version = "1.0";
 
-        private const string Usage = "CpaHost [--exit] [JOB ...], a JOB: tool NAME | program STATION | export NAME FILE | save FILE | load FILE | validate";
+        private const string Usage = "CpaHost [--exit] [JOB ...], a JOB: tool NAME | program STATION | export NAME FILE | import NAME FILE | save FILE | load FILE | validate";
 
         [STAThread]
         public static int Main(string[] args)
@@ -65,7 +65,7 @@ namespace CpaHost
 
         private static int Arguments(string job)
         {
-            return job == "export" ? 2 : job == "validate" ? 0 : 1;
+            return job == "export" || job == "import" ? 2 : job == "validate" ? 0 : 1;
         }
 
         /// <summary>
@@ -132,6 +132,16 @@ namespace CpaHost
                     case "export":
                         Find<IPlanDataExporter>(services, job[1]).Export(Path.GetFullPath(job[2]), services.Plan.ToXml());
                         return true;
+                    case "import":
+                        XmlDocument imported = Find<IPlanDataImporter>(services, job[1]).Import(Path.GetFullPath(job[2]));
+                        if (imported != null)
+                        {
+                            services.Plan.FromXml(imported);
+                            Console.WriteLine("Plan {0} imported: stations {1}; networks {2}", services.Plan.Topology.Name,
+                                String.Join(", ", services.Plan.PlanStations.Select(station => station.Name)),
+                                String.Join(", ", services.Plan.PlanNetworks.Select(network => network.Name)));
+                        }
+                        return imported != null;
                     case "save":
                         services.Plan.ToXml().Save(job[1]);
                         Console.WriteLine("Plan saved to {0}", job[1]);

@@ -64,7 +64,7 @@ namespace CpaHost
         }
 
         /// <summary>
-        /// The plan's XML (/Plan/Stations/Station, /Plan/Networks/Network): each plug-in writes its own part (ToXml).
+        /// The plan's XML (/Plan/Stations/Station, /Plan/Networks/Network, /Plan/Keys/Key with the keys' values): each plug-in writes its own part (ToXml).
         /// </summary>
         public XmlDocument ToXml()
         {
@@ -86,6 +86,15 @@ namespace CpaHost
                 }
             }
             XmlElement networks = Append(plan, "Networks", null);
+            XmlElement keys = Append(plan, "Keys", null);
+            foreach (Tek key in m_services.KeyManager.Keys.OfType<Tek>())
+            {
+                XmlElement element = Append(keys, "Key", key.Value);
+                element.SetAttribute("name", key.Name);
+                element.SetAttribute("type", key.KeyType.ToString());
+                element.SetAttribute("effective", XmlConvert.ToString(key.EffectiveDate, XmlDateTimeSerializationMode.Unspecified));
+                element.SetAttribute("expiration", XmlConvert.ToString(key.ExpirationDate, XmlDateTimeSerializationMode.Unspecified));
+            }
             foreach (INetwork network in PlanNetworks)
             {
                 XmlElement element = Append(networks, "Network", null);
@@ -107,6 +116,15 @@ namespace CpaHost
         public void FromXml(XmlDocument doc)
         {
             Topology = new Topology { Name = doc.SelectSingleNode("/Plan/Name").InnerText };
+            foreach (XmlElement key in doc.SelectNodes("/Plan/Keys/Key"))
+            {
+                if (!m_services.KeyManager.Keys.Any(other => other.Name == key.GetAttribute("name")))
+                {
+                    m_services.KeyManager.AddKey(key.GetAttribute("name"), (TEKType)Enum.Parse(typeof(TEKType), key.GetAttribute("type")), null,
+                        key.InnerText, XmlConvert.ToDateTime(key.GetAttribute("effective"), XmlDateTimeSerializationMode.Unspecified),
+                        XmlConvert.ToDateTime(key.GetAttribute("expiration"), XmlDateTimeSerializationMode.Unspecified));
+                }
+            }
             foreach (XmlElement element in doc.SelectNodes("/Plan/Stations/Station"))
             {
                 string type = element.SelectSingleNode("RadioType").InnerText;

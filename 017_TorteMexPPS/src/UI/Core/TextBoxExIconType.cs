@@ -12,6 +12,10 @@ namespace TorteMex.PPS.UI.Core
         /// <summary>
         /// The Warning icon can appear in a TextBoxEx control
         /// </summary>
-        Warning
+        Warning,
+        /// <summary>
+        /// No icon is asked for (the designer code of 007's KEKForm and MissingKeyDialog sets it)
+        /// </summary>
+        None
     }
 }
