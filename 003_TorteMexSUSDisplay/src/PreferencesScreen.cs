@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using TorteMex.SUS.Configuration;
+using TorteMex.SUS.Interfaces;
 using TorteMex.SUS.UserHelp;
 using TorteMex.SUS.Utility;
 
@@ -10,12 +11,16 @@ namespace TorteMex.SUS.Display
     /// <summary>
     /// Tools screen for the user preferences: the automatic firmware update and fill choices, and
     /// an ExePreferencesPanel for each external (program) module. Each change is saved at once
-    /// through the ConfigurationManager.
+    /// through the ConfigurationManager. The preferences page of each active plug-in is embedded
+    /// too; its changes are saved as the plug-in's preference data when the screen is left.
     /// </summary>
     public class PreferencesScreen : ContentWindowItem
     {
         private ConfigurationManager configManager = ConfigurationManager.GetInstance();
         private FlowLayoutPanel preferencesPanel;
+        private ISusSAPlugIn plugin;
+        private ModuleInfo pluginModule;
+        private bool pluginModified;
 
         /// <summary>
         /// The boolean preferences this screen edits, in display order, with their texts.
@@ -63,7 +68,38 @@ namespace TorteMex.SUS.Display
                     modulePanel.PreferencesModified += new EventHandler(this.ModulePreferencesModified);
                     this.preferencesPanel.Controls.Add(modulePanel);
                 }
+                else if (moduleInfo.ModType == ModuleType.PLUGIN && this.plugin == null
+                    && moduleInfo.ModuleName == this.configManager.GetActiveModuleName(moduleInfo.AppType))
+                {
+                    this.plugin = this.configManager.GetPlugin(moduleInfo.AppType);
+                    if (this.plugin != null)
+                    {
+                        this.pluginModule = (ModuleInfo)moduleInfo.Clone();
+                        this.preferencesPanel.Controls.Add(this.plugin.Preferences);
+                        this.plugin.PreferencesModified += new EventHandler(this.PluginPreferencesModified);
+                    }
+                }
             }
+        }
+
+        private void PluginPreferencesModified(object sender, EventArgs e)
+        {
+            this.pluginModified = true;
+        }
+
+        public override bool OKToRemoveItem()
+        {
+            if (this.plugin != null)
+            {
+                this.plugin.PreferencesModified -= new EventHandler(this.PluginPreferencesModified);
+                if (this.pluginModified)
+                {
+                    this.pluginModule.Preferences = this.plugin.PreferenceData;
+                    this.configManager.SaveModuleInfo(this.pluginModule);
+                }
+                this.plugin = null;
+            }
+            return true;
         }
 
         public override HelpManager.HelpPages HelpPage

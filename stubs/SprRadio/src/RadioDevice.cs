@@ -23,7 +23,9 @@ namespace SprRadio
         private const ushort ACK = 0, RESP = 1, WAIT = 2, NACK = 3, FILL = 16, KEY = 17, AUDO = 19, ROLE = 21,
             UPLD = 22, FIRM = 23, CAM = 53, AUTH = 32, STRQ = 33, STAT = 35, BTRQ = 36, BIT = 37, RST = 38, CHK = 39,
             SARQ = 48, EXT_SA = 49, SA = 52;
-        private const ushort HostAsyncStatus = 0x202, RadioStatusMgr = 0x011;
+        private const ushort HostAsyncSA = 0x201, HostAsyncStatus = 0x202, SAProcessor = 0x00E, RadioStatusMgr = 0x011;
+        // The radio's own SA report goes to the host this often (the host's GPS poll with a good fix).
+        private static readonly TimeSpan SituationReportInterval = TimeSpan.FromSeconds(6);
         // Result codes of a RESP.
         private const int OK = 0, AuthenticationError = 1, ParseError = 4, RoleIDError = 5;
         // A sequenced segment of this payload length has more segments after it; it carries 4086 data bytes.
@@ -44,6 +46,11 @@ namespace SprRadio
         private DateTime transmittingUntil;
         // Async report types switched on, with the report last sent for each.
         private readonly Dictionary<string, string> reported = new Dictionary<string, string>();
+        // When the radio's own SA report was last sent unasked, and with which GPS fix.
+        private DateTime situationSent;
+        private bool situationFix;
+        // Held while a request is handled, so an SA report sent unasked does not fall between an upload's segments.
+        private readonly object hostLock = new object();
 
         // The sequenced download being received.
         private MemoryStream pending;
@@ -64,7 +71,7 @@ namespace SprRadio
 
         public void Serve(SerialLink host, SerialLink asyncStatus)
         {
-            Thread reporter = new Thread(() => Report(asyncStatus));
+            Thread reporter = new Thread(() => Report(host, asyncStatus));
             reporter.IsBackground = true;
             reporter.Start();
 
@@ -74,13 +81,16 @@ namespace SprRadio
                 {
                     // A full-size last segment is known to be the last one only by the silence after it.
                     Frame frame = ReadFrame(host, pending == null ? Timeout.Infinite : 1000);
-                    if (frame == null)
+                    lock (hostLock)
                     {
-                        FinishDownload(host);
-                    }
-                    else
-                    {
-                        Handle(host, frame);
+                        if (frame == null)
+                        {
+                            FinishDownload(host);
+                        }
+                        else
+                        {
+                            Handle(host, frame);
+                        }
                     }
                 }
                 catch (InvalidDataException e)
@@ -514,13 +524,25 @@ namespace SprRadio
         }
 
         /// <summary>
-        /// Sends each switched-on status report on the async port whenever it changes.
+        /// Sends each switched-on status report on the async port whenever it changes, and, while
+        /// signed in, the radio's own SA report on the host port (to the host's SA address, which the
+        /// program reads there at any time) when its GPS fix changes and every few seconds.
         /// </summary>
-        private void Report(SerialLink asyncStatus)
+        private void Report(SerialLink host, SerialLink asyncStatus)
         {
             while (true)
             {
                 Thread.Sleep(1000);
+                lock (hostLock)
+                {
+                    bool fix = Satellites() >= 4;
+                    if (SignedIn() && pending == null && (fix != situationFix || DateTime.UtcNow - situationSent >= SituationReportInterval))
+                    {
+                        situationSent = DateTime.UtcNow;
+                        situationFix = fix;
+                        Send(host, EXT_SA, HostAsyncSA, SAProcessor, SituationReport());
+                    }
+                }
                 List<string> types;
                 lock (stateLock)
                 {
