@@ -111,6 +111,17 @@ namespace CpaHost
             return info == null ? null : info.Invoke(target, arguments);
         }
 
+        /// <summary>
+        /// Asks a plug-in a question that the host knows it by (outside the contracts), with its reason as the last
+        /// (ref) argument; a plug-in without it does not refuse.
+        /// </summary>
+        public static bool Ask(object target, string method, object[] arguments)
+        {
+            MethodInfo info = target.GetType().GetMethods().FirstOrDefault(candidate => candidate.Name == method
+                && candidate.ReturnType == typeof(bool) && candidate.GetParameters().Length == arguments.Length);
+            return info == null || (bool)info.Invoke(target, arguments);
+        }
+
         private static bool RunJob(PlatformServices services, string[] job)
         {
             try

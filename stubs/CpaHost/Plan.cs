@@ -39,7 +39,7 @@ namespace CpaHost
             foreach (IWaveform template in m_services.Plugins.OfType<IWaveform>())
             {
                 Network network = AddNetwork(template, "NET" + (Topology.NetworkList.Count + 1));
-                stations.ForEach(network.Add);
+                stations.ForEach(station => Join(network, station));
             }
         }
 
@@ -61,6 +61,30 @@ namespace CpaHost
             Host.Create(preset, m_services);
             Topology.NetworkList.Add(network);
             return network;
+        }
+
+        /// <summary>
+        /// Puts the station into the network when the station and the network's waveform allow it (their
+        /// CanAddStationToNetwork, with the plan as context); a refusal is a notification with the reason.
+        /// </summary>
+        public bool Join(Network network, IStation station)
+        {
+            object[] asked = { network, Topology, null };
+            bool allowed = Host.Ask(station, "CanAddStationToNetwork", asked);
+            if (allowed)
+            {
+                asked = new object[] { network, station, Topology, null };
+                allowed = Host.Ask(network.Preset, "CanAddStationToNetwork", asked);
+            }
+            if (allowed)
+            {
+                network.Add(station);
+            }
+            else
+            {
+                m_services.AddNotification(station, "refused by " + network.Name + ": " + asked[asked.Length - 1], UserNotificationMessageType.Warning);
+            }
+            return allowed;
         }
 
         /// <summary>
@@ -153,7 +177,7 @@ namespace CpaHost
                     IStation station = PlanStations.FirstOrDefault(s => String.Equals(s.Name, name.InnerText, StringComparison.OrdinalIgnoreCase));
                     if (station != null)
                     {
-                        network.Add(station);
+                        Join(network, station);
                     }
                 }
             }
@@ -199,7 +223,7 @@ namespace CpaHost
         private readonly List<IStation> m_stations = new List<IStation>();
 
         public string Name { get; set; }
-        public string Description { get; set; }
+        public string Description { get; set; } = "";
         public IWaveform Preset { get; set; }
         public IEnumerable<IStation> MemberStations { get { return m_stations; } }
         [field: NonSerialized] public event StationAddedEventHandler StationAdded;
