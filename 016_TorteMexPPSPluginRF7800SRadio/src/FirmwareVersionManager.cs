@@ -54,14 +54,16 @@ namespace TorteMex.PPS.Plugin.RF7800S.Radio
                 if (m_applicationPath == null)
                 {
                     Assembly currentAssembly = Assembly.GetExecutingAssembly();
-                	m_applicationPath = Path.GetDirectoryName(currentAssembly.GetName().CodeBase);
+                	m_applicationPath = currentAssembly.GetName().CodeBase;
                     // Elsewhere than Windows CE, CodeBase gives a file URI, which Uri.LocalPath
-                    // turns into a plain local path.
+                    // turns into a plain local path (before its folder is taken: on Mono that folder
+                    // of the URI, "file:/...", is no URI).
                     if (Environment.OSVersion.Platform != PlatformID.WinCE)
                     {
                         // make sure to decode any %20 in the path
                         m_applicationPath = new Uri(m_applicationPath).LocalPath;
                     }
+                    m_applicationPath = Path.GetDirectoryName(m_applicationPath);
                 }
                 return m_applicationPath;
             }
