@@ -2362,6 +2362,15 @@ namespace TorteMex.PPS.Plugin.RF7800S.FirmwareDownloadTool
                         textBoxProgressLabel.ForeColor = Color.Black;
                         textBoxProgressLabel.Text = Properties.Resources.DetectingRadio;
                         textBoxProgressLabel.Visible = true;
+                        // Mono raises no device-change message when a reset radio leaves and comes back on its
+                        // ports: they are taken as removed and arrived, as Windows' messages would have them.
+                        if (Environment.OSVersion.Platform == PlatformID.Unix)
+                        {
+                            foreach (string portName in m_attachedRadios.SPRPorts.Select(port => port.PortName).Where(m_downloadManager.Contains).ToList())
+                            {
+                                BeginInvoke((MethodInvoker)(() => { SPRRemoved(portName); SPRAttached(portName); }));
+                            }
+                        }
                     }
                     else
                     {

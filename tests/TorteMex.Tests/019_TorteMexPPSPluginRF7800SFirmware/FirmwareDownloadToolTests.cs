@@ -1,0 +1,119 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using TorteMex.PPS.Plugin.RF7800S.FirmwareDownloadTool;
+using TorteMex.PPS.Plugin.RF7800S.Programming;
+using TorteMex.Tests.PPS.Core;
+using Xunit;
+
+namespace TorteMex.Tests.PPS.Plugin.RF7800S.FirmwareDownloadTool
+{
+    [Collection("RF-7800S programming")]
+    public class FirmwareDownloadToolTests
+    {
+        private static T Find<T>(Func<T> find, int seconds) where T : class
+        {
+            for (int i = 0; i < seconds * 10; i++)
+            {
+                T found = find();
+                if (found != null)
+                {
+                    return found;
+                }
+                Thread.Sleep(100);
+            }
+            throw new TimeoutException(typeof(T).Name);
+        }
+
+        private static IEnumerable<Control> All(Control control)
+        {
+            return control.Controls.Cast<Control>().SelectMany(child => new[] { child }.Concat(All(child)));
+        }
+
+        [Fact]
+        public void ToolListsTheRadioRefusesAWrongPasswordShowsItsBatteryAndDownloadsTheFirmware()
+        {
+            ProcessStartInfo startInfo = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SprRadio.exe") +
+                "\" --password secret --serial 191919 --battery 80 --firmware 07.04.00 --ports /dev/ttyS56,/dev/ttyS57");
+            startInfo.UseShellExecute = false;
+            startInfo.RedirectStandardOutput = true;
+            List<string> output = new List<string>();
+            using (Process device = Process.Start(startInfo))
+            {
+                try
+                {
+                    Assert.StartsWith("SprRadio 191919", device.StandardOutput.ReadLine());
+                    new Thread(() => { for (string line; (line = device.StandardOutput.ReadLine()) != null; ) { lock (output) { output.Add(line); } } }) { IsBackground = true }.Start();
+                    // the firmware folder the dialog looks in, with an image of version 7.05.01
+                    string programFiles = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+                    string folder = Path.Combine(programFiles, "Jalvelin RF Communications", "SPR Utility Software", "firmware");
+                    Directory.CreateDirectory(folder);
+                    File.WriteAllText(Path.Combine(folder, "spr-7_05_01_20261201.bin"), "SPR control software 07.05.01 " + new string('*', 9000));
+                    Environment.SetEnvironmentVariable("ProgramFiles(x86)", null);
+                    Environment.SetEnvironmentVariable("ProgramFiles", programFiles);
+                    TestHost host = new TestHost { UserApplicationDataFolderPath = Path.GetTempPath() };
+                    var tool = new TorteMex.PPS.Plugin.RF7800S.FirmwareDownloadTool.FirmwareDownloadTool { PlatformServices = host };
+                    Thread ui = new Thread(tool.PerformAction);
+                    ui.SetApartmentState(ApartmentState.STA);
+                    ui.Start();
+                    FirmwareDownloadToolDlg dialog = Find(() => Application.OpenForms.OfType<FirmwareDownloadToolDlg>().FirstOrDefault(form => form.IsHandleCreated), 30);
+                    DataGridView grid = All(dialog).OfType<DataGridView>().Single();
+                    Func<string, Control> named = name => All(dialog).Single(control => control.Name == name);
+                    // the radio is listed; the sign-in without a password is refused
+                    Func<int, string, string> waitForCell = (column, text) => Find(() => (string)dialog.Invoke((Func<string>)(() =>
+                    {
+                        DataGridViewRow row = grid.Rows.Cast<DataGridViewRow>().FirstOrDefault(r => (string)r.Cells[1].Value == "/dev/ttyS56");
+                        return row != null && Convert.ToString(row.Cells[column].Value).Contains(text) ? Convert.ToString(row.Cells[column].Value) : null;
+                    })), 60);
+                    waitForCell(7, "Not authenticated");
+                    Action<string> enterPassword = password =>
+                    {
+                        dialog.BeginInvoke((MethodInvoker)(() => ((Button)named("buttonEnterPassword")).PerformClick()));
+                        SPRPasswordDlg passwordDlg = Find(() => Application.OpenForms.OfType<SPRPasswordDlg>().FirstOrDefault(form => form.Visible), 30);
+                        passwordDlg.Invoke((MethodInvoker)delegate
+                        {
+                            passwordDlg.Password = password;
+                            All(passwordDlg).OfType<Button>().Single().PerformClick();
+                        });
+                    };
+                    enterPassword("wrong");
+                    Find(() => { lock (output) { return output.Count(line => line.EndsWith("wrong user name or password")) >= 2 ? "refused" : null; } }, 30);
+                    Thread.Sleep(2000);
+                    waitForCell(7, "Not authenticated");
+                    Assert.Equal("", (string)dialog.Invoke((Func<string>)(() => Convert.ToString(grid.Rows[0].Cells[4].Value))));
+                    enterPassword("secret");
+                    waitForCell(4, "191919");
+                    waitForCell(6, "7.04");
+                    // the sign-in without a password and the wrong one were refused before
+                    lock (output)
+                    {
+                        Assert.Equal(2, output.Count(line => line.EndsWith("wrong user name or password")));
+                    }
+                    // the battery monitor shows the radio's level
+                    dialog.Invoke((MethodInvoker)(() => ((CheckBox)named("checkBoxMonitorBatteryLevel")).Checked = true));
+                    Find(() => (string)dialog.Invoke((Func<string>)(() => Convert.ToString(grid.Rows[0].Cells[3].Value) == "80%" ? "monitored" : null)), 30);
+                    // the firmware of the folder is downloaded; the radio restarts with it
+                    dialog.Invoke((MethodInvoker)(() => ((ListBox)named("listBoxVersions")).SelectedIndex = 0));
+                    dialog.BeginInvoke((MethodInvoker)(() => ((Button)named("buttonDownload")).PerformClick()));
+                    Form question = Find(() => Application.OpenForms.Cast<Form>().FirstOrDefault(form => form.GetType().Name.Contains("MessageBox") && form.Visible), 30);
+                    question.Invoke((MethodInvoker)(() => All(question).OfType<Button>().Single(button => button.Text.Replace("&", "") == "Yes").PerformClick()));
+                    waitForCell(6, "7.05.01");
+                    lock (output)
+                    {
+                        Assert.Contains(output, line => line.EndsWith("type 23: result 0, firmware 07.05.01 installed"));
+                    }
+                    dialog.Invoke((MethodInvoker)dialog.Close);
+                    Assert.True(ui.Join(20000));
+                }
+                finally
+                {
+                    device.Kill();
+                }
+            }
+        }
+    }
+}
