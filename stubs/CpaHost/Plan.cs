@@ -88,7 +88,7 @@ namespace CpaHost
         }
 
         /// <summary>
-        /// The plan's XML (/Plan/Stations/Station, /Plan/Networks/Network, /Plan/Keys/Key with the keys' values): each plug-in writes its own part (ToXml).
+        /// The plan's XML (/Plan/Stations/Station, /Plan/Networks/Network, /Plan/Keys/Key with the keys' values, tagged 1, 2 ...): each plug-in writes its own part (ToXml).
         /// </summary>
         public XmlDocument ToXml()
         {
@@ -115,6 +115,7 @@ namespace CpaHost
             {
                 XmlElement element = Append(keys, "Key", key.Value);
                 element.SetAttribute("name", key.Name);
+                element.SetAttribute("tag", (keys.ChildNodes.Count).ToString());
                 element.SetAttribute("type", key.KeyType.ToString());
                 element.SetAttribute("effective", XmlConvert.ToString(key.EffectiveDate, XmlDateTimeSerializationMode.Unspecified));
                 element.SetAttribute("expiration", XmlConvert.ToString(key.ExpirationDate, XmlDateTimeSerializationMode.Unspecified));
