@@ -1,21 +1,28 @@
 <?xml version="1.0" encoding="utf-8"?>
-<!-- Plan to RF-7800S fill file: the nets of the station the radio is programmed as (/Plan/RoleID). -->
+<!-- Plan to RF-7800S fill file: the networks whose members hold the station the radio is programmed as
+     (/Plan/RoleID), each with its preset's frequencies (PrimaryFrequency, or TxFrequency/RxFrequency) and the tag
+     of its key (Preset/KeyName). -->
 <xsl:stylesheet version="1.0" xmlns:xsl="http://www.w3.org/1999/XSL/Transform">
   <xsl:output method="xml" indent="yes" />
-  <xsl:key name="network" match="/Plan/Networks/Network" use="@name" />
   <xsl:template match="/Plan">
     <radio-fill plan="{Name}">
-      <xsl:for-each select="Stations/Station[Name = current()/RoleID]/Networks/Network">
-        <xsl:variable name="net" select="key('network', .)" />
-        <net name="{$net/@name}">
-          <band width="{$net/Bandwidth}" />
-          <freq>
-            <primary freq="{$net/Frequency}" />
-          </freq>
-          <power level="{$net/Power}" />
-          <xsl:if test="$net/Key">
-            <key tag="{/Plan/Keys/Key[@name = $net/Key]/@tag}" />
+      <xsl:for-each select="Networks/Network[Members/Name = current()/RoleID]">
+        <xsl:variable name="keyName" select="normalize-space(Preset/KeyName)" />
+        <net name="{Name}" waveform="{@Waveform}">
+          <xsl:if test="$keyName != ''">
+            <key tag="{/Plan/Keys/Key[@name = $keyName]/@tag}" />
           </xsl:if>
+          <freq>
+            <xsl:for-each select="Preset/PrimaryFrequency">
+              <primary freq="{.}" />
+            </xsl:for-each>
+            <xsl:for-each select="Preset/RxFrequency">
+              <rx freq="{.}" />
+            </xsl:for-each>
+            <xsl:for-each select="Preset/TxFrequency">
+              <tx freq="{.}" />
+            </xsl:for-each>
+          </freq>
         </net>
       </xsl:for-each>
     </radio-fill>

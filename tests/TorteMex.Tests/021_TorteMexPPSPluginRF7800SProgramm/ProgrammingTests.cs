@@ -29,17 +29,17 @@ namespace TorteMex.Tests.PPS.Plugin.RF7800S.Programming
     public class ProgrammingTests
     {
         /// <summary>
-        /// A plan of one station on one keyed network; the programming engine adds the role (RoleID,
-        /// ConfigID, RoleDescription) of each radio before its transform.
+        /// A plan of one station on one keyed network, as the host writes it (the station's and the waveform's own
+        /// ToXml); the programming engine adds the role (RoleID, ConfigID, RoleDescription) of each radio before its transform.
         /// </summary>
-        private static XmlDocument Plan(string stationName, string bandwidth)
+        private static XmlDocument Plan(string stationName, string frequency)
         {
             XmlDocument plan = new XmlDocument();
-            plan.LoadXml("<Plan version=\"1.0\"><Name>EXERCISE</Name><Description>One team</Description>" +
-                "<Keys><Key name=\"TEK1\" tag=\"1\">00112233445566778899AABBCCDDEEFF</Key></Keys>" +
-                "<Networks><Network name=\"ALPHA\"><Bandwidth>" + bandwidth + "</Bandwidth><Frequency>225000000</Frequency>" +
-                "<Power>5</Power><Key>TEK1</Key></Network></Networks>" +
-                "<Stations><Station><Name>" + stationName + "</Name><Echelon>PLT</Echelon><Networks><Network>ALPHA</Network></Networks></Station></Stations></Plan>");
+            plan.LoadXml("<Plan><Name>EXERCISE</Name>" +
+                "<Stations><Station><Name>" + stationName + "</Name><RadioType>RF-7800S - TR</RadioType><role><echelon id=\"PLT\" /><roles /></role></Station></Stations>" +
+                "<Networks><Network Waveform=\"RF-7800V-TGW2\"><Name>ALPHA</Name><Members><Name>" + stationName + "</Name></Members>" +
+                "<Preset PresetType=\"TGW2\"><PrimaryFrequency>" + frequency + "</PrimaryFrequency><KeyName>TEK1</KeyName></Preset></Network></Networks>" +
+                "<Keys><Key name=\"TEK1\" tag=\"1\" type=\"AES256\">00112233445566778899AABBCCDDEEFF</Key></Keys></Plan>");
             return plan;
         }
 
@@ -68,7 +68,7 @@ namespace TorteMex.Tests.PPS.Plugin.RF7800S.Programming
             TransformEngine engine = new TransformEngine { CreatePlanFile = true, CreateKeyFile = true, CreateCamFile = true };
             engine.TransformFinished += (result, info) => finished.Add(Tuple.Create(result, info));
 
-            XmlDocument plan = Plan(station.Name, "wide");
+            XmlDocument plan = Plan(station.Name, "1350");
             plan.DocumentElement.AppendChild(plan.CreateElement("RoleID")).InnerText = station.Name;
             engine.BeginTransform(plan, station.Name, new IStation[] { station });
             Tuple<TransformGenerationStatus, string> transformed;
@@ -81,13 +81,15 @@ namespace TorteMex.Tests.PPS.Plugin.RF7800S.Programming
             XmlDocument fill = Payload(script.GetRequestByID(1));
             Assert.Equal("ALPHA", fill.SelectSingleNode("/radio-fill/net/@name").Value);
             Assert.Equal("1", fill.SelectSingleNode("/radio-fill/net/key/@tag").Value);
+            Assert.Equal("1350", fill.SelectSingleNode("/radio-fill/net/freq/primary/@freq").Value);
             Assert.Equal("00112233445566778899AABBCCDDEEFF", Payload(script.GetRequestByID(2)).SelectSingleNode("/radio-keys/key[@tag='1']").InnerText);
             Assert.Equal(station.Name, Payload(script.GetRequestByID(3)).SelectSingleNode("/cam-vector/slot[@index='1']/@station").Value);
             Assert.Equal(station.Name, Payload(script.GetRequestByID(4)).SelectSingleNode("/role/id/@name").Value);
+            Assert.Equal("PLT", Payload(script.GetRequestByID(4)).SelectSingleNode("/role/echelon/@id").Value);
             Assert.Contains("<MessageTypeCode>39</MessageTypeCode>", script.GetRequestByID(5).Command);
             Assert.Equal(-1, script.GetRequestByID(5).Responses[0].RequestID);
 
-            plan = Plan(station.Name, "medium");
+            plan = Plan(station.Name, "high");
             plan.DocumentElement.AppendChild(plan.CreateElement("RoleID")).InnerText = station.Name;
             engine.BeginTransform(plan, station.Name, new IStation[] { station });
             Assert.True(finished.TryTake(out transformed, 20000));
@@ -227,7 +229,7 @@ namespace TorteMex.Tests.PPS.Plugin.RF7800S.Programming
             Station station = new Station { Name = "LEADER" };
             using (Radio radio = new Radio("424280", "/dev/ttyS82", "/dev/ttyS83"))
             {
-                Thread programmer = new Thread(() => RF7800SProgrammer.Instance.Program(station, Plan(station.Name, "wide"), null, new IStation[] { station }));
+                Thread programmer = new Thread(() => RF7800SProgrammer.Instance.Program(station, Plan(station.Name, "1350"), null, new IStation[] { station }));
                 programmer.SetApartmentState(ApartmentState.STA);
                 programmer.Start();
                 ProgrammingDialog dialog = Find(() => Application.OpenForms.OfType<ProgrammingDialog>().FirstOrDefault(form => form.IsHandleCreated));
