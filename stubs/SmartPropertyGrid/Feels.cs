@@ -213,7 +213,8 @@ namespace VisualHint.SmartPropertyGrid.PropertyEditor
         {
             PropertyValue value = mOwnerPropertyEnum.Property.Value;
             object current = value.GetValue();
-            object edited = ModalEditor(value).EditValue(new PropertyValue.Context(value), null, current);
+            PropertyValue.Context context = new PropertyValue.Context(value);
+            object edited = ModalEditor(value).EditValue(context, context, current);
             if (!Equals(edited, current) && !value.IsReadOnly(mOwnerPropertyEnum))
             {
                 PropertyEnumerator invalidPropEnum;

@@ -7,6 +7,8 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Globalization;
 using System.Reflection;
+using System.Windows.Forms;
+using System.Windows.Forms.Design;
 
 namespace VisualHint.SmartPropertyGrid
 {
@@ -241,9 +243,10 @@ namespace VisualHint.SmartPropertyGrid
             return mDescriptors[Math.Min(index, mDescriptors.Length - 1)];
         }
 
-        /// <summary>What the property's TypeConverter is told: the instance (all instances, as an array, when
-        /// several objects are selected) and the descriptor.</summary>
-        internal class Context : ITypeDescriptorContext
+        /// <summary>What the property's TypeConverter and UITypeEditor are told: the instance (all instances, as an
+        /// array, when several objects are selected) and the descriptor; as the editor's service provider it shows
+        /// the editor's modal dialog over the grid (the button feel opens modal editors only).</summary>
+        internal class Context : ITypeDescriptorContext, IWindowsFormsEditorService
         {
             private readonly PropertyValue mValue;
 
@@ -282,7 +285,21 @@ namespace VisualHint.SmartPropertyGrid
 
             public object GetService(Type serviceType)
             {
-                return null;
+                return serviceType == typeof(IWindowsFormsEditorService) ? this : null;
+            }
+
+            public DialogResult ShowDialog(Form dialog)
+            {
+                return dialog.ShowDialog(mValue.Grid);
+            }
+
+            public void DropDownControl(Control control)
+            {
+                throw new NotSupportedException();
+            }
+
+            public void CloseDropDown()
+            {
             }
         }
     }
