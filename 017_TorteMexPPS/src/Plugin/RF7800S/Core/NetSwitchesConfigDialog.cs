@@ -476,12 +476,13 @@ namespace TorteMex.PPS.Plugin.RF7800S.Core
                         else
                         {
                             // Without override, the value comes from the network preset property
-                            // "PTT1".."PTT5" (pttNum+1), and the cell is read-only.
+                            // "PTT1".."PTT5" (pttNum+1), None where the preset has no such property
+                            // (Fixed Frequency/LOS), and the cell is read-only.
                             StringBuilder prop = new StringBuilder();
                             prop.Append( "PTT" );
                             prop.Append( pttNum + 1 );
                             string pttProperty = prop.ToString();
-                            value = netSwitch.Network.Preset.GetPropertyValue( pttProperty );
+                            value = netSwitch.Network.Preset.GetPropertyValue( pttProperty ) ?? PTTSetting.FunctionToString( PTTSetting.FunctionEnum.None );
                             DisableCell( row.Cells[columnIndex] );
                         }
                         DataGridViewComboBoxCell pttCell = row.Cells[columnIndex] as DataGridViewComboBoxCell;
