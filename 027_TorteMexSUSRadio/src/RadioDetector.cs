@@ -58,9 +58,15 @@ namespace TorteMex.SUS.Radio
             this.systemHardwareResumeSuspendTimer.Tick += new System.EventHandler(this.systemHardwareResumeSuspendTimerTick);
 
             this.disposed = false;
+        }
 
-            // Mono raises no WM_DEVICECHANGE: serial ports that come or go are reported as Windows reports them.
-            if (Environment.OSVersion.Platform == PlatformID.Unix)
+        /// <summary>
+        /// Mono raises no WM_DEVICECHANGE: while the detector is on the application's window, serial ports that
+        /// come or go are reported as Windows reports them.
+        /// </summary>
+        internal void WatchPorts()
+        {
+            if (Environment.OSVersion.Platform == PlatformID.Unix && this.portWatchTimer == null)
             {
                 this.knownPorts = new List<string>(SerialPort.GetPortNames());
                 this.portWatchTimer = new Timer();
@@ -72,6 +78,10 @@ namespace TorteMex.SUS.Radio
 
         private void portWatchTimerTick(object sender, EventArgs e)
         {
+            if (this.Handle == IntPtr.Zero)
+            {
+                return;
+            }
             List<string> ports = new List<string>(SerialPort.GetPortNames());
             foreach (string removedPort in this.knownPorts.FindAll(port => !ports.Contains(port)))
             {

@@ -139,6 +139,7 @@ namespace TorteMex.SUS.Radio
             else
             {
                 radioDetector.AssignHandle(windowHandle);
+                radioDetector.WatchPorts();
             }
         }
 

@@ -1,0 +1,69 @@
+using System;
+using System.Linq;
+using System.Windows.Forms;
+using TorteMex.SUS.Display;
+using Xunit;
+
+namespace TorteMex.Tests.SUS.Display
+{
+    /// <summary>
+    /// The jobs of the SUS screens, each through the screen the program shows.
+    /// </summary>
+    public class ScreenTests
+    {
+        [Fact]
+        public void PrivilegedModeRefusesAWrongPasswordAndOpensThePasswordChangeScreen()
+        {
+            PrivilegedModeScreen screen = new PrivilegedModeScreen();
+            object opened = null;
+            screen.LoadItem += (sender, e) => opened = e.ItemToLoad;
+            TextBox password = screen.Controls.OfType<TextBox>().Single();
+            Button ok = screen.Controls.OfType<Button>().Single();
+            using (AnswerDialogs())
+            {
+                password.Text = "guess";
+                ok.PerformClick();
+            }
+            Assert.Null(opened);
+            password.Text = "zxc";
+            ok.PerformClick();
+            Assert.IsType<PrivilegedModePasswordModificationScreen>(opened);
+        }
+
+        /// <summary>
+        /// Answers the modal windows that open: each password dialog with the next password (Cancel when
+        /// none is left), and a message box with OK.
+        /// </summary>
+        private static System.Windows.Forms.Timer AnswerDialogs(params string[] passwords)
+        {
+            int next = 0;
+            System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
+            timer.Interval = 300;
+            timer.Tick += delegate
+            {
+                foreach (Form open in Application.OpenForms.Cast<Form>().Where(form => form.Visible && form.Modal).ToList())
+                {
+                    PasswordEntryScreen dialog = open as PasswordEntryScreen;
+                    if (dialog == null)
+                    {
+                        open.DialogResult = DialogResult.OK;
+                    }
+                    else
+                    {
+                        string answer = next < passwords.Length ? "OK" : "Cancel";
+                        FindAll<TextBox>(dialog).Single().Text = next < passwords.Length ? passwords[next] : string.Empty;
+                        next++;
+                        FindAll<Button>(dialog).First(button => button.Text == answer).PerformClick();
+                    }
+                }
+            };
+            timer.Start();
+            return timer;
+        }
+
+        private static T[] FindAll<T>(Control parent) where T : Control
+        {
+            return parent.Controls.OfType<T>().Concat(parent.Controls.Cast<Control>().SelectMany(child => FindAll<T>(child))).ToArray();
+        }
+    }
+}
