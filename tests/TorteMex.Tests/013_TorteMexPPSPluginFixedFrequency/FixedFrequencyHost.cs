@@ -78,6 +78,11 @@ namespace TorteMex.Tests.PPS.FixedFrequency
                 {
                     string[] types = { typeof(RF7800STR).FullName, typeof(RF7800MMP).FullName, typeof(PRC152).FullName };
                     File.WriteAllText(paramsFile, "<params radioType=\"" + String.Join(";", types) + "\" radioTypeAssemblies=\"TorteMex.Tests;TorteMex.Tests;TorteMex.Tests\" radioID=\"7S\" />");
+                    // A waveform that an earlier test started read the folder without this file: it is read again.
+                    foreach (string cache in new[] { "s_cachedEntries", "s_paramsFiles", "s_rulesFiles", "s_cachedParamsFiles" })
+                    {
+                        ((System.Collections.IDictionary)typeof(AbstractWaveformManager).GetField(cache, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null)).Clear();
+                    }
                 }
                 try
                 {
