@@ -37,6 +37,14 @@ namespace TorteMex.Tests.PPS.Plugin.RF7800S.FirmwareDownloadTool
         [Fact]
         public void ToolListsTheRadioRefusesAWrongPasswordShowsItsBatteryAndDownloadsTheFirmware()
         {
+            // radios that earlier tests registered and stopped are gone: the dialog lists every registered port
+            using (Microsoft.Win32.RegistryKey radios = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"SYSTEM\CurrentControlSet\Enum\usbcdcacm", true))
+            {
+                foreach (string name in radios == null ? new string[0] : radios.GetSubKeyNames())
+                {
+                    radios.DeleteSubKeyTree(name);
+                }
+            }
             ProcessStartInfo startInfo = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SprRadio.exe") +
                 "\" --password secret --serial 191919 --battery 80 --firmware 07.04.00 --ports /dev/ttyS56,/dev/ttyS57");
             startInfo.UseShellExecute = false;
