@@ -135,6 +135,10 @@ namespace GarleNex
                     m_cbPath.Items.Add(MY_COMPUTER);
                     // Empty segments are skipped, so "C:\" produces the single entry "C:".
                     string[] folders = path.Split(Path.DirectorySeparatorChar);
+                    // A Linux path begins with its root "/", which the split leaves empty: it
+                    // is kept as the first entry, as a drive is on Windows.
+                    if (folders[0].Length == 0 && Path.DirectorySeparatorChar == '/')
+                        folders[0] = Path.DirectorySeparatorChar.ToString();
                     for (int ii = 0; ii < folders.Length; ii++)
                     {
                         if (!string.IsNullOrEmpty(folders[ii]))
@@ -241,7 +245,8 @@ namespace GarleNex
             for (int i = 1; i < m_cbPath.Items.Count; i++)
             {
                 selectedPath += m_cbPath.Items[i].ToString().Trim();
-                if (i < (m_cbPath.Items.Count - 1))
+                // the root "/" ends in a separator already
+                if (i < (m_cbPath.Items.Count - 1) && !selectedPath.EndsWith(System.IO.Path.DirectorySeparatorChar.ToString()))
                     selectedPath += System.IO.Path.DirectorySeparatorChar.ToString();
             }
             if (!string.IsNullOrEmpty(selectedPath))
@@ -293,6 +298,10 @@ namespace GarleNex
 
         private void m_cbPath_SelectedIndexChanged(object sender, System.EventArgs e)
         {
+            // Mono reports the selection that Up's RemoveAt clears (Windows does not): nothing
+            // is chosen then.
+            if (m_cbPath.SelectedIndex < 0)
+                return;
             // Building up the chosen path readjust the current path
             // start at index 1 since we don't need My Computer in the path
             string selectedPath = string.Empty;
@@ -300,7 +309,7 @@ namespace GarleNex
             for (int i = 1; i <= m_cbPath.SelectedIndex; i++)
             {
                 selectedPath += m_cbPath.Items[i].ToString().Trim();
-                if (i < m_cbPath.SelectedIndex)
+                if (i < m_cbPath.SelectedIndex && !selectedPath.EndsWith(System.IO.Path.DirectorySeparatorChar.ToString()))
                     selectedPath += System.IO.Path.DirectorySeparatorChar.ToString();
             }
             // Skips the reload when the rebuilt path equals the current path. This covers the

@@ -33,7 +33,7 @@ namespace GarleNex
         }
 
         protected const string DRIVE_INDICATION_STRING = ":";
-        protected const string PATH_SEPERATOR = @"\";
+        protected static readonly string PATH_SEPERATOR = Path.DirectorySeparatorChar.ToString();
         protected const string NEW_FOLDER_TEXT = "New Folder";
         protected const string PPC_ROOT_PATH = "\\";
 
@@ -67,7 +67,7 @@ namespace GarleNex
 				{
 					// Any failure, including having no node selected, is caught and reported with
 					// the localized message.
-					string path = m_tvFolders.SelectedNode.FullPath + "\\" + folderName;
+					string path = NodePath(m_tvFolders.SelectedNode) + PATH_SEPERATOR + folderName;
 					System.IO.Directory.CreateDirectory(path);
 					// The node is added only after CreateDirectory succeeds, so the tree never
 					// shows a folder that was not created.
@@ -161,6 +161,18 @@ namespace GarleNex
 			}
 		}
 
+		/// <summary>
+		/// The node's full path. A root that is the separator itself ("/" on Linux) gives a
+		/// doubled separator at the start, which is taken for a network path: one is dropped.
+		/// </summary>
+		private string NodePath(TreeNode tn)
+		{
+			string path = tn.FullPath;
+			if (path.StartsWith(PATH_SEPERATOR + PATH_SEPERATOR))
+				path = path.Substring(PATH_SEPERATOR.Length);
+			return path;
+		}
+
 		private void AddRoot()
 		{
 			m_tvFolders.BeginUpdate();
@@ -185,7 +197,7 @@ namespace GarleNex
           }
           else
           {
-              path = tn.FullPath;
+              path = NodePath(tn);
           }
 
 			// Children are cleared first so that repeated calls never produce duplicates.
@@ -243,7 +255,7 @@ namespace GarleNex
 		{
 			if (!String.IsNullOrEmpty(m_tvFolders.SelectedNode.FullPath))
 			{
-				m_strPath = m_tvFolders.SelectedNode.FullPath;
+				m_strPath = NodePath(m_tvFolders.SelectedNode);
 			}
 			// Only childless nodes are read again, so folders without subfolders are re-listed
 			// each time they are selected.

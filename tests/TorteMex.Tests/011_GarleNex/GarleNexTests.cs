@@ -9,12 +9,14 @@ using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
 using System.Threading;
+using System.Xml;
 using System.Windows.Forms;
 using GarleNex;
 using Jalvelin.Utility.Config;
 using TorteMex.SUS.Configuration;
 using TorteMex.SUS.Interfaces;
 using TorteMex.SUS.Interfaces.SA;
+using TorteMex.SUS.Utility;
 using Xunit;
 
 namespace TorteMex.Tests.GarleNexDT
@@ -295,6 +297,72 @@ namespace TorteMex.Tests.GarleNexDT
             Assert.Equal("Team Awareness", AppConfig.GetStringVal("DefaultSAAppName", null));
         }
 
+        /// <summary>
+        /// Clicks a colour button of the preferences page and, in the ColorPickDialog it opens, the
+        /// fourteenth swatch and OK; returns the swatch's colour.
+        /// </summary>
+        private static Color PickColour(Control page, string button)
+        {
+            Color picked = Color.Empty;
+            using (System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer())
+            {
+                timer.Interval = 50;
+                timer.Tick += (sender, e) =>
+                {
+                    ColorPickDialog dialog = Application.OpenForms.OfType<ColorPickDialog>().FirstOrDefault();
+                    if (dialog == null)
+                        return;
+                    timer.Stop();
+                    Control swatch = dialog.Controls.OfType<ColorPickControl>().Single().Controls.OfType<FramedPictureBox>().ElementAt(13);
+                    picked = swatch.BackColor;
+                    typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(swatch, new object[] { EventArgs.Empty });
+                    Find<Button>(dialog, "m_bOK").PerformClick();
+                };
+                timer.Start();
+                Find<Button>(page, button).PerformClick();
+            }
+            return picked;
+        }
+
+        [Fact]
+        public void PreferencesPageIsSavedInSusConfigWhenLeftAndReadBack()
+        {
+            Settings(Setting("SOLBENIA_SEND_PORT", 47600));
+            ISusSAPlugIn plugin = ConfigurationManager.GetPluginFromPath("GarleNexDT.dll");
+            Color ringColour;
+            using (UserControl page = plugin.Preferences)
+            {
+                Find<CheckBox>(page, "m_cbShowTrails").Checked = true;
+                ringColour = PickColour(page, "m_bRingColor");
+                Assert.Equal(ringColour, Find<PictureBox>(page, "m_pbRingColor").BackColor);
+
+                // the page left: PreferencesScreen saves the plug-in's preference data in the module
+                ModuleInfo module = new ModuleInfo();
+                module.ModuleName = "GarleNex";
+                module.ApplicationPath = "GarleNexDT.dll";
+                module.ModType = ModuleType.PLUGIN;
+                module.AppType = ApplicationType.REMOTEACCESS;
+                module.Preferences = plugin.PreferenceData;
+                ConfigurationManager.GetInstance().SaveModuleInfo(module);
+            }
+
+            XmlDocument config = new XmlDocument();
+            config.Load(Path.Combine(ApplicationHelper.UserDataPath, "SUS.config"));
+            string stored = config.SelectSingleNode("/SUSConfig/Modules/Module[@name='GarleNex']/Preferences").InnerText;
+            Assert.Contains("<add key=\"ShowDOTTracks\" value=\"True\" />", stored);
+            Assert.Contains("<add key=\"SOLBENIARingColor\" value=\"" + ringColour.ToArgb() + "\" />", stored);
+
+            // read back as the active module's preferences are handed to the plug-in
+            Settings("");
+            plugin.PreferenceData = stored;
+            using (UserControl page = plugin.Preferences)
+            {
+                Assert.True(Find<CheckBox>(page, "m_cbShowTrails").Checked);
+                Assert.Equal(ringColour.ToArgb(), Find<PictureBox>(page, "m_pbRingColor").BackColor.ToArgb());
+                Assert.Equal(47600, AppConfig.GetIntegerVal("SOLBENIA_SEND_PORT", 0));
+            }
+        }
+
         [Fact]
         public void ContextMenuCentresTheDisplayAndTogglesTrailsAndInfo()
         {
@@ -326,6 +394,95 @@ namespace TorteMex.Tests.GarleNexDT
             }
         }
 
+        /// <summary>
+        /// A 40 x 20 map image of 0.01 degrees a pixel whose upper left corner is 49 N 11 E, with its
+        /// world file and, when asked, its projection file.
+        /// </summary>
+        private static void WriteMap(string folder, string name, bool projection)
+        {
+            using (Bitmap image = new Bitmap(40, 20))
+            {
+                image.Save(Path.Combine(folder, name + ".jpg"), ImageFormat.Jpeg);
+            }
+            File.WriteAllText(Path.Combine(folder, name + ".jgw"), "0.01\n0\n0\n-0.01\n11.005\n48.995\n");
+            if (projection)
+                File.WriteAllText(Path.Combine(folder, name + ".prj"), "GEOGCS[\"GCS_WGS_1984\",DATUM[\"D_WGS_1984\",SPHEROID[\"WGS_1984\",6378137,298.257223563]]]");
+        }
+
+        private static T Find<T>(Control parent, string name) where T : Control
+        {
+            return (T)parent.Controls.Find(name, true)[0];
+        }
+
+        private static string[] Names(ListView list)
+        {
+            return list.Items.Cast<ListViewItem>().Select(item => item.Text).OrderBy(text => text, StringComparer.Ordinal).ToArray();
+        }
+
+        private static void Choose(ListView list, string name)
+        {
+            list.Items.Cast<ListViewItem>().First(item => item.Text == name).Selected = true;
+        }
+
+        [Fact]
+        public void BrowseDialogsOpenFoldersAndChooseFilesUnderLinux()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "garlenex-browse-" + Guid.NewGuid().ToString("N"));
+            string apps = Path.Combine(folder, "apps");
+            string maps = Path.Combine(folder, "maps");
+            Directory.CreateDirectory(apps);
+            Directory.CreateDirectory(maps);
+            File.WriteAllText(Path.Combine(apps, "TeamAware.exe"), "");
+            File.WriteAllText(Path.Combine(apps, "readme.txt"), "");
+            WriteMap(maps, "area", true);
+            try
+            {
+                // the third-party application's browser: folders and .exe files; a folder opens, Up goes back
+                using (FileBrowserDialog dialog = new FileBrowserDialog())
+                {
+                    dialog.SelectedFile = folder;
+                    dialog.Show();
+                    ListView list = Find<ListView>(dialog, "m_lvBrowser");
+                    Assert.Equal(new[] { "apps", "maps" }, Names(list));
+                    Choose(list, "apps");
+                    Assert.Equal(new[] { "TeamAware.exe" }, Names(list));
+                    Find<Button>(dialog, "m_bUp").PerformClick();
+                    Assert.Equal(new[] { "apps", "maps" }, Names(list));
+                    Choose(list, "apps");
+                    Choose(list, "TeamAware.exe");
+                    Assert.Equal(Path.Combine(apps, "TeamAware.exe"), dialog.SelectedFile);
+                    Assert.True(Find<Button>(dialog, "m_bOk").Enabled);
+                }
+
+                // Load Map lists the georeferenced images only and loads the chosen one
+                using (GeoImageFileBrowserDialog dialog = new GeoImageFileBrowserDialog(Path.Combine(maps, "area.jpg"), "Load Map"))
+                {
+                    dialog.Show();
+                    Assert.Equal(new[] { "area.jpg" }, Names(Find<ListView>(dialog, "m_lvBrowser")));
+                    Find<Button>(dialog, "m_bOk").PerformClick();
+                    Assert.Equal(DialogResult.OK, dialog.DialogResult);
+                    Assert.Equal(1, MapHandler.LoadedMapCount);
+                }
+
+                // Load Directory's folder tree opens at the folder and loads its maps
+                MapHandler.DisposeMaps();
+                using (GeoImageFolderBrowser dialog = new GeoImageFolderBrowser("Load Directory"))
+                {
+                    dialog.PathSpec = maps;
+                    dialog.Show();
+                    Assert.Equal(maps, dialog.PathSpec);
+                    Find<Button>(dialog, "m_btnOK").PerformClick();
+                    Assert.Equal(DialogResult.OK, dialog.DialogResult);
+                    Assert.Equal(1, MapHandler.LoadedMapCount);
+                }
+            }
+            finally
+            {
+                MapHandler.DisposeMaps();
+                Directory.Delete(folder, true);
+            }
+        }
+
         [Fact]
         public void MapsLoadFromGeoreferencedImagesAndReportTheOthers()
         {
@@ -333,15 +490,8 @@ namespace TorteMex.Tests.GarleNexDT
             Directory.CreateDirectory(folder);
             try
             {
-                using (Bitmap image = new Bitmap(40, 20))
-                {
-                    image.Save(Path.Combine(folder, "area.jpg"), ImageFormat.Jpeg);
-                    image.Save(Path.Combine(folder, "noprojection.jpg"), ImageFormat.Jpeg);
-                }
-                string world = "0.01\n0\n0\n-0.01\n11.005\n48.995\n";
-                File.WriteAllText(Path.Combine(folder, "area.jgw"), world);
-                File.WriteAllText(Path.Combine(folder, "noprojection.jgw"), world);
-                File.WriteAllText(Path.Combine(folder, "area.prj"), "GEOGCS[\"GCS_WGS_1984\",DATUM[\"D_WGS_1984\",SPHEROID[\"WGS_1984\",6378137,298.257223563]]]");
+                WriteMap(folder, "area", true);
+                WriteMap(folder, "noprojection", false);
 
                 Assert.False(MapHandler.EnumerateMaps(folder + "\\"));
                 Assert.Equal(1, MapHandler.LoadedMapCount);
