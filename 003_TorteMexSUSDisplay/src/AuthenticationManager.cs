@@ -232,7 +232,9 @@ namespace TorteMex.SUS.Display
 		private void AuthenticateRequestEventHandler(object sender,
 			AuthenticationRequestEventArgs e)
 		{
-			if(passwordScreen.InvokeRequired)
+			// Under Mono a closed dialog has no window handle left (it cannot be invoked on), so a request
+			// after the dialog was shown once is handled as before the first showing.
+			if(passwordScreen.InvokeRequired && passwordScreen.IsHandleCreated)
 			{				
 				// Reinvoke authenticate request on passsword screen thread.
 				passwordScreen.Invoke(new EventHandler<AuthenticationRequestEventArgs>(this.AuthenticateRequestEventHandler), new object[] {sender , e});

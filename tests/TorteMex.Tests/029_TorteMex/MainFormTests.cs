@@ -3,6 +3,7 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
+using TorteMex.SUS.Configuration;
 using TorteMex.SUS.Display;
 using TorteMex.SUS.Radio;
 using TorteMex.SUSPC;
@@ -58,12 +59,23 @@ namespace TorteMex.Tests.SUSPC
         /// <summary>
         /// The program's RadioManager lives as long as its process: a test that started it through a
         /// main window shuts it down and drops the instance, so no handler of that window answers the
-        /// radios of later tests.
+        /// radios of later tests. Its disposed main menu no longer hears the preferences either (the
+        /// configuration singleton outlives it too).
         /// </summary>
         internal static void EndRadioManager()
         {
             RadioManager.GetInstance().Shutdown();
             typeof(RadioManager).GetField("theManager", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            ConfigurationManager preferences = ConfigurationManager.GetInstance();
+            Delegate handlers = (Delegate)typeof(ConfigurationManager).GetField("PreferencesModified", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(preferences);
+            foreach (Delegate handler in handlers == null ? new Delegate[0] : handlers.GetInvocationList())
+            {
+                Control screen = handler.Target as Control;
+                if (screen != null && screen.IsDisposed)
+                {
+                    preferences.PreferencesModified -= (EventHandler<PreferencesModifiedEventArgs>)handler;
+                }
+            }
         }
     }
 }
