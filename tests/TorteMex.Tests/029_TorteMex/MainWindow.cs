@@ -7,6 +7,7 @@ using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows.Forms;
+using Microsoft.Win32;
 using TorteMex.SUS.Configuration;
 using TorteMex.SUS.Display;
 using TorteMex.SUS.Radio;
@@ -43,6 +44,8 @@ namespace TorteMex.Tests.SUSPC
 
         public MainWindow()
         {
+            // The radios earlier tests registered are stopped: their ports may belong to another run's stand-ins now.
+            Unregister(port => true);
             Credential credential = new Credential();
             credential.Password = new CRijndaelEngine().Encrypt(Password);
             ConfigurationManager.GetInstance().SaveCredential("default", credential);
@@ -103,7 +106,9 @@ namespace TorteMex.Tests.SUSPC
 
         public string Describe()
         {
-            return "screen " + Screen.GetType().Name + ", signed in " + SignedIn + ", radio " + (RadioManager.GetInstance().CurrentRadio == null ? "none" : RadioManager.GetInstance().CurrentRadio.FirmwareVersion) + ", forms "
+            object detector = typeof(RadioManager).GetField("radioDetector", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(RadioManager.GetInstance());
+            object known = detector.GetType().GetField("knownPorts", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(detector);
+            return "detector " + ((NativeWindow)detector).Handle + " form " + Run(() => form.Handle) + " known " + (known == null ? "null" : string.Join(",", (List<string>)known)) + ", screen " + Screen.GetType().Name + ", signed in " + SignedIn + ", radio " + (RadioManager.GetInstance().CurrentRadio == null ? "none" : RadioManager.GetInstance().CurrentRadio.FirmwareVersion) + ", forms "
                 + string.Join(",", Application.OpenForms.Cast<Form>().Select(f => f.GetType().Name + (f.Visible ? "+" : "-") + (f.Modal ? "m" : "")))
                 + ", messages " + string.Join("|", Messages) + "\nradio:\n" + RadioLog("$");
         }
@@ -197,7 +202,7 @@ namespace TorteMex.Tests.SUSPC
         public void ReplaceRadio(string firmware)
         {
             StopRadio(radio, hostPort);
-            Assert.True(WaitFor(() => RadioManager.GetInstance().CurrentRadio == null));
+            Assert.True(WaitFor(() => RadioManager.GetInstance().CurrentRadio == null), Describe());
             // The program looks at the ports every 2 s: it sees them gone before they come again.
             Thread.Sleep(2500);
             lock (radioLog)
@@ -246,7 +251,10 @@ namespace TorteMex.Tests.SUSPC
             return "/dev/ttyS" + (int.Parse(hostPort.Substring("/dev/ttyS".Length)) + 1);
         }
 
-        /// <summary>Its ports go with it (socat ends with the stand-in).</summary>
+        /// <summary>
+        /// Its ports go with it (socat ends with the stand-in); its registry entries are taken away too, so
+        /// the program never takes a stand-in that comes on those ports later (another run's) for it.
+        /// </summary>
         public static void StopRadio(Process device, string hostPort)
         {
             device.Kill();
@@ -256,6 +264,29 @@ namespace TorteMex.Tests.SUSPC
                 Thread.Sleep(100);
             }
             device.Dispose();
+            Unregister(port => port == hostPort || port == AsyncPort(hostPort));
+        }
+
+        private static void Unregister(Predicate<string> ports)
+        {
+            foreach (string mi in new[] { "2", "6" })
+            {
+                using (RegistryKey interfaces = Registry.LocalMachine.OpenSubKey(@"SYSTEM\CurrentControlSet\Enum\usbcdcacm\Vid_19a5&Pid_0012&MI_0" + mi, true))
+                {
+                    foreach (string radio in interfaces == null ? new string[0] : interfaces.GetSubKeyNames())
+                    {
+                        string port;
+                        using (RegistryKey parameters = interfaces.OpenSubKey(radio + @"\Device Parameters"))
+                        {
+                            port = parameters == null ? null : parameters.GetValue("PortName") as string;
+                        }
+                        if (ports(port))
+                        {
+                            interfaces.DeleteSubKeyTree(radio);
+                        }
+                    }
+                }
+            }
         }
 
         private void AnswerDialogs()
