@@ -291,9 +291,10 @@ namespace TorteMex.Tests.SUSPC
 
         private void AnswerDialogs()
         {
-            // Only this window's own dialogs (not those of other tests' threads).
-            foreach (Form open in Application.OpenForms.Cast<Form>().Where(open => open.Visible && open.Modal && !open.InvokeRequired).ToList())
+            foreach (Form open in Application.OpenForms.Cast<Form>().Where(open => open.Visible && open.Modal).ToList())
             {
+                // A message box of the program's other threads too (a radio unplugged during a request); it
+                // is closed on its own thread.
                 FieldInfo text = open.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
                 if (text != null)
                 {
@@ -301,7 +302,11 @@ namespace TorteMex.Tests.SUSPC
                     {
                         messages.Add((string)text.GetValue(open));
                     }
-                    open.DialogResult = DialogResult.OK;
+                    open.BeginInvoke((MethodInvoker)(() => open.DialogResult = DialogResult.OK));
+                    continue;
+                }
+                if (open.InvokeRequired)
+                {
                     continue;
                 }
                 string answer;
