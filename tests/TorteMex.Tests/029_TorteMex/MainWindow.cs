@@ -104,11 +104,10 @@ namespace TorteMex.Tests.SUSPC
             get { lock (messages) { return messages.ToArray(); } }
         }
 
+        /// <summary>What a failed test saw: the screen, the radio, the windows, the messages and the radio's log.</summary>
         public string Describe()
         {
-            object detector = typeof(RadioManager).GetField("radioDetector", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(RadioManager.GetInstance());
-            object known = detector.GetType().GetField("knownPorts", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(detector);
-            return "detector " + ((NativeWindow)detector).Handle + " form " + Run(() => form.Handle) + " known " + (known == null ? "null" : string.Join(",", (List<string>)known)) + ", screen " + Screen.GetType().Name + ", signed in " + SignedIn + ", radio " + (RadioManager.GetInstance().CurrentRadio == null ? "none" : RadioManager.GetInstance().CurrentRadio.FirmwareVersion) + ", forms "
+            return "screen " + Screen.GetType().Name + ", signed in " + SignedIn + ", radio " + (RadioManager.GetInstance().CurrentRadio == null ? "none" : RadioManager.GetInstance().CurrentRadio.FirmwareVersion) + ", forms "
                 + string.Join(",", Application.OpenForms.Cast<Form>().Select(f => f.GetType().Name + (f.Visible ? "+" : "-") + (f.Modal ? "m" : "")))
                 + ", messages " + string.Join("|", Messages) + "\nradio:\n" + RadioLog("$");
         }
