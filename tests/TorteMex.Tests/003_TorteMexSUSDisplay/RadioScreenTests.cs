@@ -4,6 +4,8 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Resources;
+using System.Text.RegularExpressions;
+using System.Threading;
 using System.Windows.Forms;
 using TorteMex.SUS.Configuration;
 using TorteMex.SUS.Display;
@@ -176,6 +178,70 @@ namespace TorteMex.Tests.SUS.Display
             }
             Assert.True(window.WaitFor(() => window.Screen == menu), window.Describe());
             Assert.True(window.SignedIn);
+        }
+
+        [Fact]
+        public void WithAutoUpdateOnAnOlderRadioOpensUpdateSoftwareByItselfAndTheShippedVersionDoesNot()
+        {
+            ConfigurationManager preferences = ConfigurationManager.GetInstance();
+            window.Navigate();
+            preferences.SetPreferenceBool(UserPreferences.AutoFirmwareUpdates, true);
+            try
+            {
+                window.ReplaceRadio("07.04.00");
+                Assert.True(window.WaitFor(() => window.Screen is UpdateFirmwareScreen), window.Describe());
+                // Up (a single click on the status bar) ends the screen, so the program may open it again.
+                window.Run(() => typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(window.StatusBar, new object[] { EventArgs.Empty }));
+                Assert.True(window.WaitFor(() => window.Screen is SusMainMenu), window.Describe());
+
+                window.ReplaceRadio("07.05.00");
+                Assert.True(window.WaitFor(() => window.SignedIn), window.Describe());
+                Thread.Sleep(3000);
+                Assert.IsType<SusMainMenu>(window.Screen);
+            }
+            finally
+            {
+                preferences.SetPreferenceBool(UserPreferences.AutoFirmwareUpdates, false);
+            }
+        }
+
+        [Fact]
+        public void WithAutoFillOnAPluggedInRadioGetsThePlanAndKeysOnceByItself()
+        {
+            ConfigurationManager preferences = ConfigurationManager.GetInstance();
+            UserPreferences[] switches = { UserPreferences.AutoFillOption, UserPreferences.FillPlanDownloadPreference, UserPreferences.FillKeyDownloadPreference };
+            UserPreferences[] texts = { UserPreferences.FillFilePath, UserPreferences.KeyFilePath, UserPreferences.SetModifier };
+            bool[] oldSwitches = switches.Select(preferences.GetPreferenceBool).ToArray();
+            // The key file's pass phrase is kept encrypted; an empty one is also what the program takes when none is kept.
+            string noPassPhrase = new CRijndaelEngine().Encrypt(string.Empty);
+            string[] oldTexts = texts.Select(preference => preferences.GetPreferenceString(preference, preference == UserPreferences.SetModifier ? noPassPhrase : string.Empty)).ToArray();
+            window.Navigate();
+            try
+            {
+                preferences.SetPreferenceString(UserPreferences.FillFilePath, Path.Combine(ApplicationHelper.SamplePlansPath, "sample.fil"));
+                preferences.SetPreferenceString(UserPreferences.KeyFilePath, Path.Combine(ApplicationHelper.SamplePlansPath, "keys.skf"));
+                preferences.SetPreferenceString(UserPreferences.SetModifier, noPassPhrase);
+                Array.ForEach(switches, preference => preferences.SetPreferenceBool(preference, true));
+                window.ReplaceRadio("07.05.00");
+                Assert.True(window.WaitFor(() => window.Screen is DataDownloadScreen), window.Describe());
+                window.EndTransfer();
+                Assert.Contains("RST: restarted", window.RadioLog("RST: restarted"));
+                Assert.True(window.WaitFor(() => window.SignedIn, 60), window.Describe());
+                // Back from its reset the radio is not filled again.
+                Thread.Sleep(5000);
+                string log = window.RadioLog("$");
+                Assert.Single(Regex.Matches(log, "type 16: result 0, radio-fill: [1-9]"));
+                Assert.Single(Regex.Matches(log, "type 17: result 0, keys: [1-9]"));
+                Assert.True(window.Navigate() is SusMainMenu, window.Describe());
+            }
+            finally
+            {
+                for (int i = 0; i < switches.Length; i++)
+                {
+                    preferences.SetPreferenceBool(switches[i], oldSwitches[i]);
+                    preferences.SetPreferenceString(texts[i], oldTexts[i]);
+                }
+            }
         }
 
         private static TreeNode[] Nodes(TreeNodeCollection nodes)

@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows.Forms;
@@ -54,8 +55,11 @@ namespace TorteMex.Tests.SUSPC
             ManualResetEvent shown = new ManualResetEvent(false);
             ui = new Thread(() =>
             {
+                Type[] singletons = { typeof(AuthenticationManager), typeof(FillUpdater), typeof(FirmwareDisplay) };
+                // The first instances (made on first use) listen to the radio manager that is ended here, not to the new one.
+                Array.ForEach(singletons, singleton => RuntimeHelpers.RunClassConstructor(singleton.TypeHandle));
                 MainFormTests.EndRadioManager();
-                foreach (Type singleton in new[] { typeof(AuthenticationManager), typeof(FillUpdater), typeof(FirmwareDisplay) })
+                foreach (Type singleton in singletons)
                 {
                     singleton.GetFields(BindingFlags.NonPublic | BindingFlags.Static).Single(field => field.FieldType == singleton)
                         .SetValue(null, Activator.CreateInstance(singleton, true));
