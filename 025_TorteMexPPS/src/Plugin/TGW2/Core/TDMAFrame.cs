@@ -93,24 +93,33 @@ namespace TorteMex.PPS.Plugin.TGW2.Core
         {
             get
             {
-                char[] frame = new char[SLOTS];
-                for (int i = 0; i < SLOTS; i++)
-                {
-                    frame[i] = m_slots[i].SelectedItem == null ? 'X' : m_slots[i].SelectedItem.ToString()[0];
-                }
-                return new string(frame);
+                return SlotsValue(m_slots);
             }
-            set
+            set { SetSlotsValue(m_slots, value); }
+        }
+
+        /// <summary>The slots' choices as text, one character a slot, X for a slot without one.</summary>
+        internal static string SlotsValue(ComboBox[] slots)
+        {
+            char[] frame = new char[slots.Length];
+            for (int i = 0; i < slots.Length; i++)
             {
-                for (int i = 0; i < SLOTS && value != null && i < value.Length; i++)
+                frame[i] = slots[i].SelectedItem == null ? 'X' : slots[i].SelectedItem.ToString()[0];
+            }
+            return new string(frame);
+        }
+
+        /// <summary>Chooses each slot's character of the text; one its options do not hold is added to them.</summary>
+        internal static void SetSlotsValue(ComboBox[] slots, string value)
+        {
+            for (int i = 0; i < slots.Length && value != null && i < value.Length; i++)
+            {
+                string slotValue = value.Substring(i, 1).ToUpper();
+                if (!slots[i].Items.Contains(slotValue))
                 {
-                    string slotValue = value.Substring(i, 1).ToUpper();
-                    if (!m_slots[i].Items.Contains(slotValue))
-                    {
-                        m_slots[i].Items.Add(slotValue);
-                    }
-                    m_slots[i].SelectedItem = slotValue;
+                    slots[i].Items.Add(slotValue);
                 }
+                slots[i].SelectedItem = slotValue;
             }
         }
 

@@ -42,25 +42,9 @@ namespace TorteMex.PPS.Plugin.TGW2.Core
         {
             get
             {
-                char[] map = new char[SLOTS];
-                for (int i = 0; i < SLOTS; i++)
-                {
-                    map[i] = m_slots[i].SelectedItem == null ? NONE[0] : m_slots[i].SelectedItem.ToString()[0];
-                }
-                return new string(map);
+                return TDMAFrame.SlotsValue(m_slots);
             }
-            set
-            {
-                for (int i = 0; i < SLOTS && value != null && i < value.Length; i++)
-                {
-                    string slotValue = value.Substring(i, 1).ToUpper();
-                    if (!m_slots[i].Items.Contains(slotValue))
-                    {
-                        m_slots[i].Items.Add(slotValue);
-                    }
-                    m_slots[i].SelectedItem = slotValue;
-                }
-            }
+            set { TDMAFrame.SetSlotsValue(m_slots, value); }
         }
 
         /// <summary>
