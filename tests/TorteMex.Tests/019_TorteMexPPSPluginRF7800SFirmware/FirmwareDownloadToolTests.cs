@@ -15,25 +15,6 @@ namespace TorteMex.Tests.PPS.Plugin.RF7800S.FirmwareDownloadTool
     [Collection("RF-7800S programming")]
     public class FirmwareDownloadToolTests
     {
-        private static T Find<T>(Func<T> find, int seconds) where T : class
-        {
-            for (int i = 0; i < seconds * 10; i++)
-            {
-                T found = find();
-                if (found != null)
-                {
-                    return found;
-                }
-                Thread.Sleep(100);
-            }
-            throw new TimeoutException(typeof(T).Name);
-        }
-
-        private static IEnumerable<Control> All(Control control)
-        {
-            return control.Controls.Cast<Control>().SelectMany(child => new[] { child }.Concat(All(child)));
-        }
-
         [Fact]
         public void ToolListsTheRadioRefusesAWrongPasswordShowsItsBatteryAndDownloadsTheFirmware()
         {
@@ -68,11 +49,11 @@ namespace TorteMex.Tests.PPS.Plugin.RF7800S.FirmwareDownloadTool
                     Thread ui = new Thread(tool.PerformAction);
                     ui.SetApartmentState(ApartmentState.STA);
                     ui.Start();
-                    FirmwareDownloadToolDlg dialog = Find(() => Application.OpenForms.OfType<FirmwareDownloadToolDlg>().FirstOrDefault(form => form.IsHandleCreated), 30);
-                    DataGridView grid = All(dialog).OfType<DataGridView>().Single();
-                    Func<string, Control> named = name => All(dialog).Single(control => control.Name == name);
+                    FirmwareDownloadToolDlg dialog = RF7800SHost.Find(() => Application.OpenForms.OfType<FirmwareDownloadToolDlg>().FirstOrDefault(form => form.IsHandleCreated), 30);
+                    DataGridView grid = RF7800SHost.All(dialog).OfType<DataGridView>().Single();
+                    Func<string, Control> named = name => RF7800SHost.All(dialog).Single(control => control.Name == name);
                     // the radio is listed; the sign-in without a password is refused
-                    Func<int, string, string> waitForCell = (column, text) => Find(() => (string)dialog.Invoke((Func<string>)(() =>
+                    Func<int, string, string> waitForCell = (column, text) => RF7800SHost.Find(() => (string)dialog.Invoke((Func<string>)(() =>
                     {
                         DataGridViewRow row = grid.Rows.Cast<DataGridViewRow>().FirstOrDefault(r => (string)r.Cells[1].Value == "/dev/ttyS56");
                         return row != null && Convert.ToString(row.Cells[column].Value).Contains(text) ? Convert.ToString(row.Cells[column].Value) : null;
@@ -81,15 +62,15 @@ namespace TorteMex.Tests.PPS.Plugin.RF7800S.FirmwareDownloadTool
                     Action<string> enterPassword = password =>
                     {
                         dialog.BeginInvoke((MethodInvoker)(() => ((Button)named("buttonEnterPassword")).PerformClick()));
-                        SPRPasswordDlg passwordDlg = Find(() => Application.OpenForms.OfType<SPRPasswordDlg>().FirstOrDefault(form => form.Visible), 30);
+                        SPRPasswordDlg passwordDlg = RF7800SHost.Find(() => Application.OpenForms.OfType<SPRPasswordDlg>().FirstOrDefault(form => form.Visible), 30);
                         passwordDlg.Invoke((MethodInvoker)delegate
                         {
                             passwordDlg.Password = password;
-                            All(passwordDlg).OfType<Button>().Single().PerformClick();
+                            RF7800SHost.All(passwordDlg).OfType<Button>().Single().PerformClick();
                         });
                     };
                     enterPassword("wrong");
-                    Find(() => { lock (output) { return output.Count(line => line.EndsWith("wrong user name or password")) >= 2 ? "refused" : null; } }, 30);
+                    RF7800SHost.Find(() => { lock (output) { return output.Count(line => line.EndsWith("wrong user name or password")) >= 2 ? "refused" : null; } }, 30);
                     Thread.Sleep(2000);
                     waitForCell(7, "Not authenticated");
                     Assert.Equal("", (string)dialog.Invoke((Func<string>)(() => Convert.ToString(grid.Rows[0].Cells[4].Value))));
@@ -103,12 +84,12 @@ namespace TorteMex.Tests.PPS.Plugin.RF7800S.FirmwareDownloadTool
                     }
                     // the battery monitor shows the radio's level
                     dialog.Invoke((MethodInvoker)(() => ((CheckBox)named("checkBoxMonitorBatteryLevel")).Checked = true));
-                    Find(() => (string)dialog.Invoke((Func<string>)(() => Convert.ToString(grid.Rows[0].Cells[3].Value) == "80%" ? "monitored" : null)), 30);
+                    RF7800SHost.Find(() => (string)dialog.Invoke((Func<string>)(() => Convert.ToString(grid.Rows[0].Cells[3].Value) == "80%" ? "monitored" : null)), 30);
                     // the firmware of the folder is downloaded; the radio restarts with it
                     dialog.Invoke((MethodInvoker)(() => ((ListBox)named("listBoxVersions")).SelectedIndex = 0));
                     dialog.BeginInvoke((MethodInvoker)(() => ((Button)named("buttonDownload")).PerformClick()));
-                    Form question = Find(() => Application.OpenForms.Cast<Form>().FirstOrDefault(form => form.GetType().Name.Contains("MessageBox") && form.Visible), 30);
-                    question.Invoke((MethodInvoker)(() => All(question).OfType<Button>().Single(button => button.Text.Replace("&", "") == "Yes").PerformClick()));
+                    Form question = RF7800SHost.Find(() => Application.OpenForms.Cast<Form>().FirstOrDefault(form => form.GetType().Name.Contains("MessageBox") && form.Visible), 30);
+                    question.Invoke((MethodInvoker)(() => RF7800SHost.All(question).OfType<Button>().Single(button => button.Text.Replace("&", "") == "Yes").PerformClick()));
                     waitForCell(6, "7.05.01");
                     lock (output)
                     {

@@ -178,49 +178,30 @@ namespace TorteMex.Tests.PPS.Plugin.RF7800S.Programming
             }
         }
 
-        private static T Find<T>(Func<T> find) where T : class
-        {
-            for (int i = 0; i < 600; i++)
-            {
-                T found = find();
-                if (found != null)
-                {
-                    return found;
-                }
-                Thread.Sleep(100);
-            }
-            throw new TimeoutException(typeof(T).Name);
-        }
-
-        private static IEnumerable<Control> All(Control control)
-        {
-            return control.Controls.Cast<Control>().SelectMany(child => new[] { child }.Concat(All(child)));
-        }
-
         /// <summary>
         /// Programs the radio as a person does: only its port checked, Program, the password, then
         /// waits for the end of the run; returns the dialog's status line.
         /// </summary>
         private static string ProgramThroughDialog(ProgrammingDialog dialog, string portName, string password)
         {
-            Label status = All(dialog).OfType<Label>().Single();
+            Label status = RF7800SHost.All(dialog).OfType<Label>().Single();
             dialog.BeginInvoke((MethodInvoker)delegate
             {
-                foreach (ListViewItem item in All(dialog).OfType<ListView>().Single().Items)
+                foreach (ListViewItem item in RF7800SHost.All(dialog).OfType<ListView>().Single().Items)
                 {
                     item.Checked = item.Text == portName;
                 }
-                All(dialog).OfType<Button>().Single(button => button.Text == "Program").PerformClick();
+                RF7800SHost.All(dialog).OfType<Button>().Single(button => button.Text == "Program").PerformClick();
             });
-            SPRPasswordDlg passwordDlg = Find(() => Application.OpenForms.OfType<SPRPasswordDlg>().FirstOrDefault());
+            SPRPasswordDlg passwordDlg = RF7800SHost.Find(() => Application.OpenForms.OfType<SPRPasswordDlg>().FirstOrDefault());
             passwordDlg.BeginInvoke((MethodInvoker)delegate
             {
                 passwordDlg.Password = password;
-                All(passwordDlg).OfType<Button>().Single().PerformClick();
+                RF7800SHost.All(passwordDlg).OfType<Button>().Single().PerformClick();
             });
-            Button program = All(dialog).OfType<Button>().Single(button => button.Text == "Program");
-            Find(() => (string)dialog.Invoke((Func<string>)(() => program.Enabled ? null : status.Text)));
-            return Find(() => (string)dialog.Invoke((Func<string>)(() => program.Enabled ? status.Text : null)));
+            Button program = RF7800SHost.All(dialog).OfType<Button>().Single(button => button.Text == "Program");
+            RF7800SHost.Find(() => (string)dialog.Invoke((Func<string>)(() => program.Enabled ? null : status.Text)));
+            return RF7800SHost.Find(() => (string)dialog.Invoke((Func<string>)(() => program.Enabled ? status.Text : null)));
         }
 
         [Fact]
@@ -232,8 +213,8 @@ namespace TorteMex.Tests.PPS.Plugin.RF7800S.Programming
                 Thread programmer = new Thread(() => RF7800SProgrammer.Instance.Program(station, Plan(station.Name, "1350"), null, new IStation[] { station }));
                 programmer.SetApartmentState(ApartmentState.STA);
                 programmer.Start();
-                ProgrammingDialog dialog = Find(() => Application.OpenForms.OfType<ProgrammingDialog>().FirstOrDefault(form => form.IsHandleCreated));
-                Find(() => (string)dialog.Invoke((Func<string>)(() => All(dialog).OfType<ListView>().Single().Items.Count > 0 ? "listed" : null)));
+                ProgrammingDialog dialog = RF7800SHost.Find(() => Application.OpenForms.OfType<ProgrammingDialog>().FirstOrDefault(form => form.IsHandleCreated));
+                RF7800SHost.Find(() => (string)dialog.Invoke((Func<string>)(() => RF7800SHost.All(dialog).OfType<ListView>().Single().Items.Count > 0 ? "listed" : null)));
 
                 string refused = ProgramThroughDialog(dialog, radio.PortName, "wrong");
                 Assert.StartsWith("Programming failed. Authentication failed.", refused);

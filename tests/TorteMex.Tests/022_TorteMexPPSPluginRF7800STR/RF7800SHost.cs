@@ -50,11 +50,11 @@ namespace TorteMex.Tests.PPS.Plugin.RF7800S
         }
 
         /// <summary>
-        /// Waits up to a minute for what the function finds.
+        /// Waits up to the seconds given (a minute if none) for what the function finds.
         /// </summary>
-        public static T Find<T>(Func<T> find) where T : class
+        public static T Find<T>(Func<T> find, int seconds = 60) where T : class
         {
-            for (int i = 0; i < 600; i++)
+            for (int i = 0; i < seconds * 10; i++)
             {
                 T found = find();
                 if (found != null)
@@ -64,6 +64,14 @@ namespace TorteMex.Tests.PPS.Plugin.RF7800S
                 Thread.Sleep(100);
             }
             throw new TimeoutException(typeof(T).Name);
+        }
+
+        /// <summary>
+        /// The control's children and theirs, all the way down.
+        /// </summary>
+        public static IEnumerable<Control> All(Control control)
+        {
+            return control.Controls.Cast<Control>().SelectMany(child => new[] { child }.Concat(All(child)));
         }
 
         /// <summary>
