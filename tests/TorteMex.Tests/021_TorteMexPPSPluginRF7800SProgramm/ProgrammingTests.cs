@@ -185,8 +185,14 @@ namespace TorteMex.Tests.PPS.Plugin.RF7800S.Programming
         private static string ProgramThroughDialog(ProgrammingDialog dialog, string portName, string password)
         {
             Label status = RF7800SHost.All(dialog).OfType<Label>().Single();
+            Button program = RF7800SHost.All(dialog).OfType<Button>().Single(button => button.Text == "Program");
+            // the run's result is the first status line set once Program is enabled again (a refused sign-in can end
+            // the run before a poll sees the button disabled)
+            string result = null;
+            EventHandler ended = delegate { if (program.Enabled && result == null) result = status.Text; };
             dialog.BeginInvoke((MethodInvoker)delegate
             {
+                status.TextChanged += ended;
                 foreach (ListViewItem item in RF7800SHost.All(dialog).OfType<ListView>().Single().Items)
                 {
                     item.Checked = item.Text == portName;
@@ -199,9 +205,9 @@ namespace TorteMex.Tests.PPS.Plugin.RF7800S.Programming
                 passwordDlg.Password = password;
                 RF7800SHost.All(passwordDlg).OfType<Button>().Single().PerformClick();
             });
-            Button program = RF7800SHost.All(dialog).OfType<Button>().Single(button => button.Text == "Program");
-            RF7800SHost.Find(() => (string)dialog.Invoke((Func<string>)(() => program.Enabled ? null : status.Text)));
-            return RF7800SHost.Find(() => (string)dialog.Invoke((Func<string>)(() => program.Enabled ? status.Text : null)));
+            RF7800SHost.Find(() => result);
+            dialog.Invoke((MethodInvoker)delegate { status.TextChanged -= ended; });
+            return result;
         }
 
         [Fact]

@@ -30,6 +30,19 @@ namespace TorteMex.Tests.Utility
 
             public string Current { get { return m_currentState.Name; } }
 
+            /// <summary>
+            /// The state once the inputs queued before have run (the last action of a transition runs before
+            /// its next state is entered).
+            /// </summary>
+            public string CurrentAfterQueuedInputs()
+            {
+                string current = null;
+                ManualResetEvent read = new ManualResetEvent(false);
+                asyncCaller.AddInvocation(delegate { current = Current; read.Set(); }, null);
+                Assert.True(read.WaitOne(5000));
+                return current;
+            }
+
             protected override void InitializeActionLists() { }
 
             protected override void InitializeStates()
@@ -63,7 +76,7 @@ namespace TorteMex.Tests.Utility
             Assert.True(host.Finished.WaitOne(5000));
 
             Assert.Equal(new[] { "ping", "work2", "work1", "done" }, host.Steps);
-            Assert.Equal("IDLE", machine.Current);
+            Assert.Equal("IDLE", machine.CurrentAfterQueuedInputs());
             machine.Dispose();
         }
 
