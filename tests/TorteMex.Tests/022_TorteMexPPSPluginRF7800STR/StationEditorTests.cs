@@ -43,6 +43,18 @@ namespace TorteMex.Tests.PPS.Plugin.RF7800S
         }
 
         [Fact]
+        public void RoleIDDialogsAddButtonAddsARoleIDNamedWithThePrefix()
+        {
+            using (RF7800SHost host = new RF7800SHost())
+            using (RoleIDConfigDialog dialog = new RoleIDConfigDialog(((AbstractRF7800SStation)host.TR).RoleIDs))
+            {
+                dialog.Show();
+                ((Button)dialog.Controls.Find("AddButton", true).Single()).PerformClick();
+                Assert.Equal("RID001", dialog.RoleIDs.RoleIDs.Single().Name);
+            }
+        }
+
+        [Fact]
         public void GridsButtonOpensRoleIDsAndNetSwitchesDialogsAndTheirEditsComeBack()
         {
             using (RF7800SHost host = new RF7800SHost())

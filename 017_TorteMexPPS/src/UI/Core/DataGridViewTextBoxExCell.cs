@@ -20,10 +20,15 @@ namespace TorteMex.PPS.UI.Core
             // set.
             base.InitializeEditingControl(rowIndex, initialFormattedValue, dataGridViewCellStyle);
 
-            // These casts throw unless the owning column is the Ex column and the grid's editing
-            // control is the Ex editing control.
+            // This cast throws unless the owning column is the Ex column. Under Mono the base call
+            // puts Mono's own text box editing control in place of the Ex editing control: the cell
+            // is then edited in that one, without the column settings.
             DataGridViewTextBoxExColumn column = (DataGridViewTextBoxExColumn)OwningColumn;
-            DataGridViewTextBoxExEditingControl ctrl = (DataGridViewTextBoxExEditingControl)DataGridView.EditingControl;
+            DataGridViewTextBoxExEditingControl ctrl = DataGridView.EditingControl as DataGridViewTextBoxExEditingControl;
+            if (ctrl == null)
+            {
+                return;
+            }
 
             ctrl.Type = column.Type;
 
