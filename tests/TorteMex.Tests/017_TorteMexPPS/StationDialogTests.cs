@@ -124,6 +124,22 @@ namespace TorteMex.Tests.PPS.Core
             }
         }
 
+        [Fact]
+        public void EchelonDialogGivesTheEchelonChosenWhenOKClosedIt()
+        {
+            using (EchelonConfigDialog dialog = new EchelonConfigDialog(new TestHost()))
+            {
+                dialog.Shown += delegate
+                {
+                    dialog.Controls.OfType<TextBox>().Single().Text = "BDE1";
+                    dialog.Controls.OfType<Button>().Single(button => button.Text == "Add").PerformClick();
+                    dialog.Controls.OfType<Button>().Single(button => button.Text == "OK").PerformClick();
+                };
+                Assert.Equal(DialogResult.OK, dialog.ShowDialog());
+                Assert.Equal("BDE1", dialog.SelectedNodeName);
+            }
+        }
+
         private static DataGridView FindGrid(Control parent)
         {
             foreach (Control control in parent.Controls)

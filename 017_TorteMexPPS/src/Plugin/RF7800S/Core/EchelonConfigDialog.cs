@@ -16,6 +16,7 @@ namespace TorteMex.PPS.Plugin.RF7800S.Core
         private readonly TextBox m_newEchelonTextBox = new TextBox();
         private readonly Button m_addButton = new Button();
         private readonly Button m_okButton = new Button();
+        private string m_selectedNodeName;
 
         public EchelonConfigDialog(IPlatformServiceResolver platformServices)
         {
@@ -46,6 +47,8 @@ namespace TorteMex.PPS.Plugin.RF7800S.Core
             m_okButton.DialogResult = DialogResult.OK;
             m_okButton.Enabled = false;
             m_okButton.SetBounds(152, 297, 75, 23);
+            // Mono clears the tree's selection when the dialog closes: the name is kept on OK.
+            m_okButton.Click += delegate { m_selectedNodeName = m_echelonTree.SelectedNode.Text; };
             Controls.Add(m_okButton);
 
             Button cancelButton = new Button();
@@ -61,11 +64,11 @@ namespace TorteMex.PPS.Plugin.RF7800S.Core
         }
 
         /// <summary>
-        /// The name of the selected echelon, or null when none is selected.
+        /// The name of the echelon selected when OK was pressed, or null when OK was not pressed.
         /// </summary>
         public string SelectedNodeName
         {
-            get { return m_echelonTree.SelectedNode != null ? m_echelonTree.SelectedNode.Text : null; }
+            get { return m_selectedNodeName; }
         }
 
         private void FillTree()
