@@ -1,4 +1,5 @@
 using System;
+using TorteMex.PPS.Core;
 using TorteMex.PPS.Core.Contracts;
 using TorteMex.PPS.Plugin.SPG;
 using TorteMex.PPS.UI.Core;
@@ -21,6 +22,15 @@ namespace TorteMex.Tests.PPS.Core
             Assert.Throws<ToolTipException>(() => converter.ConvertFrom("192.168.1"));
             Assert.Throws<ToolTipException>(() => converter.ConvertFrom("192.168.1.256"));
             Assert.Throws<ToolTipException>(() => converter.ConvertFrom("192.168.one.1"));
+        }
+
+        [Fact]
+        public void BooleanConvertersShowAndReadTheirTexts()
+        {
+            Assert.Equal("Enabled", new BooleanTypeConverter().ConvertToString(true));
+            Assert.Equal(false, new BooleanTypeConverter().ConvertFromString("Disabled"));
+            Assert.Equal("Yes", new BooleanYesNoTypeConverter().ConvertToString(true));
+            Assert.Equal(false, new BooleanOnOffTypeConverter().ConvertFromString("Off"));
         }
 
         [Fact]
