@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using System.Xml;
 using TorteMex.PPS.CPA.Contracts;
 using TorteMex.PPS.Plugin.RF7800S.Core;
+using TorteMex.PPS.Plugin.SPG;
 using TorteMex.PPS.Utility;
 using Xunit;
 
@@ -138,6 +139,15 @@ namespace TorteMex.Tests.PPS.Core
                 Assert.Equal(DialogResult.OK, dialog.ShowDialog());
                 Assert.Equal("BDE1", dialog.SelectedNodeName);
             }
+        }
+
+        [Fact]
+        public void HeadsetDefaultVolumeTakesTheHeadsetsVolumeRange()
+        {
+            HeadsetVolume volume = new Headset(CreateStation(new TestHost())).Volume;
+            volume.DefaultVolume = 90;
+            Assert.Throws<ToolTipException>(() => volume.DefaultVolume = 200);
+            Assert.Equal(90, volume.DefaultVolume);
         }
 
         private static DataGridView FindGrid(Control parent)

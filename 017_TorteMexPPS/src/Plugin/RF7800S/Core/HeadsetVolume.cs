@@ -156,6 +156,7 @@ namespace TorteMex.PPS.Plugin.RF7800S.Core
         /// Metadata
         /// </summary>
         [DisplayOrder(10)]
+        [IntegerPropertyValidator(1, 127)]
         [PropertyEditor("IntegerPropertyEditor")]
         [PropertyViewer(typeof(IntegerPropertyViewer))]
         public int DefaultVolume
