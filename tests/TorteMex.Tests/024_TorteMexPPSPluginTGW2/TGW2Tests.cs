@@ -61,6 +61,21 @@ namespace TorteMex.Tests.PPS.TGW2
         }
 
         [Fact]
+        public void RebroVoiceIsSavedAsRebroadcastEnabled()
+        {
+            using (TGW2Host host = new TGW2Host())
+            {
+                host.AddTwoStations();
+                host.EditDataVoice(form =>
+                {
+                    TGW2Host.Find<ComboBox>(form, "TransType").SelectedIndex = 1;
+                    TGW2Host.Find<Button>(form, "OKButton").PerformClick();
+                });
+                Assert.Equal("GeneralParamEnabled", host.Services.Plan.ToXml().SelectSingleNode("/Plan/Networks/Network/Preset/Rebroadcast").InnerText);
+            }
+        }
+
+        [Fact]
         public void RulesRunOnAChangeAndRefuseAFrequencyOutsideTheBand()
         {
             using (TGW2Host host = new TGW2Host())

@@ -19,7 +19,8 @@ namespace TorteMex.PPS.Plugin.TGW2.Core
             Simplex,
             NoRebroRetrans,
             VoiceOnly,
-            Voice,
+            /// <summary>The name DataVoiceSettings gives the voice only frame.</summary>
+            Voice = VoiceOnly,
             Rebroadcast,
             TdmaAll
         }
@@ -131,7 +132,7 @@ namespace TorteMex.PPS.Plugin.TGW2.Core
             {
                 options.Add(group.ToString());
             }
-            if (m_networkContainsLeaderRadios && m_slotFrameType != TDMAFrameType.VoiceOnly && m_slotFrameType != TDMAFrameType.Voice)
+            if (m_networkContainsLeaderRadios && m_slotFrameType != TDMAFrameType.VoiceOnly)
             {
                 options.Add("D");
             }
