@@ -1,7 +1,7 @@
 // Stand-in for VisualHint.SmartPropertyGrid's built-in feels (namespace VisualHint.SmartPropertyGrid.PropertyEditor):
-// the text box feel the grid gives every writable property that names no feel of its own, the
-// "checkbox" feel that toggles a boolean (a [Flags] enumeration: a check box a flag), and the button feel
-// ("...") of a value whose UITypeEditor opens a dialog.
+// the text box feel the grid gives every writable property that names no feel of its own, the list feel of
+// a value whose TypeConverter has standard values, the "checkbox" feel that toggles a boolean (a [Flags]
+// enumeration: a check box a flag), and the button feel ("...") of a value whose UITypeEditor opens a dialog.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -43,6 +43,74 @@ namespace VisualHint.SmartPropertyGrid.PropertyEditor
                     valueRect.Width - margin, mInPlaceCtrl.Font.Height);
                 mInPlaceCtrl.Bounds = mPropCtrl.TransformRectIfRTL(rect);
             }
+        }
+    }
+
+    public class PropertyListFeel : PropertyFeel
+    {
+        public PropertyListFeel(PropertyGrid grid)
+            : base(grid)
+        {
+        }
+
+        public override Control ShowControl(Rectangle valueRect, PropertyEnumerator propEnum)
+        {
+            if (mInPlaceCtrl == null)
+            {
+                mInPlaceCtrl = new PropInPlaceList { Visible = false, Parent = mParentWnd };
+            }
+            NotifyInPlaceControlCreated(propEnum);
+            ((IInPlaceControl)mInPlaceCtrl).OwnerPropertyEnumerator = propEnum;
+            MoveControl(valueRect, propEnum);
+            return base.ShowControl(valueRect, propEnum);
+        }
+    }
+
+    /// <summary>The TypeConverter's standard values in a drop-down list, with free text unless they are
+    /// exclusive; a choice from the list is written to the property at once.</summary>
+    public class PropInPlaceList : ComboBox, IInPlaceControl
+    {
+        private PropertyEnumerator mOwnerPropertyEnum;
+
+        public PropertyEnumerator OwnerPropertyEnumerator
+        {
+            get { return mOwnerPropertyEnum; }
+            set
+            {
+                mOwnerPropertyEnum = value == null ? null : (PropertyEnumerator)value.Clone();
+                Items.Clear();
+                if (value != null)
+                {
+                    PropertyValue propertyValue = mOwnerPropertyEnum.Property.Value;
+                    PropertyValue.Context context = new PropertyValue.Context(propertyValue);
+                    DropDownStyle = propertyValue.Converter.GetStandardValuesExclusive(context) ? ComboBoxStyle.DropDownList : ComboBoxStyle.DropDown;
+                    foreach (object standard in propertyValue.Converter.GetStandardValues(context))
+                    {
+                        Items.Add(propertyValue.Converter.ConvertToString(context, standard));
+                    }
+                    Text = propertyValue.DisplayString;
+                }
+            }
+        }
+
+        public PropertyValue.ValueValidationResult CommitChanges(bool final)
+        {
+            if (mOwnerPropertyEnum == null)
+            {
+                return PropertyValue.ValueValidationResult.PreviousValueRestored;
+            }
+            return mOwnerPropertyEnum.Property.ParentGrid.CommitText(mOwnerPropertyEnum, Text);
+        }
+
+        public bool ScrollValueOnDoubleClick(bool forward, ScrollValueOnDoubleClickSource source)
+        {
+            return false;
+        }
+
+        protected override void OnSelectionChangeCommitted(System.EventArgs e)
+        {
+            base.OnSelectionChangeCommitted(e);
+            CommitChanges(true);
         }
     }
 

@@ -2,9 +2,9 @@
 // It lists the browsable properties of the selected objects by category (ordered by the Sorted* attributes),
 // expands the ones whose TypeConverter has child properties, draws each value with its look, and edits the
 // selected one with the in-place control of its feel (a feel registered by name, named by PropertyFeelAttribute,
-// else a text box). Values are written back through PropertyValue, and what the converter or the setter refuses
-// is reported by the ValueValidation event. Under the rows an optional comments area shows the selected property's
-// description.
+// a list of the TypeConverter's standard values, else a text box). Values are written back through PropertyValue,
+// and what the converter or the setter refuses is reported by the ValueValidation event. Under the rows an optional
+// comments area shows the selected property's description.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -53,6 +53,7 @@ namespace VisualHint.SmartPropertyGrid
         private readonly Dictionary<string, PropertyFeel> mFeels = new Dictionary<string, PropertyFeel>();
         private readonly PropertyFeel mTextboxFeel;
         private readonly PropertyFeel mButtonFeel;
+        private readonly PropertyFeel mListFeel;
         private readonly ToolTip mValueTip = new ToolTip();
         private object[] mSelectedObjects = new object[0];
         private Property mSelected;
@@ -78,6 +79,7 @@ namespace VisualHint.SmartPropertyGrid
             ValueNotValidBehaviorMode = ValueNotValidBehaviorModes.KeepFocus;
             mTextboxFeel = new PropertyTextboxFeel(this);
             mButtonFeel = new PropertyButtonFeel(this);
+            mListFeel = new PropertyListFeel(this);
             RegisterFeel("checkbox", new PropertyCheckboxFeel(this));
         }
 
@@ -405,6 +407,10 @@ namespace VisualHint.SmartPropertyGrid
             else if (PropertyButtonFeel.ModalEditor(value) != null)
             {
                 value.Feel = mButtonFeel;
+            }
+            else if (!pd.IsReadOnly && value.Converter.GetStandardValuesSupported(new PropertyValue.Context(value)))
+            {
+                value.Feel = mListFeel;
             }
             else if (!pd.IsReadOnly && value.Converter.CanConvertFrom(new PropertyValue.Context(value), typeof(string)))
             {

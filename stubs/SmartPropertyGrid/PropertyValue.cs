@@ -153,10 +153,15 @@ namespace VisualHint.SmartPropertyGrid
         }
 
         /// <summary>Converts the text of an in-place control with the property's TypeConverter; throws when it
-        /// can't.</summary>
+        /// can't, or gives no value (null) for a value type.</summary>
         public object ConvertDisplayedStringToValue(string text)
         {
-            return Converter.ConvertFromString(new Context(this), CultureInfo.CurrentCulture, text);
+            object value = Converter.ConvertFromString(new Context(this), CultureInfo.CurrentCulture, text);
+            if (value == null && PropertyDescriptor.PropertyType.IsValueType)
+            {
+                throw new Exception("No value of " + PropertyDescriptor.PropertyType.Name + " is named " + text);
+            }
+            return value;
         }
 
         /// <summary>Writes the value into every target. A setter that throws (a validator that refuses the
