@@ -131,6 +131,7 @@ namespace GarleNex
                 // The uid attribute is the EchelonId named property followed by the radio unit
                 // identifier. For example, "E1" and "R7" give "E1R7".
                 m_RadioUID = saReport.UnitIdentifier;
+                m_UID = String.Empty;
                 foreach (KeyValuePair<string, string> item in saReport.NamedProperties)
                 {                    
                     if (item.Key.Equals(ECHELON_ID, StringComparison.Ordinal))

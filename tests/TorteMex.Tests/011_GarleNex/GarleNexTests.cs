@@ -249,6 +249,38 @@ namespace TorteMex.Tests.GarleNexDT
         }
 
         [Fact]
+        public void CoTUidIsTheReportsEchelonIdAndUnitIdEachTime()
+        {
+            RouterConfigItem app = new RouterConfigItem();
+            app.IpAddress = "127.0.0.1";
+            app.TransmitPort = 47320;
+            CoTDataProtocol cot = new CoTDataProtocol();
+            SAReport report = new SAReport();
+            report.UnitIdentifier = "UNIT9";
+            report.NmeaRmcString = "$GPRMC,101500,A,4830.0000,N,01115.0000,E,003.0,090.0,010524,,*00";
+            using (UdpClient cotApp = new UdpClient(new IPEndPoint(IPAddress.Loopback, 47320)))
+            {
+                try
+                {
+                    Assert.True(cot.Initialize(app), cot.LastError);
+                    cotApp.Client.ReceiveTimeout = 5000;
+                    IPEndPoint from = new IPEndPoint(IPAddress.Any, 0);
+                    // the radio's reports carry no echelon id: the same unit each time
+                    cot.UpdateHandler_A(new List<SAReport> { report, report });
+                    Assert.Contains("uid=\"UNIT9\"", Encoding.UTF8.GetString(cotApp.Receive(ref from)));
+                    Assert.Contains("uid=\"UNIT9\"", Encoding.UTF8.GetString(cotApp.Receive(ref from)));
+                    report.AddOrSetNamedProperty("EchelonId", "E1");
+                    cot.UpdateHandler_A(new List<SAReport> { report });
+                    Assert.Contains("uid=\"E1UNIT9\"", Encoding.UTF8.GetString(cotApp.Receive(ref from)));
+                }
+                finally
+                {
+                    cot.Uninitialize();
+                }
+            }
+        }
+
+        [Fact]
         public void MalformedReportsAreDropped()
         {
             List<SAReport> received = new List<SAReport>();
