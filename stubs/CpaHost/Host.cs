@@ -154,13 +154,17 @@ namespace CpaHost
                         }
                         return imported != null;
                     case "save":
-                        services.Plan.ToXml().Save(job[1]);
+                        using (FileStream file = File.Create(job[1]))
+                        {
+                            services.Plan.Save(file);
+                        }
                         Console.WriteLine("Plan saved to {0}", job[1]);
                         return true;
                     case "load":
-                        XmlDocument doc = new XmlDocument();
-                        doc.Load(job[1]);
-                        services.Plan.FromXml(doc);
+                        using (FileStream file = File.OpenRead(job[1]))
+                        {
+                            services.Plan.Load(file);
+                        }
                         Console.WriteLine("Plan {0} loaded: stations {1}; networks {2}", services.Plan.Topology.Name,
                             String.Join(", ", services.Plan.PlanStations.Select(station => station.Name)),
                             String.Join(", ", services.Plan.PlanNetworks.Select(network => network.Name)));

@@ -1,11 +1,15 @@
 // Stands in for the PPS host program (the planning application that loads the PPS plug-ins; not in the tree):
-// its plan (topology, networks, stations, plan data) and the plan's XML, written and read by the plug-ins themselves.
+// its plan (topology, networks, stations, plan data), kept by the plug-ins' own serialization, and the plan's XML, written
+// and read by the plug-ins themselves.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.Serialization.Formatters.Binary;
 using System.Xml;
 using TorteMex.PPS.CPA.Contracts;
+using TorteMex.PPS.Utility;
 
 namespace CpaHost
 {
@@ -85,6 +89,49 @@ namespace CpaHost
                 m_services.AddNotification(station, "refused by " + network.Name + ": " + asked[asked.Length - 1], UserNotificationMessageType.Warning);
             }
             return allowed;
+        }
+
+        /// <summary>
+        /// Keeps the plan as the host does, by serialization: the topology with its stations and networks (each network's
+        /// preset and members), the plan data of the data manager and the keys.
+        /// </summary>
+        public void Save(Stream stream)
+        {
+            new BinaryFormatter().Serialize(stream, new object[] { Topology, m_data, m_services.KeyManager.Keys.ToList() });
+        }
+
+        /// <summary>
+        /// Reads a kept plan in place of this one: the types are bound by CPASerializationBinder, which asks the installed
+        /// plug-ins (BindToType, RebindToType) for those it does not find; the keys that are new join the key manager, then each
+        /// plug-in of the plan gets the host's services and, once all have them, OnDeserializationComplete.
+        /// </summary>
+        public void Load(Stream stream)
+        {
+            CPASerializationBinder binder = new CPASerializationBinder();
+            binder.BindType += (sender, e) => e.BindedType = Bind("BindToType", e);
+            binder.RebindType += (sender, e) => e.BindedType = Bind("RebindToType", e);
+            object[] saved = (object[])new BinaryFormatter { Binder = binder }.Deserialize(stream);
+            foreach (Tek key in (List<ITEK>)saved[2])
+            {
+                if (!m_services.KeyManager.Keys.Any(other => other.Name == key.Name))
+                {
+                    m_services.KeyManager.AddKey(key.Name, key.KeyType, key.Description, key.Value, key.EffectiveDate, key.ExpirationDate);
+                }
+            }
+            Topology = (Topology)saved[0];
+            m_data.Clear();
+            foreach (KeyValuePair<string, ICommunicationPlanData> data in (Dictionary<string, ICommunicationPlanData>)saved[1])
+            {
+                m_data.Add(data.Key, data.Value);
+            }
+            List<IPlugin> plugins = PlanStations.Concat<IPlugin>(PlanNetworks.Select(network => network.Preset)).ToList();
+            plugins.ForEach(plugin => plugin.PlatformServices = m_services);
+            plugins.ForEach(plugin => plugin.OnDeserializationComplete());
+        }
+
+        private Type Bind(string method, BindTypeEventArgs e)
+        {
+            return m_services.Plugins.Select(plugin => Host.Call(plugin, method, e.AssemblyName, e.TypeName)).OfType<Type>().FirstOrDefault();
         }
 
         /// <summary>
@@ -204,6 +251,7 @@ namespace CpaHost
         }
     }
 
+    [Serializable]
     public class Topology : ITopology
     {
         public string Name { get; set; }

@@ -152,9 +152,13 @@ namespace CpaHost
         }
     }
 
+    /// <summary>
+    /// A key of the plan; a kept plan holds its values, not its users.
+    /// </summary>
+    [Serializable]
     public class Tek : ITEK
     {
-        private readonly List<object> m_users = new List<object>();
+        [NonSerialized] private readonly List<object> m_users = new List<object>();
 
         public string Name { get; set; }
         public TEKType KeyType { get; set; }
@@ -162,7 +166,7 @@ namespace CpaHost
         public string Value { get; set; }
         public DateTime EffectiveDate { get; set; }
         public DateTime ExpirationDate { get; set; }
-        public event EventHandler KeyPropertyChanged;
+        [field: NonSerialized] public event EventHandler KeyPropertyChanged;
 
         public void RegisterUser(object user)
         {

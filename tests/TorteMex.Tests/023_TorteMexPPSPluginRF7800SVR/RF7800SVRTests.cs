@@ -1,6 +1,9 @@
+using System;
+using System.IO;
 using System.Linq;
 using System.Xml;
 using TorteMex.PPS.CPA.Contracts;
+using TorteMex.PPS.Plugin.RF7800S.Core;
 using Xunit;
 
 namespace TorteMex.Tests.PPS.Plugin.RF7800S
@@ -24,6 +27,31 @@ namespace TorteMex.Tests.PPS.Plugin.RF7800S
                 IStation read = host.Services.Plan.PlanStations.Single(station => station.FriendlyName == "RF-7800S - VR");
                 Assert.Equal("BRAVO", read.Name);
                 Assert.Equal(new[] { "NETA" }, read.ContainingNetworks.Select(network => network.Name));
+            }
+        }
+
+        [Fact]
+        public void AVRStationKeptByTheHostComesBackWithItsNetSwitchesAndItsGpsAudioReportsPlanData()
+        {
+            MemoryStream kept = new MemoryStream();
+            using (RF7800SHost host = new RF7800SHost())
+            {
+                AbstractRF7800SStation vr = (AbstractRF7800SStation)host.VR;
+                vr.NetworkSwitches.AddNetSwitch(new NetSwitchSetting(2, vr.ContainingNetworks.Single()) { Covert = true });
+                IPlugin report = vr.Features.Single(feature => feature.GetType().Name == "GpsAudioReport");
+                report.GetType().GetProperty("ManDownAlertPTT").SetValue(report, Enum.Parse(report.GetType().GetProperty("ManDownAlertPTT").PropertyType, "OK_PTT2"));
+                host.Services.Plan.Save(kept);
+            }
+            using (RF7800SHost host = new RF7800SHost())
+            {
+                kept.Position = 0;
+                host.Services.Plan.Load(kept);
+
+                AbstractRF7800SStation vr = host.Services.Plan.PlanStations.OfType<AbstractRF7800SStation>().Single(station => station.FriendlyName == "RF-7800S - VR");
+                Assert.True(vr.NetworkSwitches.GetNetSwitch(2).Covert);
+                Assert.Same(host.Services.Plan.PlanNetworks.Single(), vr.NetworkSwitches.GetNetSwitch(2).Network);
+                XmlNode config = host.Services.Plan.ToXml().SelectSingleNode("/Plan/Stations/Station[Name='" + vr.Name + "']/config");
+                Assert.Equal("ok-ptt2", config.SelectSingleNode("btn-combo[@action='beacon-mode']/@buttons").Value);
             }
         }
     }
