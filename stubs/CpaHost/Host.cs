@@ -5,6 +5,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using System.Xml;
 using TorteMex.PPS.CPA.Contracts;
@@ -57,6 +58,21 @@ namespace CpaHost
                 if (exit)
                 {
                     form.Close();
+                }
+                else
+                {
+                    // then the jobs typed on the host's console, one a line, run on the window's thread as the user gives them
+                    new Thread(() =>
+                    {
+                        for (string line; (line = Console.ReadLine()) != null;)
+                        {
+                            string[] job = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                            if (job.Length > 0)
+                            {
+                                form.Invoke((Action)(() => { RunJob(services, job); form.ShowPlan(); }));
+                            }
+                        }
+                    }) { IsBackground = true }.Start();
                 }
             };
             Application.Run(form);
