@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
-using System.Text.RegularExpressions;
 using System.Threading;
 using TorteMex.SUS.CommandLine;
 using Xunit;
@@ -64,18 +63,7 @@ namespace TorteMex.Tests.SUSPC
         /// <summary>The radio's log once it matches the pattern, or after 5 s (its lines can come after the program's exit).</summary>
         private string RadioLog(string pattern)
         {
-            for (int i = 0; ; i++)
-            {
-                lock (radioLog)
-                {
-                    string log = string.Join("\n", radioLog);
-                    if (Regex.IsMatch(log, pattern) || i == 50)
-                    {
-                        return log;
-                    }
-                }
-                Thread.Sleep(100);
-            }
+            return MainWindow.RadioLog(radioLog, pattern, 5);
         }
 
         public void Dispose()

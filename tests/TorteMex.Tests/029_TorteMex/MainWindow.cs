@@ -184,12 +184,18 @@ namespace TorteMex.Tests.SUSPC
         /// <summary>The stand-in's log once a line matches the pattern, or after 30 s.</summary>
         public string RadioLog(string pattern)
         {
+            return RadioLog(radioLog, pattern, 30);
+        }
+
+        /// <summary>The log of the stand-in's lines once it matches the pattern, or after the seconds given.</summary>
+        public static string RadioLog(List<string> radioLog, string pattern, int seconds)
+        {
             for (int i = 0; ; i++)
             {
                 lock (radioLog)
                 {
                     string log = string.Join("\n", radioLog);
-                    if (Regex.IsMatch(log, pattern) || i == 300)
+                    if (Regex.IsMatch(log, pattern) || i == seconds * 10)
                     {
                         return log;
                     }
