@@ -15,8 +15,10 @@ namespace TorteMex.FillLoaderEngine
     /// source (16-bit little-endian words), then the payload. Downloads of files (fill, keys,
     /// sounds, role, firmware, CAM) go in numbered segments, each acknowledged by the radio before
     /// the next is sent. Of the radio's messages, ACK, WAIT and NACK pace the sending; the payload
-    /// of any other message is handed to the status client as reply text. A payload document whose
-    /// root asks for signContents goes out signed by DssController, without that attribute.
+    /// of any other message to the address the requests are sent from is handed to the status
+    /// client as reply text (the radio's SA reports to the host's SA address are no replies). A
+    /// payload document whose root asks for signContents goes out signed by DssController, without
+    /// that attribute.
     /// </summary>
     public class SPRProtocol : IFillProtocol, ITransportStatus
     {
@@ -31,6 +33,7 @@ namespace TorteMex.FillLoaderEngine
         private readonly MemoryStream m_received = new MemoryStream();
         private readonly AutoResetEvent m_paceEvent = new AutoResetEvent(false);
         private ushort m_paceType;
+        private ushort m_source;
         private ILogProvider m_applicationLog = LogProvider.LogProviderSingleton;
 
         public SPRProtocol(IFillTransport transport)
@@ -65,6 +68,7 @@ namespace TorteMex.FillLoaderEngine
             ushort destination = ushort.Parse(envelope.SelectSingleNode("/ProtocolInfo/Destination").InnerText);
             byte[] payload = PayloadBytes(envelope.SelectSingleNode("/ProtocolInfo/Payload").InnerText);
 
+            m_source = source;
             m_paceEvent.Reset();
             if (Array.IndexOf(SEGMENTED_TYPES, type) < 0)
             {
@@ -199,6 +203,10 @@ namespace TorteMex.FillLoaderEngine
                     {
                         m_paceType = type;
                         m_paceEvent.Set();
+                    }
+                    else if (destination != m_source)
+                    {
+                        m_applicationLog.AppendLineToLog(string.Format("SPRProtocol.ReceivedData type {0} to {1} is no reply: dropped", type, destination));
                     }
                     else if (Array.IndexOf(SEGMENTED_TYPES, type) >= 0 && payload.Length >= 2)
                     {

@@ -184,6 +184,37 @@ namespace TorteMex.Tests.FillLoaderEngine
             Assert.Contains("<!--DSS-SHA1:", sent);
         }
 
+        [Fact]
+        public void ResetRequestIsNotFailedByTheRadiosSAReportToTheHostsSAAddress()
+        {
+            AcknowledgingTransport transport = new AcknowledgingTransport();
+            SPRProtocol protocol = new SPRProtocol(transport);
+            FillEngine engine = new FillEngine(protocol) { Name = "radio" };
+            BlockingCollection<Request> answered = new BlockingCollection<Request>();
+            engine.Initialize_A((input, data) =>
+            {
+                if (input == (int)ProgSessionStateMachine.PS_StateInput.PS_REQUEST_RESULT) answered.Add((Request)data);
+            });
+            // the programming plug-in's reset request: the radio restarts without a reply, any reply fails it
+            Request reset = new Request(1, 500, 500, string.Format(CommandFormat, 38, 2, string.Empty)) { CommsLossIsOKForThisRequest = true };
+            reset.AddResponse(new RequestResponse(Request.EndID, "^$", ResponseType.SUCCESS, string.Empty));
+            reset.AddResponse(new RequestResponse(Request.EndID, string.Empty, ResponseType.ERROR, "Reset failed."));
+            engine.SubmitRequest_A(reset);
+
+            // the radio's own SA report (EXT_SA) to the host's SA address 0x201, from its SA processor, while the reset waits
+            byte[] situation = Encoding.ASCII.GetBytes("$GPRMC,120000,A,3900.0,N,07700.0,W,0.0,0.0,010116,,*00");
+            byte[] report = new byte[8 + situation.Length];
+            Buffer.BlockCopy(new ushort[] { 49, (ushort)situation.Length, 0x201, 0x00E }, 0, report, 0, 8);
+            Buffer.BlockCopy(situation, 0, report, 8, situation.Length);
+            protocol.ReceivedData(report, report.Length);
+
+            Request result;
+            Assert.True(answered.TryTake(out result, 20000));
+            Assert.Equal(ResponseType.SUCCESS, result.RXdResponse.Type);
+            engine.Dispose();
+            protocol.Dispose();
+        }
+
         private sealed class SessionClient : IProgSessionStatus, IStatusDisplay
         {
             public readonly BlockingCollection<object> Reports = new BlockingCollection<object>();
