@@ -262,6 +262,13 @@ namespace VisualHint.SmartPropertyGrid
             {
                 PropertyChanged(this, e);
             }
+            // A new value of a property marked RefreshProperties.All has the rows read again: it may have changed the
+            // others (the plug-ins' rules enable or disable them in their descriptors).
+            if (property != null && property.Value != null && !Equals(property.Value.PreviousValue, property.Value.GetValue())
+                && RefreshPropertiesAttribute.All.Equals(property.Value.PropertyDescriptor.Attributes[typeof(RefreshPropertiesAttribute)]))
+            {
+                RefreshProperties();
+            }
             UpdateLayout();
         }
 
