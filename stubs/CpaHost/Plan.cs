@@ -93,17 +93,18 @@ namespace CpaHost
 
         /// <summary>
         /// Keeps the plan as the host does, by serialization: the topology with its stations and networks (each network's
-        /// preset and members), the plan data of the data manager and the keys.
+        /// preset and members), the plan data of the data manager, the keys and the names in use (unique-name registries).
         /// </summary>
         public void Save(Stream stream)
         {
-            new BinaryFormatter().Serialize(stream, new object[] { Topology, m_data, m_services.KeyManager.Keys.ToList() });
+            new BinaryFormatter().Serialize(stream, new object[] { Topology, m_data, m_services.KeyManager.Keys.ToList(), m_services.Registries });
         }
 
         /// <summary>
         /// Reads a kept plan in place of this one: the types are bound by CPASerializationBinder, which asks the installed
-        /// plug-ins (BindToType, RebindToType) for those it does not find; the keys that are new join the key manager, then each
-        /// plug-in of the plan gets the host's services and, once all have them, OnDeserializationComplete.
+        /// plug-ins (BindToType, RebindToType) for those it does not find; the keys that are new join the key manager, the
+        /// names in use become the kept plan's, then each plug-in of the plan gets the host's services and, once all have
+        /// them, OnDeserializationComplete.
         /// </summary>
         public void Load(Stream stream)
         {
@@ -118,6 +119,7 @@ namespace CpaHost
                     m_services.KeyManager.AddKey(key.Name, key.KeyType, key.Description, key.Value, key.EffectiveDate, key.ExpirationDate);
                 }
             }
+            Register((Dictionary<string, UniqueEntryRegistry>)saved[3]);
             Topology = (Topology)saved[0];
             m_data.Clear();
             foreach (KeyValuePair<string, ICommunicationPlanData> data in (Dictionary<string, ICommunicationPlanData>)saved[1])
@@ -127,6 +129,18 @@ namespace CpaHost
             List<IPlugin> plugins = PlanStations.Concat<IPlugin>(PlanNetworks.Select(network => network.Preset)).ToList();
             plugins.ForEach(plugin => plugin.PlatformServices = m_services);
             plugins.ForEach(plugin => plugin.OnDeserializationComplete());
+        }
+
+        /// <summary>
+        /// The names in use become those of the plan that takes the place of this one (none of this plan's stay); each
+        /// registry stays the one the plug-ins hold.
+        /// </summary>
+        private void Register(Dictionary<string, UniqueEntryRegistry> names)
+        {
+            foreach (string name in names.Keys.Union(m_services.Registries.Keys).ToList())
+            {
+                ((UniqueEntryRegistry)m_services.GetRegistry(name)).Replace(names.ContainsKey(name) ? names[name] : new UniqueEntryRegistry());
+            }
         }
 
         private Type Bind(string method, BindTypeEventArgs e)
@@ -183,10 +197,12 @@ namespace CpaHost
         }
 
         /// <summary>
-        /// Rebuilds the plan from its XML: a station or network of the plug-in named there, which reads its own part (FromXml).
+        /// Rebuilds the plan from its XML in place of this one (whose names are no longer in use): a station or network of the
+        /// plug-in named there, which reads its own part (FromXml).
         /// </summary>
         public void FromXml(XmlDocument doc)
         {
+            Register(new Dictionary<string, UniqueEntryRegistry>());
             Topology = new Topology { Name = doc.SelectSingleNode("/Plan/Name").InnerText };
             foreach (XmlElement key in doc.SelectNodes("/Plan/Keys/Key"))
             {

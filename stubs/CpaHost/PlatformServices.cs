@@ -28,6 +28,7 @@ namespace CpaHost
         }
 
         public Plan Plan { get; private set; }
+        public Dictionary<string, UniqueEntryRegistry> Registries { get { return m_registries; } }
         public List<IPlugin> Plugins { get; } = new List<IPlugin>();
         public event Action<string> Notified;
 
@@ -84,6 +85,10 @@ namespace CpaHost
         }
     }
 
+    /// <summary>
+    /// The names in use of one kind (such as station names); a kept plan holds them.
+    /// </summary>
+    [Serializable]
     public class UniqueEntryRegistry : IUniqueEntryRegistry
     {
         private readonly HashSet<string> m_entries = new HashSet<string>();
@@ -91,6 +96,7 @@ namespace CpaHost
         public bool Contains(string entry) { return m_entries.Contains(entry); }
         public void Add(string entry) { m_entries.Add(entry); }
         public void Remove(string entry) { m_entries.Remove(entry); }
+        public void Replace(UniqueEntryRegistry other) { m_entries.Clear(); m_entries.UnionWith(other.m_entries); }
     }
 
     /// <summary>

@@ -20,7 +20,7 @@ namespace TorteMex.Tests.PPS.Plugin.RF7800S
                 XmlElement vr = (XmlElement)plan.SelectSingleNode("/Plan/Stations/Station[RadioType='RF-7800S - VR']");
                 Assert.Equal(host.VR.Name, vr.SelectSingleNode("Name").InnerText);
                 Assert.Equal("NETA", vr.SelectSingleNode("config/net-switches/net-switch/@net").Value);
-                // the stations of the plan read back are named anew (the host's names stay taken)
+                // the stations of the plan read back take the names it gives them
                 plan.InnerXml = plan.InnerXml.Replace(host.TR.Name + "<", "ALPHA<").Replace(host.VR.Name + "<", "BRAVO<");
 
                 host.Services.Plan.FromXml(plan);
@@ -52,6 +52,33 @@ namespace TorteMex.Tests.PPS.Plugin.RF7800S
                 Assert.Same(host.Services.Plan.PlanNetworks.Single(), vr.NetworkSwitches.GetNetSwitch(2).Network);
                 XmlNode config = host.Services.Plan.ToXml().SelectSingleNode("/Plan/Stations/Station[Name='" + vr.Name + "']/config");
                 Assert.Equal("ok-ptt2", config.SelectSingleNode("btn-combo[@action='beacon-mode']/@buttons").Value);
+            }
+        }
+
+        [Fact]
+        public void APlanLoadedOrImportedInPlaceOfAnotherHoldsItsOwnStationNamesOnly()
+        {
+            MemoryStream kept = new MemoryStream();
+            MemoryStream empty = new MemoryStream();
+            using (RF7800SHost host = new RF7800SHost())
+            {
+                host.Services.Plan.Save(kept);
+                host.Services.Plan.FromXml(new XmlDocument { InnerXml = "<Plan><Name>EMPTY</Name></Plan>" });
+                host.Services.Plan.Save(empty);
+            }
+            using (RF7800SHost host = new RF7800SHost())
+            {
+                XmlDocument plan = host.Services.Plan.ToXml();
+                empty.Position = 0;
+                host.Services.Plan.Load(empty);
+                // what an import of the plan's own stations hands back
+                host.Services.Plan.FromXml(plan);
+                Assert.Equal(new[] { host.TR.Name, host.VR.Name }, host.Services.Plan.PlanStations.Select(station => station.Name));
+
+                kept.Position = 0;
+                host.Services.Plan.Load(kept);
+                AbstractRF7800SStation[] stations = host.Services.Plan.PlanStations.Cast<AbstractRF7800SStation>().ToArray();
+                Assert.Throws<TorteMex.PPS.Plugin.SPG.ToolTipException>(() => stations[1].Name = stations[0].Name);
             }
         }
     }
