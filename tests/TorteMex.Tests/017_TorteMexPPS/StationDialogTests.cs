@@ -2,12 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Windows.Forms;
 using System.Xml;
 using TorteMex.PPS.CPA.Contracts;
 using TorteMex.PPS.Plugin.RF7800S.Core;
 using TorteMex.PPS.Plugin.SPG;
+using TorteMex.PPS.UI.Core;
 using TorteMex.PPS.Utility;
 using Xunit;
 
@@ -123,6 +125,34 @@ namespace TorteMex.Tests.PPS.Core
                 Assert.NotNull(FindGrid(dialog));
                 dialog.Close();
             }
+        }
+
+        [Fact]
+        public void RoleIDCellTakesTwentyCharactersButNotATwentyFirst()
+        {
+            TestStation station = CreateStation(new TestHost());
+            station.RoleIDs.AddRoleID(new RoleIDSetting { Name = "R001" });
+            using (RoleIDConfigDialog dialog = new RoleIDConfigDialog(station.RoleIDs))
+            {
+                dialog.Show();
+                DataGridView grid = FindGrid(dialog);
+                grid.BeginEdit(true);
+                // The cell is edited in the Role ID column's own editing control, with its settings.
+                TextBox box = (DataGridViewTextBoxExEditingControl)grid.EditingControl;
+                Assert.Equal("R001", box.Text);
+                Assert.False(RefusesKeyAfter(box, new string('A', 19)));
+                Assert.True(RefusesKeyAfter(box, new string('A', 20)));
+                dialog.Close();
+            }
+        }
+
+        private static bool RefusesKeyAfter(TextBox box, string text)
+        {
+            box.Text = text;
+            box.SelectionStart = text.Length;
+            KeyPressEventArgs key = new KeyPressEventArgs('B');
+            typeof(Control).GetMethod("OnKeyPress", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(box, new object[] { key });
+            return key.Handled;
         }
 
         [Fact]

@@ -17,18 +17,21 @@ namespace TorteMex.PPS.UI.Core
         public override void InitializeEditingControl(int rowIndex, object initialFormattedValue, DataGridViewCellStyle dataGridViewCellStyle)
         {
             // The base call runs first, then the column settings are applied on top of what it
-            // set.
-            base.InitializeEditingControl(rowIndex, initialFormattedValue, dataGridViewCellStyle);
-
-            // This cast throws unless the owning column is the Ex column. Under Mono the base call
-            // puts Mono's own text box editing control in place of the Ex editing control: the cell
-            // is then edited in that one, without the column settings.
-            DataGridViewTextBoxExColumn column = (DataGridViewTextBoxExColumn)OwningColumn;
-            DataGridViewTextBoxExEditingControl ctrl = DataGridView.EditingControl as DataGridViewTextBoxExEditingControl;
-            if (ctrl == null)
+            // set. Mono's base call puts Mono's own text box editing control in place of the Ex
+            // editing control, so there the Ex control is given the cell's text here instead.
+            if (Type.GetType("Mono.Runtime") == null)
             {
-                return;
+                base.InitializeEditingControl(rowIndex, initialFormattedValue, dataGridViewCellStyle);
             }
+            else
+            {
+                DataGridView.EditingControl.Text = Convert.ToString(initialFormattedValue);
+            }
+
+            // These casts throw unless the owning column is the Ex column and the grid's editing
+            // control is the Ex editing control.
+            DataGridViewTextBoxExColumn column = (DataGridViewTextBoxExColumn)OwningColumn;
+            DataGridViewTextBoxExEditingControl ctrl = (DataGridViewTextBoxExEditingControl)DataGridView.EditingControl;
 
             ctrl.Type = column.Type;
 

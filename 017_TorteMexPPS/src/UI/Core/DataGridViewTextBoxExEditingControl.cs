@@ -128,6 +128,9 @@ namespace TorteMex.PPS.UI.Core
 
         public void PrepareEditingControlForEdit(bool selectAll)
         {
+            // Mono's grid does not focus the editing control: its own text box control takes the
+            // focus here, and so does this one.
+            Focus();
             if (selectAll)
             {
                 SelectAll();
@@ -147,6 +150,17 @@ namespace TorteMex.PPS.UI.Core
             {
                 return false;
             }
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            // Mono's grid disposes its editing control when an edit ends: the error icon, drawn
+            // in the grid, goes with it.
+            if (disposing)
+            {
+                HideError();
+            }
+            base.Dispose(disposing);
         }
 
         protected override void OnTextChanged(EventArgs e)
