@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 using System.ComponentModel;
 
@@ -332,6 +333,12 @@ namespace TorteMex.PPS.UI.Core
 			// Moves the panel to the last place in the z-order of its new parent.
 			control.Controls.SetChildIndex(m_errorPanel, control.Controls.Count - 1);
 			m_errorPanel.Visible = false;
+			// Mono's ErrorProvider draws the icon in a control of its own that it puts right behind
+			// the panel, so behind the grid: it is brought to the front, where .NET draws the icon.
+			foreach (Control icon in control.Controls.OfType<Control>().Where(c => c.GetType().DeclaringType == typeof(ErrorProvider)).ToList())
+			{
+				icon.BringToFront();
+			}
 		}
 
 		private void RemoveErrorProviderPanelFromParent()

@@ -33,9 +33,9 @@ namespace TorteMex.PPS.Plugin.RF7800S.Core
 
         private void RoleIDGrid_EditingControlShowing(object sender, System.Windows.Forms.DataGridViewEditingControlShowingEventArgs e)
         {
-            // The grid reuses one editing control per type, so the TextChanged handler is attached
-            // only the first time the Role ID editor appears.
-            if (m_roleIDTextBox == null && RoleIDGrid.CurrentCell.ColumnIndex == RoleIDColumn.Index)
+            // The TextChanged handler is attached once to each editing control: .NET's grid reuses
+            // one per type, Mono's makes a new one for each edit.
+            if (m_roleIDTextBox != e.Control && RoleIDGrid.CurrentCell.ColumnIndex == RoleIDColumn.Index)
             {
                 DataGridViewTextBoxExEditingControl textBox = e.Control as DataGridViewTextBoxExEditingControl;
                 if (textBox != null)
