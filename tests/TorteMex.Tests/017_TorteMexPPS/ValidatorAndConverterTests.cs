@@ -1,6 +1,7 @@
 using System;
 using TorteMex.PPS.Core;
 using TorteMex.PPS.Core.Contracts;
+using TorteMex.PPS.Plugin.RF7800S.Core;
 using TorteMex.PPS.Plugin.SPG;
 using TorteMex.PPS.UI.Core;
 using TorteMex.PPS.Utility;
@@ -31,6 +32,21 @@ namespace TorteMex.Tests.PPS.Core
             Assert.Equal(false, new BooleanTypeConverter().ConvertFromString("Disabled"));
             Assert.Equal("Yes", new BooleanYesNoTypeConverter().ConvertToString(true));
             Assert.Equal(false, new BooleanOnOffTypeConverter().ConvertFromString("Off"));
+        }
+
+        [Fact]
+        public void EnumConverterShowsTheStationsEnumTexts()
+        {
+            EnumTypeConverter converter = new EnumTypeConverter();
+            Assert.Equal("Unchanged", converter.ConvertToString(HeadsetVolume.BootVolumeEnum.LAST));
+            Assert.Equal("USB Boot Volume", converter.ConvertToString(HeadsetVolume.BootVolumeEnum.DEFAULT));
+            foreach (Type type in new[] { typeof(USBHostConfiguration.USBBaudEnum), typeof(USBHostConfiguration.USBDataBitsEnum), typeof(USBHostConfiguration.USBStopBitsEnum) })
+            {
+                foreach (object value in Enum.GetValues(type))
+                {
+                    Assert.NotEqual(string.Empty, converter.ConvertToString(value));
+                }
+            }
         }
 
         [Fact]
