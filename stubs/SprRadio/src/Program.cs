@@ -1,6 +1,6 @@
-// Stands in for the SPR radio: starts the radio's two serial links (host control, async status),
-// registers them in Mono's emulated registry where RadioDetector looks for the radio's USB
-// interfaces, and answers the radio protocol until stopped (Ctrl-C).
+// Stands in for the SPR radio: registers the radio's two serial links (host control, async status)
+// in Mono's emulated registry where RadioDetector looks for the radio's USB interfaces, starts
+// each once registered, and answers the radio protocol until stopped (Ctrl-C).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -38,8 +38,11 @@ namespace SprRadio
             SerialLink hostControl = null, asyncStatus = null;
             try
             {
-                hostControl = new SerialLink(ports[0]);
-                asyncStatus = new SerialLink(ports[1]);
+                // The MI_02 interface is the host control port, MI_06 the async status port;
+                // RadioDetector pairs them by the asset after the '_' of their instance names.
+                // As a device's on Windows, each port's registry entry is there before the port.
+                hostControl = new SerialLink(ports[0], delegate { Register("2", serial, ports[0]); });
+                asyncStatus = new SerialLink(ports[1], delegate { Register("6", serial, ports[1]); });
             }
             catch (IOException e)
             {
@@ -47,16 +50,13 @@ namespace SprRadio
                 if (hostControl != null)
                 {
                     hostControl.Dispose();
+                    Unregister(serial);
                 }
                 return 1;
             }
             using (hostControl)
             using (asyncStatus)
             {
-                // The MI_02 interface is the host control port, MI_06 the async status port;
-                // RadioDetector pairs them by the asset after the '_' of their instance names.
-                Register("2", serial, hostControl.PortName);
-                Register("6", serial, asyncStatus.PortName);
                 Console.CancelKeyPress += delegate { Unregister(serial); };
                 Console.WriteLine("SprRadio {0}: host control {1}, async status {2}", serial, ports[0], ports[1]);
                 try

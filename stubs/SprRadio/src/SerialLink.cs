@@ -16,7 +16,10 @@ namespace SprRadio
         private readonly Queue<byte> received = new Queue<byte>();
         private bool closed;
 
-        public SerialLink(string portName)
+        /// <summary>
+        /// Makes the port; arriving runs once the name is free, before the port appears.
+        /// </summary>
+        public SerialLink(string portName, Action arriving)
         {
             PortName = portName;
             if (File.Exists(portName))
@@ -25,6 +28,7 @@ namespace SprRadio
             }
             // A link left by a stand-in that was killed points nowhere.
             File.Delete(portName);
+            arriving();
             ProcessStartInfo startInfo = new ProcessStartInfo("socat", "pty,raw,echo=0,link=" + portName + " STDIO");
             startInfo.UseShellExecute = false;
             startInfo.RedirectStandardInput = true;
