@@ -316,7 +316,7 @@ namespace TorteMex.PPS.Plugin.RF7800S.AudioPromptsDownloadTool
                     if (!sprResponse.ResponseOK())
                     {
                         ExceptionMessage = String.Format(TorteMex.PPS.Plugin.RF7800S.AudioPromptsDownloadTool.Properties.Resources.DownloadSoundErrorMessage,
-                            HostControlPortName);
+                            AudioPromptsDownloadToolDlg.MESSAGE_PREFIX, HostControlPortName);
                         ThrowRadioException(Severity.NONFATAL, ExceptionMessage, null);
                     }
                 }
@@ -376,7 +376,7 @@ namespace TorteMex.PPS.Plugin.RF7800S.AudioPromptsDownloadTool
                     if (!sprResponse.ResponseOK())
                     {
                         ExceptionMessage = String.Format(TorteMex.PPS.Plugin.RF7800S.AudioPromptsDownloadTool.Properties.Resources.DownloadSoundErrorMessage,
-                                HostControlPortName);
+                                AudioPromptsDownloadToolDlg.MESSAGE_PREFIX, HostControlPortName);
                         ThrowRadioException(Severity.NONFATAL, ExceptionMessage, null);
                     }
                 }
@@ -484,10 +484,10 @@ namespace TorteMex.PPS.Plugin.RF7800S.AudioPromptsDownloadTool
             if (!sprResponse.ResponseOK())
             {
                 Logger.Log(LogLevel.Warning, 
-                    String.Format(TorteMex.PPS.Plugin.RF7800S.AudioPromptsDownloadTool.Properties.Resources.UploadStatusErrorMessage, HostControlPortName) 
+                    String.Format(TorteMex.PPS.Plugin.RF7800S.AudioPromptsDownloadTool.Properties.Resources.UploadStatusErrorMessage, AudioPromptsDownloadToolDlg.MESSAGE_PREFIX, HostControlPortName) 
                     + ", " + sprResponse.ResponseCode.ToString() + ", " + reportType + ", " + reqType);
                 ThrowRadioException(Severity.NONFATAL, 
-                    String.Format(TorteMex.PPS.Plugin.RF7800S.AudioPromptsDownloadTool.Properties.Resources.UploadStatusErrorMessage, HostControlPortName) +
+                    String.Format(TorteMex.PPS.Plugin.RF7800S.AudioPromptsDownloadTool.Properties.Resources.UploadStatusErrorMessage, AudioPromptsDownloadToolDlg.MESSAGE_PREFIX, HostControlPortName) +
                     SPACE + reportType + SPACE + reqType , null);
             }
             else

@@ -95,8 +95,40 @@ namespace TorteMex.Tests.PPS.Plugin.RF7800S.AudioPromptsDownloadTool
                 }
                 finally
                 {
-                    radioManager.AuthenticationRequest -= signIn;
-                    radioManager.Shutdown();
+                    try
+                    {
+                        radioManager.AuthenticationRequest -= signIn;
+                        radioManager.Shutdown();
+                    }
+                    finally
+                    {
+                        device.Kill();
+                    }
+                }
+            }
+        }
+
+        [Fact]
+        public void ARadioThatRefusesAStatusRequestGivesTheStatusErrorWithItsPort()
+        {
+            ProcessStartInfo startInfo = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SprRadio.exe") +
+                "\" --password secret --serial 151516 --ports /dev/ttyS76,/dev/ttyS77");
+            startInfo.UseShellExecute = false;
+            startInfo.RedirectStandardOutput = true;
+            using (Process device = Process.Start(startInfo))
+            {
+                try
+                {
+                    Assert.StartsWith("SprRadio 151516", device.StandardOutput.ReadLine());
+                    SPRRadio radio = new SPRRadio();
+                    Assert.True(radio.Connect("/dev/ttyS76", "/dev/ttyS77"));
+                    // Not signed in, the radio refuses; the RadioException is what closing the tool catches.
+                    RadioException refused = Assert.Throws<RadioException>(() => radio.AsyncStatus(false));
+                    Assert.StartsWith("36004: Retrieving SFS files from /dev/ttyS76.", refused.Message);
+                    radio.Disconnect();
+                }
+                finally
+                {
                     device.Kill();
                 }
             }
