@@ -250,6 +250,10 @@ namespace TorteMex.Tests.SUSPC
                 {
                     return device;
                 }
+                if (!device.HasExited)
+                {
+                    device.Kill();
+                }
                 device.Dispose();
             }
             throw new InvalidOperationException("no radio stand-in could start on /dev/ttyS20-29");
@@ -344,14 +348,20 @@ namespace TorteMex.Tests.SUSPC
 
         public void Dispose()
         {
-            Run(() =>
+            try
             {
-                form.Dispose();
-                MainFormTests.EndRadioManager();
-                Application.ExitThread();
-            });
-            ui.Join(10000);
-            StopRadio(radio, hostPort);
+                Run(() =>
+                {
+                    form.Dispose();
+                    MainFormTests.EndRadioManager();
+                    Application.ExitThread();
+                });
+                ui.Join(10000);
+            }
+            finally
+            {
+                StopRadio(radio, hostPort);
+            }
         }
     }
 }
