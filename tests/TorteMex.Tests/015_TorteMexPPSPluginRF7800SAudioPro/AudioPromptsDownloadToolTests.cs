@@ -6,6 +6,7 @@ using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using TorteMex.PPS.Plugin.RF7800S.AudioPromptsDownloadTool;
+using TorteMex.Tests.SUSPC;
 using Xunit;
 
 namespace TorteMex.Tests.PPS.Plugin.RF7800S.AudioPromptsDownloadTool
@@ -102,7 +103,8 @@ namespace TorteMex.Tests.PPS.Plugin.RF7800S.AudioPromptsDownloadTool
                     }
                     finally
                     {
-                        device.Kill();
+                        // Its ports and registry entries go with it: the next test's scan does not find a radio going away.
+                        MainWindow.StopRadio(device, "/dev/ttyS72");
                     }
                 }
             }
@@ -129,7 +131,7 @@ namespace TorteMex.Tests.PPS.Plugin.RF7800S.AudioPromptsDownloadTool
                 }
                 finally
                 {
-                    device.Kill();
+                    MainWindow.StopRadio(device, "/dev/ttyS76");
                 }
             }
         }
