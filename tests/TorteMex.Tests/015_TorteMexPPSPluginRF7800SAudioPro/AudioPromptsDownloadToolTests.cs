@@ -55,15 +55,10 @@ namespace TorteMex.Tests.PPS.Plugin.RF7800S.AudioPromptsDownloadTool
         [Fact]
         public void FoundRadioSignsInTakesTheConvertedPromptAndIsFoundAgainAfterItsRestart()
         {
-            // The radio stand-in (stubs/SprRadio): its output tells what it holds.
-            ProcessStartInfo startInfo = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SprRadio.exe") +
-                "\" --password secret --serial 151515 --ports /dev/ttyS72,/dev/ttyS73");
-            startInfo.UseShellExecute = false;
-            startInfo.RedirectStandardOutput = true;
             List<string> output = new List<string>();
             RadioManager radioManager = RadioManager.GetInstance();
             EventHandler<AuthenticationRequestEventArgs> signIn = (sender, e) => e.Radio.Authenticate(string.Empty, "secret");
-            using (Process device = Process.Start(startInfo))
+            using (Process device = StartRadio("151515", "/dev/ttyS72,/dev/ttyS73"))
             {
                 try
                 {
@@ -113,11 +108,7 @@ namespace TorteMex.Tests.PPS.Plugin.RF7800S.AudioPromptsDownloadTool
         [Fact]
         public void ARadioThatRefusesAStatusRequestGivesTheStatusErrorWithItsPort()
         {
-            ProcessStartInfo startInfo = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SprRadio.exe") +
-                "\" --password secret --serial 151516 --ports /dev/ttyS76,/dev/ttyS77");
-            startInfo.UseShellExecute = false;
-            startInfo.RedirectStandardOutput = true;
-            using (Process device = Process.Start(startInfo))
+            using (Process device = StartRadio("151516", "/dev/ttyS76,/dev/ttyS77"))
             {
                 try
                 {
@@ -134,6 +125,16 @@ namespace TorteMex.Tests.PPS.Plugin.RF7800S.AudioPromptsDownloadTool
                     MainWindow.StopRadio(device, "/dev/ttyS76");
                 }
             }
+        }
+
+        // The radio stand-in (stubs/SprRadio) on the given ports: its output tells what it holds.
+        private static Process StartRadio(string serial, string ports)
+        {
+            ProcessStartInfo startInfo = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SprRadio.exe") +
+                "\" --password secret --serial " + serial + " --ports " + ports);
+            startInfo.UseShellExecute = false;
+            startInfo.RedirectStandardOutput = true;
+            return Process.Start(startInfo);
         }
 
         // A folder of 16 kHz mono 16-bit wave files of the given lengths in seconds.
