@@ -102,8 +102,8 @@ namespace CpaHost
 
         /// <summary>
         /// Reads a kept plan in place of this one: the types are bound by CPASerializationBinder, which asks the installed
-        /// plug-ins (BindToType, RebindToType) for those it does not find; the keys that are new join the key manager, the
-        /// names in use become the kept plan's, then each plug-in of the plan gets the host's services and, once all have
+        /// plug-ins (BindToType, RebindToType) for those it does not find; the keys and the names in use become the kept
+        /// plan's (the old plan's keys are removed), then each plug-in of the plan gets the host's services and, once all have
         /// them, OnDeserializationComplete.
         /// </summary>
         public void Load(Stream stream)
@@ -112,12 +112,11 @@ namespace CpaHost
             binder.BindType += (sender, e) => e.BindedType = Bind("BindToType", e);
             binder.RebindType += (sender, e) => e.BindedType = Bind("RebindToType", e);
             object[] saved = (object[])new BinaryFormatter { Binder = binder }.Deserialize(stream);
+            KeyManager keys = (KeyManager)m_services.KeyManager;
+            keys.Keys.ToList().ForEach(keys.RemoveKey);
             foreach (Tek key in (List<ITEK>)saved[2])
             {
-                if (!m_services.KeyManager.Keys.Any(other => other.Name == key.Name))
-                {
-                    m_services.KeyManager.AddKey(key.Name, key.KeyType, key.Description, key.Value, key.EffectiveDate, key.ExpirationDate);
-                }
+                keys.AddKey(key.Name, key.KeyType, key.Description, key.Value, key.EffectiveDate, key.ExpirationDate);
             }
             Register((Dictionary<string, UniqueEntryRegistry>)saved[3]);
             Topology = (Topology)saved[0];

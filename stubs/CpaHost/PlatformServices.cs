@@ -156,6 +156,12 @@ namespace CpaHost
             TEKAdded?.Invoke(this, key);
             return key;
         }
+
+        public void RemoveKey(ITEK key)
+        {
+            m_keys.Remove(key);
+            TEKRemoved?.Invoke(this, key);
+        }
     }
 
     /// <summary>

@@ -81,5 +81,40 @@ namespace TorteMex.Tests.PPS.Plugin.RF7800S
                 Assert.Throws<TorteMex.PPS.Plugin.SPG.ToolTipException>(() => stations[1].Name = stations[0].Name);
             }
         }
+
+        [Fact]
+        public void APlanLoadedInPlaceOfAnotherHoldsItsOwnKeysOnly()
+        {
+            MemoryStream first = new MemoryStream();
+            MemoryStream second = new MemoryStream();
+            string[] secondKeys;
+            using (RF7800SHost host = new RF7800SHost())
+            {
+                host.Services.KeyManager.AddKey("ALPHA", TEKType.AES256, "", "AA", DateTime.Today, DateTime.MaxValue);
+                host.Services.KeyManager.AddKey("BRAVO", TEKType.AES256, "", "BB", DateTime.Today, DateTime.MaxValue);
+                host.Services.Plan.Save(first);
+            }
+            using (RF7800SHost host = new RF7800SHost())
+            {
+                host.Services.KeyManager.AddKey("ALPHA", TEKType.AES256, "", "CC", DateTime.Today, DateTime.MaxValue);
+                host.Services.Plan.Save(second);
+                secondKeys = Keys(host);
+            }
+            using (RF7800SHost host = new RF7800SHost())
+            {
+                first.Position = 0;
+                host.Services.Plan.Load(first);
+                second.Position = 0;
+                host.Services.Plan.Load(second);
+
+                Assert.Contains("ALPHA CC", secondKeys);
+                Assert.Equal(secondKeys, Keys(host));
+            }
+        }
+
+        private static string[] Keys(RF7800SHost host)
+        {
+            return host.Services.Plan.ToXml().SelectNodes("/Plan/Keys/Key").Cast<XmlElement>().Select(key => key.GetAttribute("name") + " " + key.InnerText).ToArray();
+        }
     }
 }
