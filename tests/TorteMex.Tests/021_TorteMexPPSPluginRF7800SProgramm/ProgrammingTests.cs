@@ -165,7 +165,8 @@ namespace TorteMex.Tests.PPS.Plugin.RF7800S.Programming
                 Assert.False(found.IsAuthenticated);
                 Assert.Equal("unknown", found.BatteryLevel);
 
-                Thread.Sleep(1000);
+                // a run has ended once its session is cleaned up (the engine is not identifying radios)
+                Assert.True(SpinWait.SpinUntil(() => !discovery.IsIdentifyingSprs(), 30000));
                 discovery.SprPassword = "secret";
                 discovery.AuthenticateAndIdentifyRadios();
                 Assert.True(retrieved.WaitOne(30000));
@@ -174,6 +175,7 @@ namespace TorteMex.Tests.PPS.Plugin.RF7800S.Programming
                 Assert.Equal("SPR_CTRL_SW_07_04_00", found.FirmwareVersion);
                 Assert.Equal("90%", found.BatteryLevel);
                 Assert.Equal(string.Empty, found.RoleId);
+                Assert.True(SpinWait.SpinUntil(() => !discovery.IsIdentifyingSprs(), 30000));
                 discovery.Dispose();
             }
         }
