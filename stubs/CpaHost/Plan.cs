@@ -28,6 +28,7 @@ namespace CpaHost
         public IEnumerable<IStation> PlanStations { get { return Topology.StationList; } }
         public IEnumerable<INetwork> PlanNetworks { get { return Topology.NetworkList; } }
         public IEnumerable<ITopology> PlanTopologies { get { return new ITopology[] { Topology }; } }
+        private List<IPlugin> PlanPlugins { get { return PlanStations.Concat<IPlugin>(PlanNetworks.Select(network => network.Preset)).ToList(); } }
 
         public bool Contains(string key) { return m_data.ContainsKey(key); }
         public void Add(string key, ICommunicationPlanData data) { m_data[key] = data; }
@@ -103,7 +104,8 @@ namespace CpaHost
         /// <summary>
         /// Reads a kept plan in place of this one: the types are bound by CPASerializationBinder, which asks the installed
         /// plug-ins (BindToType, RebindToType) for those it does not find; the keys and the names in use become the kept
-        /// plan's (the old plan's keys are removed), then each plug-in of the plan gets the host's services and, once all have
+        /// plan's (the old plan is closed first: its plug-ins are disposed, which lets go of the key manager, then its keys are
+        /// removed), then each plug-in of the plan gets the host's services and, once all have
         /// them, OnDeserializationComplete.
         /// </summary>
         public void Load(Stream stream)
@@ -112,6 +114,7 @@ namespace CpaHost
             binder.BindType += (sender, e) => e.BindedType = Bind("BindToType", e);
             binder.RebindType += (sender, e) => e.BindedType = Bind("RebindToType", e);
             object[] saved = (object[])new BinaryFormatter { Binder = binder }.Deserialize(stream);
+            PlanPlugins.OfType<IDisposable>().ToList().ForEach(plugin => plugin.Dispose());
             KeyManager keys = (KeyManager)m_services.KeyManager;
             keys.Keys.ToList().ForEach(keys.RemoveKey);
             foreach (Tek key in (List<ITEK>)saved[2])
@@ -125,7 +128,7 @@ namespace CpaHost
             {
                 m_data.Add(data.Key, data.Value);
             }
-            List<IPlugin> plugins = PlanStations.Concat<IPlugin>(PlanNetworks.Select(network => network.Preset)).ToList();
+            List<IPlugin> plugins = PlanPlugins;
             plugins.ForEach(plugin => plugin.PlatformServices = m_services);
             plugins.ForEach(plugin => plugin.OnDeserializationComplete());
         }

@@ -92,6 +92,9 @@ namespace TorteMex.Tests.PPS.Plugin.RF7800S
             {
                 host.Services.KeyManager.AddKey("ALPHA", TEKType.AES256, "", "AA", DateTime.Today, DateTime.MaxValue);
                 host.Services.KeyManager.AddKey("BRAVO", TEKType.AES256, "", "BB", DateTime.Today, DateTime.MaxValue);
+                // the first plan's network uses one of its keys
+                host.Select("CryptoAlgorithm", "AES256");
+                host.Select("KeyName", "ALPHA");
                 host.Services.Plan.Save(first);
             }
             using (RF7800SHost host = new RF7800SHost())
