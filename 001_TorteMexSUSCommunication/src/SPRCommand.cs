@@ -147,19 +147,25 @@ namespace TorteMex.SUS.Communication
 
 					string keyFileName = Path.GetTempFileName();
 
-					// The key file is still empty from GetTempFileName, so appending writes
-					// exactly the resource contents.
-					using (StreamWriter writer = File.AppendText(keyFileName))
+					try
 					{
-						writer.Write(Resources.PrivateKeyContents);
+						// The key file is still empty from GetTempFileName, so appending writes
+						// exactly the resource contents.
+						using (StreamWriter writer = File.AppendText(keyFileName))
+						{
+							writer.Write(Resources.PrivateKeyContents);
+						}
+
+						// Use the DSS controller to sign the file.
+						DssController.SignFile(fileName, signedFileName, keyFileName, "FillFileDSSPublicTF.pkey");
 					}
-
-					// Use the DSS controller to sign the file.
-					DssController.SignFile(fileName, signedFileName, keyFileName, "FillFileDSSPublicTF.pkey");
-
-					// Runs only if signing succeeds. If SignFile throws, the key file and the temp
-					// source file stay on disk.
-					File.Delete(keyFileName);
+					finally
+					{
+						// The key file and the temp source file are removed whether or not
+						// signing succeeds.
+						File.Delete(keyFileName);
+						File.Delete(fileName);
+					}
 
 					using (FileStream fileStream = File.OpenRead(signedFileName))
 					{
