@@ -417,6 +417,7 @@ namespace TorteMex.SUS.Communication
                     hostReadThread.IsBackground = true;
                     gpsPollingThread = new Thread(new ThreadStart(this.PollForGpsStatus));
                     gpsPollingThread.IsBackground = true;
+                    gpsThreadRunning = false;
 
 
                     readAsyncStatusThread.Start();
