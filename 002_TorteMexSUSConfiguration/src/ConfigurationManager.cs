@@ -323,13 +323,12 @@ namespace TorteMex.SUS.Configuration
         }
 
         /// <summary>
-        /// The file and plugin are only updated when the type has no entry, and the constructor
-        /// gives every known type one, so for those types this call changes only the pushed
-        /// preferences and raises the event.
+        /// The file and plugin are only updated when the type has no entry or names a different
+        /// module; the pushed preferences and the event happen on every call.
         /// </summary>
         public void SetActiveModule(ApplicationType at, string s)
         {
-            bool bUpdateConfigFile = !dictActiveModFromAppType.ContainsKey(at);
+            bool bUpdateConfigFile = !dictActiveModFromAppType.ContainsKey(at) || dictActiveModFromAppType[at] != s;
 
             //save ActiveModule in the configuration manager
             if (bUpdateConfigFile)
