@@ -67,8 +67,8 @@ namespace TorteMex.SUS.Display
         {
             set
             {
-                // Any path is accepted. If it cannot be listed, the refresh moves it up one level
-                // and shows a message. A null or empty value shows the drive list.
+                // Any path is accepted. If it cannot be listed, the refresh moves it up and shows
+                // a message. A null or empty value shows the drive list.
                 currentPath = value;
                 this.UpdateDisplayWithCurrentPath();
             }
@@ -220,7 +220,7 @@ namespace TorteMex.SUS.Display
         private void ContextMenuPathPopup(object sender, EventArgs e)
         {
             /* Split the path up into a list */
-            String[] pathItems = this.currentPath.Split(Path.DirectorySeparatorChar);
+            String[] pathItems = (this.currentPath ?? this.rootPath).Split(Path.DirectorySeparatorChar);
 
             /* Refresh the context menu */
             this.contextMenuPath.MenuItems.Clear();
@@ -246,10 +246,10 @@ namespace TorteMex.SUS.Display
                     item.Click += this.PathChoiceClick;
                     this.contextMenuPath.MenuItems.Add(item);
                 }
-                else
+                else if (this.contextMenuPath.MenuItems.Count > 1)
                 {
-                    // item is still the last one added, which is the root entry when the path
-                    // starts with a separator.
+                    // item is still the last one added. The root entry keeps its text, so a
+                    // click on it still matches the root string.
                     item.Text += Path.DirectorySeparatorChar;
                 }
             }
@@ -281,6 +281,10 @@ namespace TorteMex.SUS.Display
                 if (!existingItem.Text.Equals(this.rootString))
                 {
                     this.currentPath = Path.Combine(this.currentPath, existingItem.Text);
+                    if (this.currentPath.EndsWith(Path.VolumeSeparatorChar.ToString()))
+                    {
+                        this.currentPath += Path.DirectorySeparatorChar;
+                    }
                 }
 
                 /* Move up until the selected text is found */
@@ -401,7 +405,7 @@ namespace TorteMex.SUS.Display
         {
             // Nothing happens at the drive list. GetDirectoryName gives null for a drive root,
             // which becomes rootPath: "C:\Data" goes to "C:\", and "C:\" goes to the drive list.
-            Boolean actionTaken = !this.currentPath.Equals(this.rootPath);
+            Boolean actionTaken = !String.IsNullOrEmpty(this.currentPath) && !this.currentPath.Equals(this.rootPath);
             if (actionTaken)
             {
                 this.currentPath = Path.GetDirectoryName(this.currentPath);
@@ -420,8 +424,9 @@ namespace TorteMex.SUS.Display
         private void CorrectCurrentPathIfNotNavigable()
         {
             // Probes the path before it is listed. Only IOException and
-            // UnauthorizedAccessException are handled. Each moves up one level, once, and tells
-            // the user. Other exceptions reach the caller.
+            // UnauthorizedAccessException are handled. Each moves up one level and tells the
+            // user; after an IOException the new path is probed again. Other exceptions reach the
+            // caller.
             if (!String.IsNullOrEmpty(this.currentPath))
             {
                 DirectoryInfo directoryInfo = new DirectoryInfo(this.currentPath);
@@ -436,6 +441,7 @@ namespace TorteMex.SUS.Display
                     // the path that failed.
                     this.MoveCurrentPathUpOneLevelIfPossible();
                     MessageBox.Show(Properties.Resources.FileExplorerDriveNotReadyMessage + " " + directoryInfo, Properties.Resources.GenericMessageBoxCaption);
+                    this.CorrectCurrentPathIfNotNavigable();
                 }
                 catch (UnauthorizedAccessException)
                 {
