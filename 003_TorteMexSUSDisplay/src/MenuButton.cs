@@ -314,9 +314,11 @@ namespace TorteMex.SUS.Display
         private Color GetBackgroundColor( Image image )
         {
             // A new Bitmap is made from the image on every call, which means on every paint.
-            Bitmap bitmap = new Bitmap( image );
-            Color color = bitmap.GetPixel( 0, 0 );
-            return color;
+            using ( Bitmap bitmap = new Bitmap( image ) )
+            {
+                Color color = bitmap.GetPixel( 0, 0 );
+                return color;
+            }
         }
 
         #endregion
