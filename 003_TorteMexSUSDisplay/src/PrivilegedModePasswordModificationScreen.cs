@@ -117,14 +117,15 @@ namespace TorteMex.SUS.Display {
             bool showMainScreen = false;
             if((this.removePasswordCheckBox.Checked && AuthenticationMgr.IsPasswordEnabled())
                 || (!this.removePasswordCheckBox.Checked && !AuthenticationMgr.IsPasswordEnabled())) {
-                AuthenticationMgr.SetPasswordEnabled(!this.removePasswordCheckBox.Checked);
                 if(this.removePasswordCheckBox.Checked) {
+                    AuthenticationMgr.SetPasswordEnabled(false);
                     showMainScreen = true;
                 } else {
                     if(this.newPasswordTextBox.Text == this.newPasswordReenterTextBox.Text) {
                         if(AuthenticationMgr.IsValidPassword(this.newPasswordTextBox.Text)) {
                             encryptedPassword = AuthenticationMgr.EncryptPassword(this.newPasswordTextBox.Text);
                             AuthenticationMgr.StorePassword(encryptedPassword);
+                            AuthenticationMgr.SetPasswordEnabled(true);
                             showMainScreen = true;
                         } else {
                             this.newPasswordTextBox.Text = String.Empty;
