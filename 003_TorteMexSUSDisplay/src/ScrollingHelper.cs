@@ -463,7 +463,7 @@ namespace TorteMex.SUS.Display {
             if( scrollableUp ) {
                 if( top < topMargin &&
                     bottom < scrollee.Height - bottomMargin ) {
-                    newYOffset = Math.Max( top, bottom + bottomMargin - scrollee.Height );
+                    newYOffset = Math.Max( top - topMargin, bottom + bottomMargin - scrollee.Height );
                 }
             }
 
