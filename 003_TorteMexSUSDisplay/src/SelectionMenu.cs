@@ -115,11 +115,11 @@ namespace TorteMex.SUS.Display
       foreach (Object o in this.Controls)
       {
         Control ctrl = (Control)o;
-        if (ctrl.Top < this.Top)
+        if (ctrl.Top < 0)
         {
           foundButtonAboveCurrRect = true;
         }
-        if (ctrl.Bottom > this.Bottom)
+        if (ctrl.Bottom > this.Height)
         {
           foundButtonBelowCurrRect = true;
         }
@@ -419,11 +419,11 @@ namespace TorteMex.SUS.Display
       // Arrow keys only scroll: focus is moved by the buttons' own default key handling, and the
       // page scrolls one row once the focused button lies outside the visible area.
       Control caller = sender as Control;
-      if (caller.Top < this.Top)
+      if (caller.Top < 0)
       {
         ScrollUp();
       }
-      else if (caller.Bottom > this.Bottom)
+      else if (caller.Bottom > this.Height)
       {
         ScrollDown();
       }
