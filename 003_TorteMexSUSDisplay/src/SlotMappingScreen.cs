@@ -62,8 +62,9 @@ namespace TorteMex.SUS.Display
 					// Group One
 					case '1':
 						// A group slot counts as shared with data only when DataShareGroup names
-						// that group. It then adds to both the group count and the data count.
-						if (wideNet.DataShareGroup == 1)
+						// that group and the stored data slot count is not yet reached. It then
+						// adds to both the group count and the data count.
+						if (wideNet.DataShareGroup == 1 && dataSlotCount < wideNet.DataLimitSlots)
 						{
 							slotMap.Add(slots[i], SlotAssignment.GroupOneAndData);
 							
@@ -80,7 +81,7 @@ namespace TorteMex.SUS.Display
 						
 					// Group Two
 					case '2':
-						if (wideNet.DataShareGroup == 2)
+						if (wideNet.DataShareGroup == 2 && dataSlotCount < wideNet.DataLimitSlots)
 						{
 							slotMap.Add(slots[i], SlotAssignment.GroupTwoAndData);
 							
@@ -211,6 +212,7 @@ namespace TorteMex.SUS.Display
 			}
 			
 			// Update radio fill
+			wideNet.DataShareGroup = 0;
 			for (int i = 0; i < MaximumSlots; ++i)
 			{
 				switch (slotMap[slots[i]])
