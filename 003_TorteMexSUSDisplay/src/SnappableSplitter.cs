@@ -143,9 +143,9 @@ namespace TorteMex.SUS.Display
 
         private bool ControlBordersSplitterToTheLeft(Control control)
         {
-            // The splitter is itself docked left, so it is excluded; every other left-docked
-            // sibling matches.
-            return control.Dock == DockStyle.Left && !control.Equals(this);
+            // The splitter is itself docked left, so it is excluded; only the left-docked
+            // sibling whose right edge meets the splitter matches.
+            return control.Dock == DockStyle.Left && !control.Equals(this) && control.Right == this.Left;
         }
 
         private void InitializeComponent()
