@@ -207,9 +207,10 @@ namespace TorteMex.SUS.Display
         private void RefreshStatusPanel(StatusPanel newPanel)
         {
             // Layout is suspended so that removing the old panel and docking the new one cause a
-            // single relayout. The old panel is removed but not disposed here.
+            // single relayout. The old panel is removed and then disposed here.
             this.SuspendLayout();
             this.Controls.Remove(statusPanel);
+            statusPanel.Dispose();
             statusPanel = newPanel;
             statusPanel.AutoScroll = true;
             statusPanel.Dock = DockStyle.Fill;
