@@ -61,6 +61,7 @@ namespace TorteMex.SUS.Display
         private ImageAttributes imageAttributes;
         private RadioManager radioManager = RadioManager.GetInstance();
         private EventHandler<RadioListUpdateEventArgs> radioListHandler;
+        private SPRRadio statusRadio;
 
         #region Public Events
         /// <summary>
@@ -343,6 +344,11 @@ namespace TorteMex.SUS.Display
         private void UpdateDisplay()
         {
             RadioManager rm = RadioManager.GetInstance();
+            if (statusRadio != null)
+            {
+                statusRadio.RadioStatusUpdate -= new EventHandler<RadioStatusEventArgs>(RadioStatusUpdate);
+                statusRadio = null;
+            }
             if (rm.RadiosValid)
             {
                 SPRRadio theRadio = rm.CurrentRadio;
@@ -358,6 +364,7 @@ namespace TorteMex.SUS.Display
                         ApplyRadioData(theRadio);
 
                         theRadio.RadioStatusUpdate += new EventHandler<RadioStatusEventArgs>(RadioStatusUpdate);
+                        statusRadio = theRadio;
                         theRadio.AsyncStatus(true);
                     }
                     catch (RadioException ex)
@@ -443,6 +450,7 @@ namespace TorteMex.SUS.Display
                 catch (RadioException ex)
                 {
                     Logger.Log(LogLevel.Error, "ApplyRadioData error: " + ex.Message);
+                    throw;
                 }
             }
 
@@ -611,12 +619,16 @@ namespace TorteMex.SUS.Display
                 SizeF stringSize = graphics.MeasureString(numberOfSatellites.ToString(), font);
                 if (stringSize.Height > rectangle.Height || stringSize.Width > rectangle.Width)
                 {
-                    font = new Font(font.Name, font.Size - 1, font.Style);
+                    Font smallerFont = new Font(font.Name, font.Size - 1, font.Style);
+                    font.Dispose();
+                    font = smallerFont;
                     calculationsDone = true;
                 }
                 else
                 {
-                    font = new Font(font.Name, font.Size + 1, font.Style);
+                    Font largerFont = new Font(font.Name, font.Size + 1, font.Style);
+                    font.Dispose();
+                    font = largerFont;
                     calculationsDone = false;
                 }
             }
