@@ -193,12 +193,15 @@ namespace TorteMex.SUS.Display
                     {
                         // Versions below 7.4 (for example 6.9 or 7.3) lose only the fill feature.
                         // This branch is tested before the PTR one, so a PTR radio below 7.4 keeps
-                        // every other tool enabled.
+                        // every other tool enabled, except that the firmware updater still follows
+                        // the PTR rule and preference from LoadDefaultSelections.
                         testRadioButton.Enabled = true;
                         fillButton.Enabled = false;
                         preferencesButton.Enabled = true;
                         updateSoundsButton.Enabled = true;
-                        updateSoftwareButton.Enabled = true;
+                        updateSoftwareButton.Enabled = ConfigurationManager.GetInstance().
+                            GetPreferenceBool(UserPreferences.EnableFirmwareStoredOnFlash) ||
+                            (radioManager.CurrentRadio.RadioType != RadioType.PTR);
 					}
 					else if (radioManager.CurrentRadio.RadioType 
 						== RadioType.PTR)
