@@ -183,6 +183,7 @@ namespace TorteMex.SUS.Display
                     MessageBoxIcon.Warning,
                     MessageBoxDefaultButton.Button1);
 
+                this.autoFilling = false;
             }
             else if (itemsToDownload.Count > 0)
             {
@@ -209,6 +210,10 @@ namespace TorteMex.SUS.Display
                 //Begins the transfer of data from the DataDownloadScreen
                 //to the radio
                 dataDownloadScreen.TransferItemsToRadio();
+            }
+            else
+            {
+                this.autoFilling = false;
             }
         }
 
