@@ -207,39 +207,7 @@ namespace TorteMex.SUS.Display
 				{
 					// no exceptions, we can go directly to the transfer screen
 					// disable any RNDIS interfaces
-					this.enabledRndisDevices.Clear();
-					// If disabling an RNDIS device fails, the error is logged and the transfer
-					// still goes ahead.
-					try
-					{
-						int numRndisDevs = DeviceHelper.CountRndisDevices();
-						if(numRndisDevs > 0)
-						{
-							for(int i = 0; i < numRndisDevs; i++)
-							{
-								string rndisDevValue = DeviceHelper.GetRndisDeviceValue(i);
-					            uint devInst = DeviceHelper.GetRndisDevInst(rndisDevValue);
-					            // Only devices that were enabled are turned off and recorded, so
-					            // the re-enable step leaves devices alone that were already off.
-					            if (DeviceHelper.IsDeviceEnabled(devInst))
-					            {
-									DeviceHelper.SetRndisDeviceEnabled(rndisDevValue, false);
-									// if we got here without an exception, add the value to our list
-									this.enabledRndisDevices.Add(rndisDevValue);
-					            }
-							}
-						}
-					}
-					catch(Win32Exception wex)
-					{
-						// The error code and any inner message are joined with no separator.
-						string debugMsg = string.Format("Win32 exception attempting to disable RNDIS: {0}", wex.ErrorCode);
-						if (wex.InnerException != null)
-						{
-							debugMsg += wex.InnerException.Message;
-						}
-						Logger.Log(LogLevel.Error, debugMsg);
-					}
+					this.DisableRndisDevices();
 
 					// all done, transferring
 					dataDownloadScreen.TransferComplete += DownloadScreenTransferComplete;
@@ -251,25 +219,7 @@ namespace TorteMex.SUS.Display
 					dataDownloadScreen.TransferItemsToRadio();
 
 					// re-enable any RNDIS devices we disabled
-					try
-					{
-						// If one device fails to re-enable, the devices after it in the list stay
-						// disabled.
-						foreach (string deviceValue in this.enabledRndisDevices)
-						{
-							string rndisDevValue = deviceValue;
-							DeviceHelper.SetRndisDeviceEnabled(rndisDevValue, true);
-						}
-					}
-					catch (Exception ex)
-					{
-						string debugMsg = "Exception attempting to re-enable RNDIS";
-						if (ex.InnerException != null)
-						{
-							debugMsg += ex.InnerException.Message;
-						}
-						Logger.Log(LogLevel.Error, debugMsg);
-					}
+					this.ReEnableRndisDevices();
 				}
 				else
 				{
@@ -335,9 +285,11 @@ namespace TorteMex.SUS.Display
 						if (result == DialogResult.Yes)
 						{
 							// good to go, transfer the files
+							this.DisableRndisDevices();
 							this.FireLoadItemEvent(dataDownloadScreen);
 							doTransfer = true;
 							dataDownloadScreen.TransferItemsToRadio();
+							this.ReEnableRndisDevices();
 						}
 					}
 					else
@@ -377,6 +329,72 @@ namespace TorteMex.SUS.Display
 			{
 				// delete the temporary sound files
 				this.soundManager.DeleteTempSoundFiles();
+			}
+		}
+
+		/// <summary>
+		/// Disables any enabled RNDIS devices and records them so they can be re-enabled
+		/// </summary>
+		private void DisableRndisDevices()
+		{
+			this.enabledRndisDevices.Clear();
+			// If disabling an RNDIS device fails, the error is logged and the transfer
+			// still goes ahead.
+			try
+			{
+				int numRndisDevs = DeviceHelper.CountRndisDevices();
+				if(numRndisDevs > 0)
+				{
+					for(int i = 0; i < numRndisDevs; i++)
+					{
+						string rndisDevValue = DeviceHelper.GetRndisDeviceValue(i);
+			            uint devInst = DeviceHelper.GetRndisDevInst(rndisDevValue);
+			            // Only devices that were enabled are turned off and recorded, so
+			            // the re-enable step leaves devices alone that were already off.
+			            if (DeviceHelper.IsDeviceEnabled(devInst))
+			            {
+							DeviceHelper.SetRndisDeviceEnabled(rndisDevValue, false);
+							// if we got here without an exception, add the value to our list
+							this.enabledRndisDevices.Add(rndisDevValue);
+			            }
+					}
+				}
+			}
+			catch(Win32Exception wex)
+			{
+				// The error code and any inner message are joined with no separator.
+				string debugMsg = string.Format("Win32 exception attempting to disable RNDIS: {0}", wex.ErrorCode);
+				if (wex.InnerException != null)
+				{
+					debugMsg += wex.InnerException.Message;
+				}
+				Logger.Log(LogLevel.Error, debugMsg);
+			}
+		}
+
+		/// <summary>
+		/// Re-enables any RNDIS devices that were disabled by DisableRndisDevices
+		/// </summary>
+		private void ReEnableRndisDevices()
+		{
+			try
+			{
+				// If one device fails to re-enable, the devices after it in the list stay
+				// disabled.
+				foreach (string deviceValue in this.enabledRndisDevices)
+				{
+					string rndisDevValue = deviceValue;
+					DeviceHelper.SetRndisDeviceEnabled(rndisDevValue, true);
+				}
+			}
+			catch (Exception ex)
+			{
+				string debugMsg = "Exception attempting to re-enable RNDIS";
+				if (ex.InnerException != null)
+				{
+					debugMsg += ex.InnerException.Message;
+				}
+				Logger.Log(LogLevel.Error, debugMsg);
 			}
 		}
 
