@@ -172,9 +172,10 @@ namespace TorteMex.SUS.Utility.Encryption
                                               DefaultKeyAlgorithmType,
                                               DefaultKeyCrc,
                                               true);
+            key.Value = key.GetRandomKeyString();
             AddKey(key);
 
-            return key;
+            return GetKeyForEdit(key.Name);
         }
 
         /// <summary>
@@ -198,7 +199,7 @@ namespace TorteMex.SUS.Utility.Encryption
             key.Value = key.GetRandomKeyString();
             AddKey(key);
 
-            return key;
+            return GetKeyForEdit(key.Name);
         }
 
         /// <summary>
