@@ -248,7 +248,7 @@ namespace TorteMex.SUS.Utility
             // Set PTT overrides - easiest is to delete all and re-add everything
             XmlNodeList buttonNodes = switchElement.SelectNodes("ptt");
 
-            foreach (XmlNode buttonNode in buttonNodes)
+            foreach (XmlNode buttonNode in buttonNodes.Cast<XmlNode>().ToList())
             {
                 switchElement.RemoveChild(buttonNode);
             }
