@@ -230,10 +230,29 @@ namespace TorteMex.SUS.Utility
 					// Does the header contain a 'bext' (broadcast wave header extension)?
 					if (waveHeaderStr.IndexOf("WAVEbext") > 0)
 					{
-						// With a bext chunk the fmt and data fields are read from these fixed
-						// positions instead of the plain layout.
+						// With a bext chunk these fixed positions are the starting defaults; the
+						// chunk walk below replaces them when fmt and data chunks are found.
 						formatOffset = 640;
 						dataCountOffset = 660;
+					}
+
+					// Walk the chunks after the 12-byte RIFF header to locate fmt and data.
+					long chunkPos = 12;
+					while (chunkPos + 8 <= fileStream.Length)
+					{
+						fileStream.Seek(chunkPos, SeekOrigin.Begin);
+						string chunkId = System.Text.Encoding.ASCII.GetString(binaryReader.ReadBytes(4));
+						uint chunkSize = binaryReader.ReadUInt32();
+						if (chunkId == FmtString)
+						{
+							formatOffset = (int)chunkPos + 8;
+						}
+						else if (chunkId == DataString)
+						{
+							dataCountOffset = (int)chunkPos + 4;
+							break;
+						}
+						chunkPos += 8 + chunkSize + (chunkSize & 1);
 					}
 
 					// Read file count.
