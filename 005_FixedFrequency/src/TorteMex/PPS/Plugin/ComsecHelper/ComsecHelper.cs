@@ -464,7 +464,11 @@ namespace TorteMex.PPS.Plugin.ComsecHelper
                     //use a default value.
                     if (m_keys.Find(key => { return key.Name == m_currentKeyInUse; }) == null)
                     {
-                        tekId.Value = m_keys.Find(key => { return key == m_selectedKey; }).Name;
+                        ITEK selectedKey = m_keys.Find(key => { return key == m_selectedKey; });
+                        if (selectedKey != null)
+                        {
+                            tekId.Value = selectedKey.Name;
+                        }
                     }
 
                     //basic failsafety...
