@@ -249,8 +249,12 @@ namespace TorteMex.PPS.Plugin.RF7800S.ImportExport
             int plaintextBytesCount = 0;
             try
             {
-                // A single Read is assumed to return all the plaintext.
-                plaintextBytesCount = csCipher.Read(plaintextBytes, 0, plaintextBytes.Length);
+                // Read until the stream reports no more plaintext.
+                int bytesRead;
+                while ((bytesRead = csCipher.Read(plaintextBytes, plaintextBytesCount, plaintextBytes.Length - plaintextBytesCount)) > 0)
+                {
+                    plaintextBytesCount += bytesRead;
+                }
             }
             catch (CryptographicException)
             {
