@@ -158,9 +158,9 @@ namespace TorteMex.SUS.DownloadItems
             {
                 if (transferThread != null)
                 {
-                    // Thread.Abort raises ThreadAbortException inside TransferProcess. Its general
-                    // catch then also calls TriggerErrorStateEntry, so the error state can be
-                    // reported twice.
+                    // Thread.Abort raises ThreadAbortException inside TransferProcess. That
+                    // exception is passed on there without a report, so the error state is
+                    // reported once, here.
                     transferThread.Abort();
                     transferThread = null;
                     TriggerErrorStateEntry(errorMessage, errorDetails);
@@ -333,6 +333,11 @@ namespace TorteMex.SUS.DownloadItems
 
                     break;
                 }
+                catch (ThreadAbortException)
+                {
+                    // the cancelling thread reports the error state
+                    throw;
+                }
                 catch (Exception e)
                 {
                     string errorMessage = string.Empty;
@@ -382,9 +387,13 @@ namespace TorteMex.SUS.DownloadItems
         /// </summary>
         public void JoinOnTransfer()
         {
-            // Throws if called before TransferItemsToRadio or after a cancel has nulled the
-            // thread.
-            transferThread.Join();
+            // Returns at once if called before TransferItemsToRadio or after a cancel has nulled
+            // the thread.
+            Thread thread = transferThread;
+            if (thread != null)
+            {
+                thread.Join();
+            }
         }
 
         /// <summary>
