@@ -13,9 +13,9 @@ namespace GarleNex
     {
         #region Protected Constants
         /// <summary>
-        /// These are field positions after splitting on ',' and '*'. LastEntry is the count a
-        /// sentence must split into, 13 parts, so a checksum suffix counts as a part and the last
-        /// field is always Mode.
+        /// These are field positions after splitting on ',' and '*'. LastEntry is the part count
+        /// once any checksum suffix is dropped, 13 parts, and a sentence with a checksum but
+        /// without the Mode field has one part fewer.
         /// </summary>
         protected enum RMCFields 
         {
@@ -138,7 +138,13 @@ namespace GarleNex
             }
             
             string[] parts = rawPacket.Split(commaSep);
-            if (parts.Length != (int)RMCFields.LastEntry)
+            bool bChecksum = rawPacket.IndexOf(CHECK_SUM_SEPERATOR[0]) >= 0;
+            if (bChecksum)
+            {
+                Array.Resize(ref parts, parts.Length - 1);
+            }
+            // A sentence without the Mode field is taken only when it carries a checksum.
+            if (parts.Length != (int)RMCFields.LastEntry && !(bChecksum && parts.Length == (int)RMCFields.Mode))
             {
                 SOLBENIAPlugIn.Log.AppendLineToLog("NmeaRmcPacket.FromString packet format error: " + rawPacket);
                 return;
@@ -269,7 +275,7 @@ namespace GarleNex
             }
             //-----------------------------------------
             //Last char (mode)
-            if (parts[(int)RMCFields.Mode].Length > 0)
+            if (parts.Length > (int)RMCFields.Mode && parts[(int)RMCFields.Mode].Length > 0)
             {
                 m_Mode = parts[(int)RMCFields.Mode];
             }
@@ -326,12 +332,11 @@ namespace GarleNex
                     sb.Append(LONG_NEGATIVE);
                 }
                 sb.Append(NMEA_SEPERATOR);
-                // Speed, course, and variation are formatted with the current culture, unlike
-                // parsing, which uses en-US. On a machine with a comma decimal separator, this
-                // output would break the comma-separated format.
-                sb.Append(m_SpeedKnots.ToString(SPEED_KNOTS_FORMAT));
+                // Speed, course, and variation are formatted with en-US, like parsing, so the
+                // decimal separator never breaks the comma-separated format.
+                sb.Append(m_SpeedKnots.ToString(SPEED_KNOTS_FORMAT, m_ENUSCulture));
                 sb.Append(NMEA_SEPERATOR);
-                sb.Append(m_TrueCourseDegrees.ToString(TRUE_COURSE_FORMAT));
+                sb.Append(m_TrueCourseDegrees.ToString(TRUE_COURSE_FORMAT, m_ENUSCulture));
                 sb.Append(NMEA_SEPERATOR);
                 sb.Append(m_Timestamp.ToString(m_DateFormat));
                 sb.Append(NMEA_SEPERATOR);
@@ -339,7 +344,7 @@ namespace GarleNex
                 if (!double.IsNaN(m_MagneticVariationDegrees))
                 {
                     double AbsVariation = Math.Abs(m_MagneticVariationDegrees);
-                    sb.Append(AbsVariation.ToString(MAGNETIC_VARIATION_FORMAT));
+                    sb.Append(AbsVariation.ToString(MAGNETIC_VARIATION_FORMAT, m_ENUSCulture));
                 }
                 sb.Append(NMEA_SEPERATOR);
                 if (!double.IsNaN(m_MagneticVariationDegrees))
@@ -556,7 +561,7 @@ namespace GarleNex
             int iDegree = (int)dInput;
             double dMinutes = dInput - iDegree;
             dMinutes *= 60;
-            string Output = string.Format("{0}{1}", iDegree.ToString(LATITUDE_DEGREE_FORMAT), dMinutes.ToString(LATITUDE_DECIMAL_FORMAT));
+            string Output = string.Format("{0}{1}", iDegree.ToString(LATITUDE_DEGREE_FORMAT), dMinutes.ToString(LATITUDE_DECIMAL_FORMAT, m_ENUSCulture));
             return Output;
         }
 
@@ -570,7 +575,7 @@ namespace GarleNex
             int iDegree = (int)dInput;
             double dMinutes = dInput - iDegree;
             dMinutes *= 60;
-            string Output = string.Format("{0}{1}", iDegree.ToString(LONGITUDE_DEGREE_FORMAT), dMinutes.ToString(LONGITUDE_DECIMAL_FORMAT));
+            string Output = string.Format("{0}{1}", iDegree.ToString(LONGITUDE_DEGREE_FORMAT), dMinutes.ToString(LONGITUDE_DECIMAL_FORMAT, m_ENUSCulture));
             return Output;
         }
 
