@@ -146,7 +146,7 @@ namespace GarleNex
                 m_bDontChangeApp = false;
             }
             else if (String.IsNullOrEmpty(m_thirdPartyControl.Configuration.Name)
-                && !m_bDisplayingSOLBENIA)
+                && !m_bDisplayingSOLBENIA && !m_bDontChangeApp)
             {
                 DialogResult dRes = MessageBox.Show(SOLBENIAPlugIn.RM.GetString("NameNotSpecifiedWarning"),
                         SOLBENIAPlugIn.RM.GetString("Warning"), MessageBoxButtons.OKCancel,
@@ -158,6 +158,8 @@ namespace GarleNex
                 {
                     m_bDontChangeApp = true;
                     m_cbAppCombo.SelectedIndex = m_iCurrentApp;
+                    m_bDontChangeApp = false;
+                    return;
                 }
                 else
                 {
