@@ -91,6 +91,11 @@ namespace GarleNex
                             break;
                         case "SOLBENIA":
                             srcDevice = new SOLBENIADataProtocol();
+                            if (!srcDevice.Initialize(source))
+                            {
+                                m_lastError = srcDevice.LastError;
+                                rval = false;
+                            }
                             break;
 
                         case "FII":
@@ -193,6 +198,10 @@ namespace GarleNex
         /// </summary>
         public void Uninitialize()
         {
+            if (m_dictSources == null || m_dictConsumers == null)
+            {
+                return;
+            }
             foreach (IRawSADataSource sad in m_dictSources.Values)
             {
                 sad.Uninitialize();
