@@ -74,6 +74,12 @@ namespace GarleNex
                     // that case the draw is only logged and dropped.
                     SOLBENIAPlugIn.Log.AppendLineToLog("SAView.Draw: " + e.Message + ". " + e.StackTrace);
                 }
+                catch (System.InvalidOperationException e)
+                {
+                    // The window handle may not exist yet, or may be going away. The draw is only
+                    // logged and dropped.
+                    SOLBENIAPlugIn.Log.AppendLineToLog("SAView.Draw: " + e.Message + ". " + e.StackTrace);
+                }
             }            
         }
 
