@@ -378,8 +378,16 @@ namespace GarleNex
                                 //covered by the previous if
                                 if (!dots.First.Value.UniqueID.Equals(m_sSelfID, StringComparison.Ordinal))
                                 {
-                                    dots.First.Value.CartesianCoords = GeoMath.GetCartesianCoords(m_dSelfLat,
-                                        m_dSelfLon, dots.First.Value.Latitude, dots.First.Value.Longitude);
+                                    try
+                                    {
+                                        dots.First.Value.CartesianCoords = GeoMath.GetCartesianCoords(m_dSelfLat,
+                                            m_dSelfLon, dots.First.Value.Latitude, dots.First.Value.Longitude);
+                                    }
+                                    catch (GeoMathException exception)
+                                    {
+                                        SOLBENIAPlugIn.Log.AppendLineToLog(string.Format("Math exception in ComputeAllDistances, {0}, {1}",
+                                            dots.First.Value.UniqueID, exception.Message));
+                                    }
                                     dots.First.Value.Dirty = false;
                                 }
                                 else if (remote)
