@@ -232,6 +232,7 @@ namespace GarleNex
             // Required for Windows Form Designer support
             //
             InitializeComponent();
+            m_cbFormat.DropDownStyle = ComboBoxStyle.DropDownList;
             RefreshDisplay(config);
             m_eDirtyCallBack = dirtyCallBack;
         }
