@@ -145,6 +145,11 @@ namespace GarleNex
             MemoryStream mStream = new MemoryStream();
             XmlSerializer xmlSerializer = new XmlSerializer(typeof(List<SAReport>));
 
+            if (m_receiveClient == null)
+            {
+                return;
+            }
+
             while (true)
             {
                 try
