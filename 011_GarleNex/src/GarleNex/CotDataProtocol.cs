@@ -95,6 +95,7 @@ namespace GarleNex
 
         protected AsyncCaller m_ASCaller;
         private XmlDocument m_CoTDocument;
+        private readonly object m_FieldLock = new object();
         /// <summary>
         /// Error and height values written into every outgoing point. CoTToGeneric overwrites them
         /// with whatever the last received point carried, and that includes null when an attribute
@@ -145,12 +146,12 @@ namespace GarleNex
 
                 NmeaRmcPacket nmeaRMCPacket = saReport.NmeaRmc;
 
-                m_Latitude = nmeaRMCPacket.Latitude.ToString();
-                m_Longitude = nmeaRMCPacket.Longitude.ToString();
-                m_Course = nmeaRMCPacket.TrueCourseDegrees.ToString();
-                m_Speed = nmeaRMCPacket.SpeedKnots.ToString();
+                m_Latitude = nmeaRMCPacket.Latitude.ToString(CultureInfo.InvariantCulture);
+                m_Longitude = nmeaRMCPacket.Longitude.ToString(CultureInfo.InvariantCulture);
+                m_Course = nmeaRMCPacket.TrueCourseDegrees.ToString(CultureInfo.InvariantCulture);
+                m_Speed = nmeaRMCPacket.SpeedKnots.ToString(CultureInfo.InvariantCulture);
 
-                DateTime currentTime = DateTime.Now;
+                DateTime currentTime = DateTime.UtcNow;
                 // Format "s" gives yyyy-MM-ddTHH:mm:ss with the invariant culture, and "Z" is
                 // appended. For example, 2008-02-22T16:35:21Z. No fractional seconds are written.
                 m_Time = currentTime.ToString(FORMAT_STRING, DateTimeFormatInfo.InvariantInfo) + END_DATE_STRING;                
@@ -180,6 +181,7 @@ namespace GarleNex
         /// <param name="data"></param>
         public void CoTToGeneric(byte[] data, int dataLength)
         {
+            Monitor.Enter(m_FieldLock);
             try
             {
                 UTF8Encoding utf8 = new UTF8Encoding();
@@ -229,11 +231,13 @@ namespace GarleNex
                                     {
                                         throw new FormatException("Missing " + TIME_XML_TAG + " attribute");
                                     }
-                                    // The time is expected to carry fractional seconds. Without a
-                                    // "." the index is -1, Substring throws
-                                    // ArgumentOutOfRangeException, and the catch below logs it and
-                                    // drops the message.
+                                    // The time may carry fractional seconds. Without a "." only
+                                    // the trailing "Z" is cut off.
                                     int indexOfFractionSeperator = m_Time.IndexOf(".");
+                                    if (indexOfFractionSeperator < 0)
+                                    {
+                                        indexOfFractionSeperator = m_Time.TrimEnd('Z').Length;
+                                    }
                                     m_Time = m_Time.Substring(0, indexOfFractionSeperator);
                                    
                                     // The fraction is cut off before parsing with "s". For
@@ -257,9 +261,9 @@ namespace GarleNex
                                 if (xtr.HasAttributes)
                                 {
                                     m_Latitude = xtr.GetAttribute(LAT_XML_TAG);
-                                    saReport.NmeaRmc.Latitude = Convert.ToDouble(m_Latitude);
+                                    saReport.NmeaRmc.Latitude = Convert.ToDouble(m_Latitude, CultureInfo.InvariantCulture);
                                     m_Longitude = xtr.GetAttribute(LON_XML_TAG);
-                                    saReport.NmeaRmc.Longitude = Convert.ToDouble(m_Longitude);
+                                    saReport.NmeaRmc.Longitude = Convert.ToDouble(m_Longitude, CultureInfo.InvariantCulture);
                                     m_CE = xtr.GetAttribute(CE_XML_TAG);
                                     m_HAE = xtr.GetAttribute(HAE_XML_TAG);
                                     m_LE = xtr.GetAttribute(LE_XML_TAG);
@@ -268,9 +272,9 @@ namespace GarleNex
                             else if (name.Equals(TRACK_XML_TAG, StringComparison.Ordinal))
                             {
                                 m_Course = xtr.GetAttribute(COURSE_XML_TAG);
-                                saReport.NmeaRmc.TrueCourseDegrees = Convert.ToDouble(m_Course);
+                                saReport.NmeaRmc.TrueCourseDegrees = Convert.ToDouble(m_Course, CultureInfo.InvariantCulture);
                                 m_Speed = xtr.GetAttribute(SPEED_XML_TAG);
-                                saReport.NmeaRmc.SpeedKnots = Convert.ToDouble(m_Speed);
+                                saReport.NmeaRmc.SpeedKnots = Convert.ToDouble(m_Speed, CultureInfo.InvariantCulture);
                             }
                         }
                     }
@@ -288,8 +292,12 @@ namespace GarleNex
                         SOLBENIAPlugIn.Log.AppendLineToLog("SA Report: [" + saReport.NmeaRmcString + "]");
             
                         // Listeners are invoked synchronously on the receive thread. If none are
-                        // registered, Update is null and this throws.
-                        Update.Invoke(SAReports);
+                        // registered, nothing is invoked.
+                        UpdateDelegate update = Update;
+                        if (update != null)
+                        {
+                            update.Invoke(SAReports);
+                        }
                     }
                 }
                 catch (ArgumentException x)
@@ -325,6 +333,10 @@ namespace GarleNex
             {
                 SOLBENIAPlugIn.Log.AppendLineToLog("CoTToGeneric exception " + x.Message);
                 SOLBENIAPlugIn.Log.AppendLineToLog(x.StackTrace);
+            }
+            finally
+            {
+                Monitor.Exit(m_FieldLock);
             }
         }
 
@@ -628,8 +640,11 @@ namespace GarleNex
                     // report is logged and does not stop the rest.
                     if (saReport.NmeaRmc.Timestamp != DateTime.MinValue && saReport.NmeaRmc.Active)
                     {
-                        GenericToCoT(saReport);
-                        SendCoTPacket();
+                        lock (m_FieldLock)
+                        {
+                            GenericToCoT(saReport);
+                            SendCoTPacket();
+                        }
                     }
                 }
                 catch (Exception x)
