@@ -21,6 +21,8 @@ namespace GarleNex
         private bool m_bDirty = true;
         private DateTime m_dtReceivedTime = DateTime.MinValue;
         protected string m_sMGRSString = string.Empty;
+        private double m_dMGRSLatitude = double.NaN;
+        private double m_dMGRSLongitude = double.NaN;
 
         #endregion
         #region constructors
@@ -150,12 +152,15 @@ namespace GarleNex
         {
             get
             {
-                // The grid reference is computed once and cached; it is not recomputed if the
-                // position later changes, and an empty result from the converter is retried on
-                // every read.
-                if (string.IsNullOrEmpty(m_sMGRSString))
+                // The grid reference is cached and recomputed when the position changes, and an
+                // empty result from the converter is retried on every read.
+                double dLatitude = Latitude;
+                double dLongitude = Longitude;
+                if (string.IsNullOrEmpty(m_sMGRSString) || dLatitude != m_dMGRSLatitude || dLongitude != m_dMGRSLongitude)
                 {
-                    m_sMGRSString = MGRSConverter.MGRSConverterSingleton.GetMGRSCoordinates(Latitude, Longitude);
+                    m_sMGRSString = MGRSConverter.MGRSConverterSingleton.GetMGRSCoordinates(dLatitude, dLongitude);
+                    m_dMGRSLatitude = dLatitude;
+                    m_dMGRSLongitude = dLongitude;
                 }
 
                 return m_sMGRSString;
