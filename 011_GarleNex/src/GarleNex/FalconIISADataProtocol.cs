@@ -149,9 +149,8 @@ namespace GarleNex
             // the packet's own date format.
             m_UseFourDigitYear = Jalvelin.Utility.Config.AppConfig.GetBoolVal("C2CE_UseFourDigitYear", true);
 
-            // The thread is created here but started only by Initialize when a receive port is
-            // set; a Thread cannot be started twice, so Initialize only succeeds in starting it
-            // once.
+            // The thread is created here; Initialize creates a fresh one whenever it starts
+            // reception, since a Thread cannot be started twice.
             m_tReceiveThread = new Thread(new ThreadStart(ReceiveThreadProcessor));
             m_tReceiveThread.IsBackground = true;
         }
@@ -306,6 +305,7 @@ namespace GarleNex
             catch (Exception e)
             {
                 SOLBENIAPlugIn.Log.AppendLineToLog(string.Format("Exception in GenericToFalconII: {0}", e.Message));
+                m_FalconIISAPacket = null;
             }
         }
 
@@ -425,10 +425,9 @@ namespace GarleNex
                 }
                 else
                 {
-                    // The high byte is weighted by 255, not 256, so this check agrees with the
-                    // sender's big-endian length only when the high byte is zero; e.g. 0x01 0x05
-                    // gives 260 here, while the sender meant 261.
-                    int tmpLength = data[i] * 255;
+                    // The high byte is weighted by 256, matching the sender's big-endian length;
+                    // e.g. 0x01 0x05 gives 261.
+                    int tmpLength = data[i] * 256;
                     i++;
                     tmpLength = tmpLength + data[i];
                     i++;
@@ -633,11 +632,19 @@ namespace GarleNex
                 List<SAReport> reports = new List<SAReport>();
                 reports.Add(saReport);
                 SOLBENIAPlugIn.Log.AppendLineToLog("SA Report: [" + saReport.NmeaRmcString + "]");
-                // Throws if no listener is registered, and that exception is not caught by the
-                // ArgumentException handler.
-                Update(reports);
+                // Exceptions thrown by a listener are logged by the general handler below.
+                UpdateDelegate handler = Update;
+                if (handler != null)
+                {
+                    handler(reports);
+                }
             }
             catch (System.ArgumentException e)
+            {
+                SOLBENIAPlugIn.Log.AppendLineToLog("C2CEToGeneric exception " + e.Message);
+                SOLBENIAPlugIn.Log.AppendLineToLog(e.StackTrace);
+            }
+            catch (Exception e)
             {
                 SOLBENIAPlugIn.Log.AppendLineToLog("C2CEToGeneric exception " + e.Message);
                 SOLBENIAPlugIn.Log.AppendLineToLog(e.StackTrace);
@@ -728,6 +735,8 @@ namespace GarleNex
                     if (m_iReceivePort != 0)
                     {
                         m_ucReceiveClient = new UdpClient(m_iReceivePort);
+                        m_tReceiveThread = new Thread(new ThreadStart(ReceiveThreadProcessor));
+                        m_tReceiveThread.IsBackground = true;
                         m_tReceiveThread.Start();
                     }
 
