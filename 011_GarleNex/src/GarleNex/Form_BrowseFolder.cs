@@ -117,8 +117,8 @@ namespace GarleNex
 		}
 
 		/// <summary>
-		/// Segments containing ':' are skipped, so the drive is not matched. The first root where
-		/// any segment matches wins, and the deepest matched node is selected. Names are compared
+		/// A segment containing ':' must match the root's drive name, otherwise that root is skipped.
+		/// The first root where any segment matches wins, and the deepest matched node is selected. Names are compared
 		/// ordinally, so matching is case-sensitive.
 		/// </summary>
 		private string SelectedPath
@@ -138,7 +138,11 @@ namespace GarleNex
 							if (String.IsNullOrEmpty(name))
 								continue;
 							if (name.IndexOf(DRIVE_INDICATION_STRING) >= 0)
+							{
+								if (!string.Equals(tn.Text.TrimEnd(PATH_SEPERATOR.ToCharArray()), name, StringComparison.OrdinalIgnoreCase))
+									break;
 								continue;
+							}
 
 							AddFolders(fn);
 							foreach (TreeNode subNode in fn.Nodes)
