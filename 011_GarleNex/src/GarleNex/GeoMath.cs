@@ -145,45 +145,14 @@ namespace GarleNex
             // Derived from the ellipsoid axes and cos²(alpha), it feeds the A and B series
             // coefficients that follow.
             double eeeq = lCos2Alpha * 2.723316066819453e+11 / 4.0408299984087055e+13;
-            double lADenom = (16384.0 * (4096.0 + eeeq * (-768.0 + eeeq * (320.0 - 175.0 * eeeq))));
-            if (lADenom == 0.0)
-            {
-                string exception = "GetDistanceAndBearing({0}, {1}, {2}, {3},...) - ADenom = 0";
-                throw new GeoMathException(
-                    string.Format(exception, lat1, lon1, lat2, lon2));
-            }
+            double lA = 1.0 + eeeq / 16384.0 * (4096.0 + eeeq * (-768.0 + eeeq * (320.0 - 175.0 * eeeq)));
 
-            double lA = 1.0 + eeeq / lADenom;
+            double lB = eeeq / 1024.0 * (256.0 + eeeq * (-128.0 + eeeq * (74.0 - 47.0 * eeeq)));
 
-            double lBDenom = (1024.0 * (256.0 + eeeq * (-128.0 + eeeq * (74.0 - 47.0 * eeeq))));
-
-            if (lBDenom == 0.0)
-            {
-                string exception = "GetDistanceAndBearing({0}, {1}, {2}, {3},...) - BDenom = 0";
-                throw new GeoMathException(
-                    string.Format(exception, lat1, lon1, lat2, lon2));
-            }
-
-            double lB = eeeq / lBDenom;
-
-            double lDeltaSigmaDenomInner = 6.0 * lCos2Sigma2M * (-3.0 + 4.0 * lSinSigma *
-                                                                        lSinSigma) *
-                                           (-3.0 + 4.0 * lCos2Sigma2M * lCos2Sigma2M);
-            if (lDeltaSigmaDenomInner == 0.0)
-            {
-                string exception = "GetDistanceAndBearing({0}, {1}, {2}, {3},...) - deltaSigmaDenomInner = 0";
-                throw new GeoMathException(
-                    string.Format(exception, lat1, lon1, lat2, lon2));
-            }
-            double lDeltaSigmaDenomOuter = 4.0 * (lCosSigma * (-1 + 2 * lCos2Sigma2M * lCos2Sigma2M) -
-                                           lB / lDeltaSigmaDenomInner);
-            if (lDeltaSigmaDenomOuter == 0.0)
-            {
-                string exception = "GetDistanceAndBearing({0}, {1}, {2}, {3},...) - deltaSigmaDenomOuter = 0";
-                throw new GeoMathException(
-                    string.Format(exception, lat1, lon1, lat2, lon2));
-            }
-            double DeltaSigma = lB * lSinSigma * (lCos2Sigma2M + lB / lDeltaSigmaDenomOuter);
+            double DeltaSigma = lB * lSinSigma * (lCos2Sigma2M + lB / 4.0 *
+                                (lCosSigma * (-1 + 2 * lCos2Sigma2M * lCos2Sigma2M) -
+                                 lB / 6.0 * lCos2Sigma2M * (-3.0 + 4.0 * lSinSigma * lSinSigma) *
+                                 (-3.0 + 4.0 * lCos2Sigma2M * lCos2Sigma2M)));
 
             // The semi-minor axis scales the sigma arc into meters.
             distance = 6356752.3142 * lA * (lSigma - DeltaSigma);
