@@ -15,8 +15,8 @@ namespace GarleNex
 
 		#region protected Fields
 		/// <summary>
-		/// The asterisk is a separator too, so the checksum after it becomes its own trailing field
-		/// and a sentence with a checksum splits into exactly RMCFields.LastEntry parts.
+		/// The asterisk is a separator too; FromString drops the checksum text before splitting,
+		/// so a sentence with mode splits into exactly RMCFields.LastEntry parts.
 		/// </summary>
 		protected char[] commaSep = new char[]{',','*'};
 		protected char[] dotSep = new char[]{'.'};
@@ -116,11 +116,12 @@ namespace GarleNex
 				return;
 			}
 
-			string[] fields = rawPacket.Split(commaSep);
+			string[] fields = (rawPacket.IndexOf('*') < 0 ? rawPacket : rawPacket.Substring(0, rawPacket.IndexOf('*'))).Split(commaSep);
 
-			// Without mode and checksum the split yields fewer than 13 fields, so such sentences
-			// are rejected here.
-			if (fields.Length != (int)RMCFields.LastEntry) {
+			// A sentence without mode has one field fewer and is taken only when it carries a
+			// checksum; without both the sentence is rejected here.
+			if (fields.Length != (int)RMCFields.LastEntry
+				&& (fields.Length != (int)RMCFields.Mode || rawPacket.IndexOf('*') < 0)) {
 
 				SOLBENIAPlugIn.Log.AppendLineToLog("NmeaRmcPacket.FromString packet format error: " + rawPacket);
 
@@ -236,7 +237,7 @@ namespace GarleNex
 				}
 
 
-				if (fields[(int)RMCFields.Mode].Length > 0) {
+				if (fields.Length > (int)RMCFields.Mode && fields[(int)RMCFields.Mode].Length > 0) {
 					m_Mode = fields[(int)RMCFields.Mode];
 				}
 			}
@@ -649,8 +650,8 @@ namespace GarleNex
 		#endregion
 
 		/// <summary>
-		/// Positions after splitting on ',' and '*'; index 13 is the checksum text, so LastEntry
-		/// equals the expected field count.
+		/// Positions after splitting with the checksum text removed; Mode is the last field, so
+		/// LastEntry equals the expected field count.
 		/// </summary>
 		protected enum RMCFields {
 			Type = 0,
