@@ -17,6 +17,7 @@ namespace GarleNex
         protected TorteMex.Utility.Threading.AsyncCaller m_ASCaller;
         protected UDPPipeLine m_udpPipeline;
         protected string m_lastError = string.Empty;
+        private bool m_ASCallerClosed = false;
         #endregion
         #region Public Methods
         public SOLBENIADataProtocol()
@@ -58,6 +59,7 @@ namespace GarleNex
             // Cleared so that Initialize can build a new pipeline afterwards.
             m_udpPipeline = null;
             m_ASCaller.Close();
+            m_ASCallerClosed = true;
 
         }
         /// <summary>
@@ -77,9 +79,13 @@ namespace GarleNex
         /// <param name="sa"></param>
         private void ReceivedSAReport(List<SAReport> sa)
         {
-            // Raised on whatever thread the pipeline delivers on. Throws if no listener is
+            // Raised on whatever thread the pipeline delivers on. Skipped if no listener is
             // registered.
-            this.Update(sa);
+            UpdateDelegate handler = this.Update;
+            if (handler != null)
+            {
+                handler(sa);
+            }
         }
 
         #region Dump
@@ -113,6 +119,12 @@ namespace GarleNex
             }
             else
             {
+                if (m_ASCallerClosed)
+                {
+                    this.m_ASCaller = new TorteMex.Utility.Threading.AsyncCaller("SOLBENIADataProtocol",
+                                                                                 new TorteMex.Utility.Threading.AsyncCaller.FatalityDel(ReportFatality));
+                    m_ASCallerClosed = false;
+                }
 
                 if (routerConfiguration != null)
                 {
