@@ -242,8 +242,15 @@ namespace GarleNex
 						{
 							if (Dots.First.Value.UniqueID.Equals(m_sSelfID, StringComparison.Ordinal) == false)
 							{
-								Dots.First.Value.CartesianCoords = GeoMath.GetCartesianCoords(m_dSelfLat, m_dSelfLon, Dots.First.Value.Latitude, Dots.First.Value.Longitude);
-								Dots.First.Value.Dirty = false;
+								try
+								{
+									Dots.First.Value.CartesianCoords = GeoMath.GetCartesianCoords(m_dSelfLat, m_dSelfLon, Dots.First.Value.Latitude, Dots.First.Value.Longitude);
+									Dots.First.Value.Dirty = false;
+								}
+								catch (GeoMathException GME)
+								{
+									SOLBENIAPlugIn.Log.AppendLineToLog(String.Format("Math exception in ComputeAllDistances, {0}, {1}",Dots.First.Value.UniqueID,GME.Message));
+								}
 							}
 							else if (bDirty == true)
 							{
