@@ -87,7 +87,6 @@ namespace TorteMex.PPS.Core
                         else if (a is IValidatorAttribute)
                         {
                             containsValidator = true;
-                            break;
                         }
                     }
                     if (containsValidator && !containsConverter)
@@ -200,7 +199,6 @@ namespace TorteMex.PPS.Core
                                 else if (a is IValidatorAttribute)
                                 {
                                     containsValidator = true;
-                                    break; 
                                 }
                             }
                             if (containsValidator && !containsConverter)
@@ -215,7 +213,7 @@ namespace TorteMex.PPS.Core
                         } 
 
                         // Create a new property with the dynamic property descriptor
-                        PropertyDescriptor pd = TypeDescriptor.CreateProperty(value.GetType(), name, dict[name].GetType(), attr);
+                        PropertyDescriptor pd = TypeDescriptor.CreateProperty(value.GetType(), name, dict[name] == null ? typeof(object) : dict[name].GetType(), attr);
                         DictionaryPropertyDescriptor dynamicProperty = new DictionaryPropertyDescriptor(pd, name, dict);
                         // Loop thru the attributes and look for ordering and visibility info
                         IDisplayVisibleAttribute visibleAttr = null;
