@@ -356,9 +356,13 @@ namespace TorteMex.PPS.Plugin.Core
     {
       CheckForDisposedObject();
 
+      if (null != m_associatedNetwork)
+      {
+        UnsubscribeFromNetwork(m_associatedNetwork);
+      }
       m_associatedNetwork = network;
-      // There is no null check on the network and no unsubscribe from a previous network. Calling
-      // this twice on the same network makes every handler run twice.
+      // There is no null check on the network. Handlers on a previous network are removed first,
+      // so setting the same network again does not make any handler run twice.
       network.StationAdded += new StationAddedEventHandler(HandleStationAdded);
       network.StationRemoved += new StationRemovedEventHandler(HandleStationRemoved);
       network.MultipleStationAdded += new NetworkMembershipEventHandler(HandleMultipleStationAdded);
@@ -508,8 +512,24 @@ namespace TorteMex.PPS.Plugin.Core
       CheckForDisposedObject();
 
 
-      // The event subscriptions made in SetAssociatedNetwork stay attached after this call.
+      // The event subscriptions made in SetAssociatedNetwork are removed by this call.
+      if (null != m_associatedNetwork)
+      {
+        UnsubscribeFromNetwork(m_associatedNetwork);
+      }
       m_associatedNetwork = null;
+    }
+
+    /// <summary>
+    /// Detaches this waveform's handlers from the events of the supplied network.
+    /// </summary>
+    /// <param name="network">The network whose events are no longer handled.</param>
+    private void UnsubscribeFromNetwork(INetwork network)
+    {
+      network.StationAdded -= new StationAddedEventHandler(HandleStationAdded);
+      network.StationRemoved -= new StationRemovedEventHandler(HandleStationRemoved);
+      network.MultipleStationAdded -= new NetworkMembershipEventHandler(HandleMultipleStationAdded);
+      network.MultipleStationRemoved -= new NetworkMembershipEventHandler(HandleMultipleStationRemoved);
     }
 
     #endregion Methods
@@ -1550,7 +1570,7 @@ namespace TorteMex.PPS.Plugin.Core
             XMLWriteAttribute writeAttribute = (XMLWriteAttribute)xmlWriteAttribute;
             // For enum values this finds the enum field by its name so that a DescriptionAttribute
             // can supply the exported text.
-            System.Reflection.FieldInfo fieldinfo = prop.GetValue(Ob, null).GetType().GetField(prop.GetValue(Ob, null).ToString());
+            System.Reflection.FieldInfo fieldinfo = prop.GetValue(Ob, null) == null ? null : prop.GetValue(Ob, null).GetType().GetField(prop.GetValue(Ob, null).ToString());
 
             DescriptionAttribute[] attributes = null;
             if (fieldinfo != null)
