@@ -139,7 +139,7 @@ namespace TorteMex.PPS.UI.Core
                     case DataGridViewExEnterBehavior.RightAndNextRow:
                         // At the last edit column Enter wraps to the first edit column of the next
                         // row, like a typewriter return.
-                        if( CurrentCell.ColumnIndex == LastEditColumnIndex )
+                        if( ( CurrentCell != null ) && ( CurrentCell.ColumnIndex == LastEditColumnIndex ) )
                         {
                             ProcessDownKey( keyData );
                             if( FirstEditColumnIndex >= 0 )
@@ -214,7 +214,7 @@ namespace TorteMex.PPS.UI.Core
                         return ProcessRightKey( e.KeyData );
 
                     case DataGridViewExEnterBehavior.RightAndNextRow:
-                        if( CurrentCell.ColumnIndex == LastEditColumnIndex )
+                        if( ( CurrentCell != null ) && ( CurrentCell.ColumnIndex == LastEditColumnIndex ) )
                         {
                             ProcessDownKey( e.KeyData );
                             if( FirstEditColumnIndex >= 0 )
@@ -471,8 +471,8 @@ namespace TorteMex.PPS.UI.Core
         private bool UpdateErrorProviderPanelLocation( int rowIndex, int columnIndex )
         ////////////////////////////////////////////////////////////////////////
         {
-            // Every row is assumed to be as high as row 0; throws when the grid has no rows.
-            int form_RowHeight = Rows[0].Height;
+            // Every row is assumed to be as high as row 0, or the row template when the grid has no rows.
+            int form_RowHeight = ( Rows.Count > 0 ) ? Rows[0].Height : RowTemplate.Height;
             int form_FirstRowDisplayed_Index = FirstDisplayedScrollingRowIndex;
             // Example: height 200, header 20 and rows 22 high give 180 / 22 = 8 whole rows
             // visible.
@@ -632,7 +632,8 @@ namespace TorteMex.PPS.UI.Core
                 if( !string.IsNullOrEmpty( text ) )
                 {
                     // skip to just after the last new line '\n'
-                    string lastLine = text.Substring( text.LastIndexOf( Environment.NewLine ) + Environment.NewLine.Length );
+                    int lastNewLine = text.LastIndexOf( Environment.NewLine );
+                    string lastLine = ( lastNewLine < 0 ) ? text : text.Substring( lastNewLine + Environment.NewLine.Length );
 
                     // grab the column that we want...
                     string[] lineValues = lastLine.Split( '\t' );          // split on tab, so we get each explicit word
@@ -691,11 +692,11 @@ namespace TorteMex.PPS.UI.Core
 
                 foreach( DataGridViewRow row in Rows )
                 {
-                    // Assumes every cell in the column is this check box type; a bool cast of a
-                    // null value throws.
+                    // Assumes every cell in the column is this check box type; a null value
+                    // counts as unchecked.
                     DataGridViewExCheckBoxCell cell = (DataGridViewExCheckBoxCell)row.Cells[e.ColumnIndex];
 
-                    if( (bool)cell.Value )
+                    if( ( cell.Value is bool ) && (bool)cell.Value )
                     {
                         checkedCell = cell;
                         numberChecked++;
