@@ -63,9 +63,11 @@ namespace TorteMex.PPS.UI.Core
         private void Invalidate()
         ////////////////////////////////////////////////////////////////////////
         {
-            // Throws when the cell is not in a grid, so setting these before the cell is added
-            // fails.
-            DataGridView.InvalidateCell( this );
+            // Nothing to repaint when the cell is not in a grid; the flags are still stored.
+            if( DataGridView != null )
+            {
+                DataGridView.InvalidateCell( this );
+            }
         }
 
         /////////////////////////////////////////////////////////////////////////////////
