@@ -187,13 +187,12 @@ namespace TorteMex.PPS.Utility
             }
             else if (lhsSp != null && rhsSp != null)
             {
-                // These use the reference == on IIPAddress. Two subnets built from the same text
-                // hold separate address objects and compare unequal. A subnet equals only itself
-                // or another whose fields share the same address instances.
+                // The addresses are compared by value through Object.Equals, so two subnets built
+                // from the same text compare equal.
                 isEqual =
-                    lhsSp.m_mask == rhsSp.m_mask &&
-                    lhsSp.m_subnet == rhsSp.m_subnet &&
-                    lhsSp.m_gateway == rhsSp.m_gateway &&
+                    Object.Equals(lhsSp.m_mask, rhsSp.m_mask) &&
+                    Object.Equals(lhsSp.m_subnet, rhsSp.m_subnet) &&
+                    Object.Equals(lhsSp.m_gateway, rhsSp.m_gateway) &&
                     lhsSp.m_derivedMetric == rhsSp.m_derivedMetric;
             }
             return isEqual;
