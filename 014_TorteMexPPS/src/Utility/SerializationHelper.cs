@@ -137,13 +137,25 @@ namespace TorteMex.PPS.Utility
 				{
 					// The plugin's saved SerializationInfo is passed to the real type's
 					// constructor with a default StreamingContext.
-					result = constructor.Invoke(new object[] { missingPlugin.Info, default(StreamingContext) });
+					try
+					{
+						result = constructor.Invoke(new object[] { missingPlugin.Info, default(StreamingContext) });
+					}
+					catch (TargetInvocationException tie)
+					{
+						SerializationException inner = tie.InnerException as SerializationException;
+						if (inner == null)
+						{
+							throw;
+						}
+						throw inner;
+					}
 				}
 				catch (SerializationException ex)
 				{
-					// Only a SerializationException falls back to a default object. Any other
-					// exception from the constructor leaves the method, and a wrapped exception
-					// may be thrown by the reflection call.
+					// Only a SerializationException, including one wrapped by the reflection call,
+					// falls back to a default object. Any other exception from the constructor
+					// leaves the method, wrapped by the reflection call.
 					defaultObjectCreated = true;
 					Trace.WriteLine(String.Format("Substitution failed. Creating default {0}", ex.Message));
 
