@@ -137,10 +137,10 @@ namespace TorteMex.PPS.Plugin.RF7800S.AudioPromptsDownloadTool
                 // Background threads do not keep the process alive after the main form closes.
                 transferThread.IsBackground = true;
 
+                this.transferring = true;
+
                 //run transfer thread
                 this.transferThread.Start();
-
-                this.transferring = true;
             }
 
             return !this.transferring;
@@ -205,9 +205,12 @@ namespace TorteMex.PPS.Plugin.RF7800S.AudioPromptsDownloadTool
                 if (dictPortEvent.Count > 0)
                     System.Threading.WaitHandle.WaitAll(dictPortEvent.Values.ToArray());
 
+                this.transferring = false;
                 // Inform the UI that the Download Complete.
                 OnDownloadComplete(EventArgs.Empty);
             }
+            else
+                this.transferring = false;
         }
 
         // we have a handler that checks for any change to the radiolist and 
@@ -351,7 +354,8 @@ namespace TorteMex.PPS.Plugin.RF7800S.AudioPromptsDownloadTool
             }
 
             this.callback.OnErrorStateEntered(radio.HostControlPortName , errorMessage, errorDetails);
-            this.transferring = false;
+            // The other radios may still be transferring: the coordinating thread clears the flag
+            // once every worker has ended.
         }
 		
         // the actual transfer process operates in a thread and has
@@ -368,153 +372,158 @@ namespace TorteMex.PPS.Plugin.RF7800S.AudioPromptsDownloadTool
             SPRRadio ConnectedRadio = radio as SPRRadio;
             int transferredItemCount = 0;
             int remainingItemCount = 0;
-            currentTransferItem = null;
-
-            // get updated time
-            this.transferStartTime = DateTime.Now;
-
-            this.callback.OnWaitStateEntered(string.Empty);
-            remainingItemCount = this.itemsToTransfer.Count;
-
-            // perform each download item
-            foreach (IDownloadItem downloadItem in this.itemsToTransfer)
+            try
             {
-                currentTransferItem = downloadItem;
+                currentTransferItem = null;
 
-                // capture time that this item starts
-                this.transferItemStartTime = DateTime.Now;
+                // get updated time
+                this.transferStartTime = DateTime.Now;
 
-                // Juggling threads can sometimes cause UI methods to go out
-                // of sync with progress bars.  A brief nap should help keep
-                // everything in sync
-                if (!(downloadItem is SoundsDownloadItem))
+                this.callback.OnWaitStateEntered(string.Empty);
+                remainingItemCount = this.itemsToTransfer.Count;
+
+                // perform each download item
+                foreach (IDownloadItem downloadItem in this.itemsToTransfer)
                 {
-                    System.Threading.Thread.Sleep(100);
-                }
+                    currentTransferItem = downloadItem;
 
-                try
-                {
-                    // update the UI dialog to indicate we are entering the transferring state
-                    string statusLabel = string.Format(downloadItem.StatusLabel, ConnectedRadio.HostControlPortName);
-                    if (downloadItem is SoundsDownloadItem)
-                    {
-                        StringBuilder sb = new StringBuilder(statusLabel);
-                        // Appends the 1-based position and the total, e.g. label + "3 of 12" for
-                        // the third of twelve items. Non-sound items count toward both numbers.
-                        sb.Append(transferredItemCount + 1);
-                        sb.Append(" of ");
-                        sb.Append(itemsToTransfer.Count);
-                        statusLabel = sb.ToString();
-                    }
-                    this.callback.OnTransferringStateEntered(ConnectedRadio.HostControlPortName, statusLabel);
-                    Logger.Log(LogLevel.Info_Critical, "DataDownloader: start " + statusLabel);
+                    // capture time that this item starts
+                    this.transferItemStartTime = DateTime.Now;
 
-
-
-                    // The reconnection callback fires before the ReconnectItem transfer begins.
-                    if (downloadItem is ReconnectItem)
-                        this.callback.InitializeReconnection(string.Empty);
-
-                    // (as appropriate for each item!) perform the actual download
-                    downloadItem.PerformTransfer(ConnectedRadio);
-
-                    // transfer succeeded. let's update the dialog
+                    // Juggling threads can sometimes cause UI methods to go out
+                    // of sync with progress bars.  A brief nap should help keep
+                    // everything in sync
                     if (!(downloadItem is SoundsDownloadItem))
                     {
-                        this.callback.OnSuccessStateEntered(ConnectedRadio.HostControlPortName, downloadItem.SuccessLabel);
                         System.Threading.Thread.Sleep(100);
                     }
-                }
-                catch (RadioException radioException)
-                {
-                    string lastSuccessfulXferItem = string.Empty;
-                    if (currentTransferItem != null)
-                    {
-                        // Holds the FailureLabel of the item that just threw.
-                        lastSuccessfulXferItem = currentTransferItem.FailureLabel;
-                    }
 
-                    string errorDetails = radioException.Message;
-                    if (radioException.InnerException != null)
+                    try
                     {
-                        // Joined as "outer. inner", e.g. "Timeout. Port closed".
-                        errorDetails = errorDetails + ". " + radioException.InnerException.Message;
-                    }
-
-                    // something failed, and an exception was thrown
-                    this.TriggerErrorStateEntry(ConnectedRadio, lastSuccessfulXferItem, errorDetails);
-                    Logger.Log(LogLevel.Error, "DataDownloader: RadioException - " + errorDetails);
-                    // Every severity except NONFATAL goes to the callback's HandleRadioException.
-                    // The error report above is made in every case.
-                    if (radioException.Severity != Severity.NONFATAL)
-                    {
-                        if (ConnectedRadio != null)
+                        // update the UI dialog to indicate we are entering the transferring state
+                        string statusLabel = string.Format(downloadItem.StatusLabel, ConnectedRadio.HostControlPortName);
+                        if (downloadItem is SoundsDownloadItem)
                         {
-                            this.callback.HandleRadioException(radioException, ConnectedRadio);
+                            StringBuilder sb = new StringBuilder(statusLabel);
+                            // Appends the 1-based position and the total, e.g. label + "3 of 12" for
+                            // the third of twelve items. Non-sound items count toward both numbers.
+                            sb.Append(transferredItemCount + 1);
+                            sb.Append(" of ");
+                            sb.Append(itemsToTransfer.Count);
+                            statusLabel = sb.ToString();
+                        }
+                        this.callback.OnTransferringStateEntered(ConnectedRadio.HostControlPortName, statusLabel);
+                        Logger.Log(LogLevel.Info_Critical, "DataDownloader: start " + statusLabel);
+
+
+
+                        // The reconnection callback fires before the ReconnectItem transfer begins.
+                        if (downloadItem is ReconnectItem)
+                            this.callback.InitializeReconnection(string.Empty);
+
+                        // (as appropriate for each item!) perform the actual download
+                        downloadItem.PerformTransfer(ConnectedRadio);
+
+                        // transfer succeeded. let's update the dialog
+                        if (!(downloadItem is SoundsDownloadItem))
+                        {
+                            this.callback.OnSuccessStateEntered(ConnectedRadio.HostControlPortName, downloadItem.SuccessLabel);
+                            System.Threading.Thread.Sleep(100);
                         }
                     }
+                    catch (RadioException radioException)
+                    {
+                        string lastSuccessfulXferItem = string.Empty;
+                        if (currentTransferItem != null)
+                        {
+                            // Holds the FailureLabel of the item that just threw.
+                            lastSuccessfulXferItem = currentTransferItem.FailureLabel;
+                        }
 
-                    // Stops this radio's remaining items. Other radios' workers continue.
-                    break;
+                        string errorDetails = radioException.Message;
+                        if (radioException.InnerException != null)
+                        {
+                            // Joined as "outer. inner", e.g. "Timeout. Port closed".
+                            errorDetails = errorDetails + ". " + radioException.InnerException.Message;
+                        }
+
+                        // something failed, and an exception was thrown
+                        this.TriggerErrorStateEntry(ConnectedRadio, lastSuccessfulXferItem, errorDetails);
+                        Logger.Log(LogLevel.Error, "DataDownloader: RadioException - " + errorDetails);
+                        // Every severity except NONFATAL goes to the callback's HandleRadioException.
+                        // The error report above is made in every case.
+                        if (radioException.Severity != Severity.NONFATAL)
+                        {
+                            if (ConnectedRadio != null)
+                            {
+                                this.callback.HandleRadioException(radioException, ConnectedRadio);
+                            }
+                        }
+
+                        // Stops this radio's remaining items. Other radios' workers continue.
+                        break;
+                    }
+                    catch (OutOfMemoryException memoryException)
+                    {
+                        string lastSuccessfulXferItem = string.Empty;
+                        if (currentTransferItem != null)
+                        {
+                            lastSuccessfulXferItem = currentTransferItem.FailureLabel;
+                        }
+
+                        // The resource text is prefixed to the message. The stack trace goes to the
+                        // log only.
+                        string errorDetails = Resources.OutOfMemoryError + " " + memoryException.Message;
+                        // something failed, and an exception was thrown
+                        this.TriggerErrorStateEntry(ConnectedRadio, lastSuccessfulXferItem, errorDetails);
+                        Logger.Log(LogLevel.Error, "DataDownloader: " + ConnectedRadio.HostControlPortName + ": OutOfMemoryException Message - " + memoryException.Message);
+                        Logger.Log(LogLevel.Error, "DataDownloader: " + ConnectedRadio.HostControlPortName + ": OutOfMemoryException Stack - " + memoryException.StackTrace);
+                        break;
+                    }
+                    catch (Exception e)
+                    {
+                        string lastSuccessfulXferItem =string.Empty;
+                        if (currentTransferItem != null)
+                        {
+                            lastSuccessfulXferItem = currentTransferItem.FailureLabel;
+                        }
+
+                        string errorDetails = e.Message;
+                        if (e.InnerException != null)
+                        {
+                            errorDetails = errorDetails + ". " + e.InnerException.Message;
+                        }
+
+                        // something failed, and an exception was thrown
+                        this.TriggerErrorStateEntry(ConnectedRadio, lastSuccessfulXferItem, errorDetails);
+                        Logger.Log(LogLevel.Info_Critical, "DataDownloader:  "+ ConnectedRadio.HostControlPortName + ": General Exception - " + errorDetails);
+                        break;
+                    }
+
+                    // Counts only items that finished without an exception.
+                    transferredItemCount++;
+                    remainingItemCount--;
                 }
-                catch (OutOfMemoryException memoryException)
+
+                currentTransferItem = null;
+
+                // Completion is reported only when every item succeeded. A failed radio was already
+                // reported through TriggerErrorStateEntry.
+                if (transferredItemCount == this.itemsToTransfer.Count)
                 {
-                    string lastSuccessfulXferItem = string.Empty;
-                    if (currentTransferItem != null)
-                    {
-                        lastSuccessfulXferItem = currentTransferItem.FailureLabel;
-                    }
-
-                    // The resource text is prefixed to the message. The stack trace goes to the
-                    // log only.
-                    string errorDetails = Resources.OutOfMemoryError + " " + memoryException.Message;
-                    // something failed, and an exception was thrown
-                    this.TriggerErrorStateEntry(ConnectedRadio, lastSuccessfulXferItem, errorDetails);
-                    Logger.Log(LogLevel.Error, "DataDownloader: " + ConnectedRadio.HostControlPortName + ": OutOfMemoryException Message - " + memoryException.Message);
-                    Logger.Log(LogLevel.Error, "DataDownloader: " + ConnectedRadio.HostControlPortName + ": OutOfMemoryException Stack - " + memoryException.StackTrace);
-                    break;
-                }
-                catch (Exception e)
-                {
-                    string lastSuccessfulXferItem =string.Empty;
-                    if (currentTransferItem != null)
-                    {
-                        lastSuccessfulXferItem = currentTransferItem.FailureLabel;
-                    }
-
-                    string errorDetails = e.Message;
-                    if (e.InnerException != null)
-                    {
-                        errorDetails = errorDetails + ". " + e.InnerException.Message;
-                    }
-
-                    // something failed, and an exception was thrown
-                    this.TriggerErrorStateEntry(ConnectedRadio, lastSuccessfulXferItem, errorDetails);
-                    Logger.Log(LogLevel.Info_Critical, "DataDownloader:  "+ ConnectedRadio.HostControlPortName + ": General Exception - " + errorDetails);
-                    break;
+                    this.callback.OnCompletedStateEntered(ConnectedRadio.HostControlPortName , Resources.DownloadSuccessMessage);
                 }
 
-                // Counts only items that finished without an exception.
-                transferredItemCount++;
-                remainingItemCount--;
+                this.OnTransferComplete(EventArgs.Empty);
+
+                Logger.Log(LogLevel.Info_Critical, "DataDownloader: " + ConnectedRadio.HostControlPortName + ": end transfer process");
             }
-
-            currentTransferItem = null;
-
-            // Completion is reported only when every item succeeded. A failed radio was already
-            // reported through TriggerErrorStateEntry.
-            if (transferredItemCount == this.itemsToTransfer.Count)
+            finally
             {
-                this.callback.OnCompletedStateEntered(ConnectedRadio.HostControlPortName , Resources.DownloadSuccessMessage);
-                transferring = false;
+                // Must stay the last step and must be reached on every way out of the loop. The key
+                // exists because it was added before this thread started.
+                dictPortEvent[ConnectedRadio.HostControlPortName].Set();  
             }
-
-            this.OnTransferComplete(EventArgs.Empty);
-
-            Logger.Log(LogLevel.Info_Critical, "DataDownloader: " + ConnectedRadio.HostControlPortName + ": end transfer process");
-            // Must stay the last step and must be reached on every way out of the loop. The key
-            // exists because it was added before this thread started.
-            dictPortEvent[ConnectedRadio.HostControlPortName].Set();  
         }
 
         /// <summary>
