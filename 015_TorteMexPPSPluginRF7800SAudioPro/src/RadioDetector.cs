@@ -294,9 +294,9 @@ namespace TorteMex.PPS.Plugin.RF7800S.AudioPromptsDownloadTool
                             {
                                 DEV_BROADCAST_PORT port;
                                 port = (DEV_BROADCAST_PORT)Marshal.PtrToStructure(m.LParam, typeof(DEV_BROADCAST_PORT));
-                                // The port name follows the 12-byte header in place; casting the
-                                // pointer to int truncates it in a 64-bit process.
-                                portName = Marshal.PtrToStringUni((IntPtr)((int)m.LParam + Marshal.SizeOf(typeof(DEV_BROADCAST_PORT))));
+                                // The port name follows the 12-byte header in place; the pointer
+                                // is offset as a 64-bit value so it stays whole in any process.
+                                portName = Marshal.PtrToStringUni(new IntPtr(m.LParam.ToInt64() + Marshal.SizeOf(typeof(DEV_BROADCAST_PORT))));
                             }
                             if (m.WParam.ToInt32() == DBT_DEVICEARRIVAL)
                             {
