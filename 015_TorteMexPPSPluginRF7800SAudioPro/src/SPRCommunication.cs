@@ -796,6 +796,7 @@ namespace TorteMex.PPS.Plugin.RF7800S.AudioPromptsDownloadTool
             // its final response within the fixed command timeout.
             if (segmentEvent.WaitOne(timeToWait, false))
             {
+                segmentEvent.Reset();
                 // Each timed-out wait for the final response recurses with no limit, so a radio
                 // that keeps sending segments can hold the caller here indefinitely.
                 if (!responseEvent.WaitOne(MINCMDRESPONSETIMEOUT, false))
