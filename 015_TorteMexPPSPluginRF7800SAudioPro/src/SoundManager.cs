@@ -203,9 +203,9 @@ namespace TorteMex.PPS.Plugin.RF7800S.AudioPromptsDownloadTool
         private string BuildOutputFilename(string inFile)
         {
             string outFile = Path.Combine(outputDirectory, inFile);
-            // Replace affects every occurrence of ".wav" in the full path, including directory
-            // names. The match is case-sensitive, so a name ending in ".WAV" keeps that extension.
-            return outFile.Replace(WAV_EXTENSION, CVD_EXTENSION);
+            // Only the file's own extension is swapped, whatever its case; directory names are
+            // left alone.
+            return Path.ChangeExtension(outFile, CVD_EXTENSION);
         }
 
         private string BuildVerifyFilename(string inFile)
