@@ -353,9 +353,16 @@ namespace TorteMex.PPS.Plugin.RF7800S.AudioPromptsDownloadTool
                 BinaryWriter binStm = new BinaryWriter(fileStream);
                 for (i = 0; i < data.Length; i++)
                 {
-                    // Each int is truncated to its low 16 bits and always written as two bytes,
-                    // whatever nBitsPerSample says.
-                    binStm.Write((ushort)data[i]);
+                    // Each int is truncated to its low 8 or 16 bits and written as one or two
+                    // bytes, according to nBitsPerSample.
+                    if (bytesPerSample == 1)
+                    {
+                        binStm.Write((byte)data[i]);
+                    }
+                    else
+                    {
+                        binStm.Write((ushort)data[i]);
+                    }
                 }
 
                 // dataCount grows by the byte size of the whole array, for example 160 samples at
