@@ -108,6 +108,10 @@ namespace TorteMex.PPS.Plugin.RF7800S.Radio
                 throw new FirmwareVersionFormatException(
                     Properties.Resources.CouldNotParseFileFirmwareVersion);
             }
+            if ((m_attributes & FirmwareFileAttributes.CryptoKey2) != 0)
+            {
+                m_attributes &= ~FirmwareFileAttributes.CryptoKey1;
+            }
         }
 
         /// <summary>
