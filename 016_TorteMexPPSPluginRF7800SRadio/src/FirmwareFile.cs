@@ -55,6 +55,10 @@ namespace TorteMex.PPS.Plugin.RF7800S.Radio
                 {
                     throw new ArgumentException("FilePath");
                 }
+                if (value != m_filePath)
+                {
+                    m_fileBuffer = null;
+                }
                 m_filePath = value; 
             }
         }
