@@ -354,6 +354,8 @@ namespace TorteMex.PPS.Plugin.RF7800S.Radio
             }
             else
             {
+                m_downloadTasks = null;
+
                 // A table file next to the assembly overrides the embedded table.
                 // FullPathFirmwareUpgradeTable and HowFirmwareFileSelected record which one was
                 // used.
@@ -417,8 +419,7 @@ namespace TorteMex.PPS.Plugin.RF7800S.Radio
                 }
             }
 
-            // If nothing is cached and no row matched, this returns whatever m_downloadTasks held
-            // before, which may be null.
+            // If nothing is cached and no row matched, this returns null.
             return m_downloadTasks;
         }
 
@@ -661,7 +662,7 @@ namespace TorteMex.PPS.Plugin.RF7800S.Radio
             else
             {
                 m_firmwareFilesToDownload = new List<FirmwareFile>();
-                m_firmwareFilesToDownloadMap.Add(FWKey.ToString(), m_firmwareFilesToDownload);
+                m_firmwareFilesToDownloadMap[FWKey.ToString()] = m_firmwareFilesToDownload;
 
                 // We are upgrading a rev 4.4.1 radio to rev greater than 4.4.2, so we need to download the following files:
                 // 1. a 4.4.2 file
@@ -698,6 +699,12 @@ namespace TorteMex.PPS.Plugin.RF7800S.Radio
 
                             break;
                         }
+                    }
+                    // Without an eligible file there is no upgrade path: the 4.42 tasks alone are
+                    // not returned, and callers skip a null list.
+                    if (!m_downloadTaskMap.ContainsKey(FWKey.ToString()))
+                    {
+                        m_downloadTasks = null;
                     }
                 }
                 else if (m_versionMap[newFWVersion].Count == 1)
