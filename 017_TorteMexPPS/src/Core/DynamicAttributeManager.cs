@@ -34,8 +34,9 @@ namespace TorteMex.PPS.Core
                     property.PropertyType.FullName.Contains( "System.String" ) &&
                     property.PropertyType.FullName.Contains( "System.Object" ) )
                 {
-                    Dictionary<string, Object> dictSubProperties = (Dictionary<string, Object>)property.GetValue( o, null );
+                    Dictionary<string, Object> dictSubProperties = property.GetValue( o, null ) as Dictionary<string, Object>;
 
+                    if( dictSubProperties != null )
                     foreach( string sSubPropName in dictSubProperties.Keys )
                     {
                         // A null attribute removes the entry, so sub-property names are not
