@@ -117,8 +117,8 @@ namespace TorteMex.PPS.Core
             {
                 String assemblyName = t.Assembly.GetName().Name;
                 // For an assembly named A.B, this gives "A.B.BResource". With no dot in the name,
-                // LastIndexOf returns -1 and Substring throws.
-                String baseName = assemblyName + assemblyName.Substring(assemblyName.LastIndexOf('.')) + "Resource";
+                // the whole name is the last segment, so A gives "A.AResource".
+                String baseName = assemblyName + DOT_SEPARATOR + assemblyName.Substring(assemblyName.LastIndexOf('.') + 1) + "Resource";
                 s_resourceManagers.Add(t, new ResourceManager(baseName, t.Assembly));
             }
 
