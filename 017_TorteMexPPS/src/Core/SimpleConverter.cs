@@ -144,7 +144,7 @@ namespace TorteMex.PPS.Core
                      else if (attr is IValidatorAttribute)
                      {
                         blnHasValidator = true;
-                        break;
+                        continue;
                      }
                   }
                   if (blnHasValidator && blnHasTypeConverter == false)
@@ -289,7 +289,7 @@ namespace TorteMex.PPS.Core
                         else if (attr is IValidatorAttribute)
                         {
                            blnHasValidator = true;
-                           break;
+                           continue;
                         }
                      }
                      if (blnHasValidator && blnHasTypeConverter == false)
