@@ -1510,7 +1510,7 @@ namespace TorteMex.PPS.Plugin.Core
                 Type thisType = this.GetType();
                 Bitmap tempBitmap = null;
 
-                if (AbstractStation.s_smallImages.ContainsKey(thisType))
+                if (AbstractStation.s_smallImages.ContainsKey(thisType) && AbstractStation.s_smallImages[thisType] != null)
                 {
                     // The cached image is shared by every instance of the type. Copying under a
                     // lock on it serializes concurrent copies of the same image.
