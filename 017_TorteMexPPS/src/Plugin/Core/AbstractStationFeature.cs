@@ -95,10 +95,17 @@ namespace TorteMex.PPS.Plugin.Core
                 // and no change event fires.
                 if( !object.ReferenceEquals( this.m_ExtendedStation, value ) )
                 {
+                    IAbstractStation previousStation = m_ExtendedStation as IAbstractStation;
+                    if( previousStation != null )
+                    {
+                        previousStation.ContainingNetworkAdded -= this.HandleContainingNetworkAdded;
+                        previousStation.ContainingNetworkRemoved -= this.HandleContainingNetworkRemoved;
+                    }
+
                     m_ExtendedStation = value;
 
-                    // Handlers on the previous station are not removed here, so a feature moved
-                    // between stations stays subscribed to both.
+                    // Handlers on the previous station are removed above, so a feature moved
+                    // between stations stays subscribed only to the new one.
                     IAbstractStation abstractStation = m_ExtendedStation as IAbstractStation;
                     if( abstractStation != null )
                     {
