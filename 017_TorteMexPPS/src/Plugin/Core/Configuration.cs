@@ -1622,12 +1622,17 @@ namespace TorteMex.PPS.Plugin.Core
                 // Set before running so property changes made by the rules do not start another
                 // run.
                 ExecutingRules = true;
-                // If this throws, ExecutingRules stays true and every later rule run on this
-                // object is silently skipped.
-                m_rulesEngineManager.ExecuteInitializationRules();
-                // Cleared after the run but before children run, so rules triggered by children
-                // can run here again.
-                ExecutingRules = false;
+                try
+                {
+                    // The flag is cleared below even if a rule throws.
+                    m_rulesEngineManager.ExecuteInitializationRules();
+                }
+                finally
+                {
+                    // Cleared after the run but before children run, so rules triggered by children
+                    // can run here again.
+                    ExecutingRules = false;
+                }
             }
 
             // Execute initialization rules on all sub-configurations.
@@ -1658,12 +1663,17 @@ namespace TorteMex.PPS.Plugin.Core
             {
                 // Set before running to block recursion from property changes made by the rules.
                 ExecutingRules = true;
-                // An exception here leaves the flag set and blocks all later rule runs on this
-                // object.
-                m_rulesEngineManager.ExecuteRules();
-                // Cleared before the children run, so their rules can trigger this object's rules
-                // again.
-                ExecutingRules = false;
+                try
+                {
+                    // The flag is cleared below even if a rule throws.
+                    m_rulesEngineManager.ExecuteRules();
+                }
+                finally
+                {
+                    // Cleared before the children run, so their rules can trigger this object's rules
+                    // again.
+                    ExecutingRules = false;
+                }
                 // Children run after this object's rules, so they see values this object's rules
                 // already changed.
                 foreach (IConfiguration subConfiguration in SubConfigurations)
@@ -2372,10 +2382,10 @@ namespace TorteMex.PPS.Plugin.Core
                     // returned wins.
                     if (propInfo.Name == name)
                     {
-                        // GetGetMethod() without an argument returns only a public getter, so a
-                        // protected or private getter gives null.
-                        MethodInfo method = propInfo.GetGetMethod();
-                        // A property with a non-public getter throws below instead of being read.
+                        // GetGetMethod(true) returns a public or non-public getter, so only a
+                        // property without a getter gives null.
+                        MethodInfo method = propInfo.GetGetMethod(true);
+                        // A property without a getter throws below instead of being read.
                         if (method != null)
                         {
                             // An exception from the getter is wrapped in
