@@ -146,9 +146,9 @@ namespace TorteMex.PPS.Plugin.Core
                         if (o is IWirelessIP)// is RF link
                         {
                             hopCount++;
-                            if (hopCount == RFHopLimit)
+                            if (hopCount > RFHopLimit)
                             {
-                                //already reached the hop limit for connections that end in RF
+                                //already exceeded the hop limit for RF links
                                 validPath = false;
                                 break;
                             }
