@@ -20,6 +20,10 @@ namespace TorteMex.PPS.Plugin.RF7800S.Core
             // flag is set.
             m_updating = true;
             InitializeComponent();
+            foreach (DataGridViewColumn column in RoleIDGrid.Columns)
+            {
+                column.SortMode = DataGridViewColumnSortMode.NotSortable;
+            }
             m_updating = false;
 
             this.Text = string.Format(CoreResource.RoleIDConfigTitle, roleIDs.Parent.Name);
