@@ -189,7 +189,6 @@ namespace TorteMex.PPS.Plugin.RF7800S.Core
             List<KeyValuePair<string, string>> reportList = new List<KeyValuePair<string, string>>();
 
             // add name
-            reportList.Add(default(KeyValuePair<string, string>));
             reportList.Add(new KeyValuePair<string, string>("Role ID", m_name));
             reportList.Add(new KeyValuePair<string, string>("Override Echelon", m_overrideEchelon ? "Enabled" : "Disabled"));
             // The custom echelon row is shown only when override is on.
