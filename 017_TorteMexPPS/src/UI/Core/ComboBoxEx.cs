@@ -556,6 +556,7 @@ namespace TorteMex.PPS.UI.Core
         {
             this.Text = text;
             this.Tag = tag;
+            this.ImageIndex = -1;
             this.Image = image;
         }
 
