@@ -163,8 +163,8 @@ namespace TorteMex.PPS.UI.Core
 						return ProcessRightKey(keyData);
 
 					case DataGridViewExEnterBehavior.RightAndNextRow :
-						// CurrentCell is assumed non-null here; with no current cell this throws.
-						if (this.CurrentCell.ColumnIndex == this.LastEditColumnIndex)
+						// With no current cell this falls through to the right-key handling.
+						if (this.CurrentCell != null && this.CurrentCell.ColumnIndex == this.LastEditColumnIndex)
 						{
 							// Moving down first and then jumping to the first edit column gives
 							// the wrap to the start of the next row.
@@ -238,7 +238,7 @@ namespace TorteMex.PPS.UI.Core
 						return ProcessRightKey(e.KeyData);
 
 					case DataGridViewExEnterBehavior.RightAndNextRow :
-						if (this.CurrentCell.ColumnIndex == this.LastEditColumnIndex)
+						if (this.CurrentCell != null && this.CurrentCell.ColumnIndex == this.LastEditColumnIndex)
 						{
 							this.ProcessDownKey(e.KeyData);
 							if (this.FirstEditColumnIndex >= 0)
@@ -475,8 +475,8 @@ namespace TorteMex.PPS.UI.Core
 		/// </summary>
 		private bool UpdateErrorProviderPanelLocation(int rowIndex, int columnIndex)
 		{
-			// Every row is assumed to be as tall as row 0; with no rows this throws.
-			int rowHeight = Rows[0].Height;
+			// Every row is assumed to be as tall as row 0; with no rows the template height is used.
+			int rowHeight = Rows.Count > 0 ? Rows[0].Height : RowTemplate.Height;
 			int firstDisplayedRowIndex = this.FirstDisplayedScrollingRowIndex;
 			// Example: Height 200, header 24, rows 22 gives (200-24)/22 = 8 rows; one fewer when a
 			// horizontal scrollbar is shown.
@@ -617,9 +617,9 @@ namespace TorteMex.PPS.UI.Core
 				string value = dataObject.GetText();
 				if (!string.IsNullOrEmpty(value))
 				{
-					// With no newline, LastIndexOf gives -1, and adding the newline length starts
-					// the substring past the first characters of the value.
-					string lastLine = value.Substring(value.LastIndexOf(Environment.NewLine) + Environment.NewLine.Length);
+					// With no newline, the whole value is the last line.
+					int lastNewLineIndex = value.LastIndexOf(Environment.NewLine);
+					string lastLine = lastNewLineIndex < 0 ? value : value.Substring(lastNewLineIndex + Environment.NewLine.Length);
 
 					string[] cellValues = lastLine.Split('\t');
 					// Splits the last copied line on tabs and keeps only the current cell's text;
@@ -674,10 +674,10 @@ namespace TorteMex.PPS.UI.Core
 					DataGridViewExCheckBoxCell checkedCell = null;
 					foreach(DataGridViewRow row in this.Rows)
 					{
-						// Every row must hold a DataGridViewExCheckBoxCell with a non-null bool
-						// Value in this column, or the cast throws.
+						// Every row must hold a DataGridViewExCheckBoxCell in this column, or the
+						// cast throws; a Value that is not a bool counts as unticked.
 						DataGridViewExCheckBoxCell cell = (DataGridViewExCheckBoxCell)row.Cells[e.ColumnIndex];
-						if ((bool)cell.Value == true)
+						if (cell.Value is bool && (bool)cell.Value == true)
 						{
 							checkedCell = cell;
 							checkedCount++;
