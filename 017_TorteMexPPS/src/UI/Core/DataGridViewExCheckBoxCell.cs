@@ -90,7 +90,7 @@ namespace TorteMex.PPS.UI.Core
 		{
 			if (!m_enabled)
 			{
-				if (!this.Selected && ((paintParts & DataGridViewPaintParts.Background) == DataGridViewPaintParts.Background))
+				if (((elementState & DataGridViewElementStates.Selected) != DataGridViewElementStates.Selected) && ((paintParts & DataGridViewPaintParts.Background) == DataGridViewPaintParts.Background))
 				{
 					SolidBrush cellBackground = new SolidBrush(cellStyle.BackColor);
 					graphics.FillRectangle(cellBackground, cellBounds);
@@ -109,11 +109,15 @@ namespace TorteMex.PPS.UI.Core
 				}
 
 				CheckBoxState state = CheckBoxState.UncheckedDisabled;
-				// EditedFormattedValue must be a bool; a null value from a new row would throw
-				// here.
-				if ((bool)this.EditedFormattedValue)
+				// The passed formattedValue is a bool, or a CheckState in a three-state column; any
+				// other value leaves the glyph unchecked.
+				if ((formattedValue is bool && (bool)formattedValue) || (formattedValue is CheckState && (CheckState)formattedValue == CheckState.Checked))
 				{
 					state = CheckBoxState.CheckedDisabled;
+				}
+				else if (formattedValue is CheckState && (CheckState)formattedValue == CheckState.Indeterminate)
+				{
+					state = CheckBoxState.MixedDisabled;
 				}
 
 				Point point = new Point();
