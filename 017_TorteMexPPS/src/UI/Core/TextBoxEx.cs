@@ -740,7 +740,7 @@ namespace TorteMex.PPS.UI.Core {
 					// returns early so the parse check below does not reject "-".
 					return true; //Input still valid, trust the user will provide more and it will arrive after this function.
 				}
-			} else if (m_integerOptions.Max < 0) {
+			} else if (m_integerOptions.Max < 0 && newValue.IndexOf(CultureHelper.NegativeSign) == -1) {
 				ShowMessage("Out Of Range", "Only numbers between " + Format(m_integerOptions.Min) + " and " + Format(m_integerOptions.Max) + " are valid.", ToolTipIcon.Warning);
 				valid = false;
 			}
@@ -889,7 +889,7 @@ namespace TorteMex.PPS.UI.Core {
 					int decimalIndex = trueString.IndexOf(CultureHelper.DecimalSeparator);
 					// With no separator yet, the whole text counts as the integer part.
 					if (decimalIndex == -1) //Prevents false errors when they type whole value, e.g. just 1, without a trailing '.'.
-						decimalIndex = newValue.Length;
+						decimalIndex = trueString.Length;
 					if (val < 0) {
 						// The integer-part length is compared with the character length of the
 						// bound's integer part. For a negative value that length includes the
