@@ -169,7 +169,7 @@ namespace TorteMex.PPS.Utility
                         {
                             retval = true;
                         }
-                        else if (lhs.Shared && !rhs.Shared)
+                        else if (!(rhs.m_gateway < lhs.m_gateway) && lhs.Shared && !rhs.Shared)
                         {
                             retval = true;
                         }
