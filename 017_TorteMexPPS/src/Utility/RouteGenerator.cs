@@ -350,7 +350,7 @@ namespace TorteMex.PPS.Utility
 
         /// <summary>
         /// Picks the end of the link that is not the source station, comparing by friendly name;
-        /// when the first end is not a station the second end is always returned.
+        /// when the first end is not a station the second end is returned unless it is the source station.
         /// </summary>
         private ILinkable GetOtherEndPoint(ILink link)
         {
@@ -358,7 +358,10 @@ namespace TorteMex.PPS.Utility
 
             IStation stationEp1 = link.EndPoint1 as IStation;
 
-            if (stationEp1 != null && stationEp1.FriendlyName != this.m_sourceStation.FriendlyName)
+            IStation stationEp2 = link.EndPoint2 as IStation;
+
+            if ((stationEp1 != null && stationEp1.FriendlyName != this.m_sourceStation.FriendlyName)
+                || (stationEp1 == null && stationEp2 != null && stationEp2.FriendlyName == this.m_sourceStation.FriendlyName))
             {
                 result = link.EndPoint1;
             }
