@@ -79,11 +79,11 @@ namespace TorteMex.PPS.Utility
       {
         obj = SerializationConstructor.Invoke(new object[] { missingPlugin.Info, default(StreamingContext) });
       }
-      catch (SerializationException e)
+      catch (TargetInvocationException e) when (e.InnerException is SerializationException)
       {
         defaultObjectCreated = true;
 
-        Trace.WriteLine(string.Format("Substitution failed. Creating default {0}", e.Message));
+        Trace.WriteLine(string.Format("Substitution failed. Creating default {0}", e.InnerException.Message));
 
         // Create new trivial object so at least an exception doesn't get thrown
         //
