@@ -125,6 +125,7 @@ namespace TorteMex.FillLoaderEngine
             {
                 throw new FileNotFoundException(ResourceManager.GetString("DssController_SignFileNotFound"), sourceFile);
             }
+            sourceFile = Path.GetFullPath(sourceFile);
 
             // where is this assembly?
 
