@@ -422,12 +422,15 @@ namespace TorteMex.FillLoaderEngine
             }
 
             // restart the incoming timer since we received some data and the timer is not running
-            if ( this.m_incomingIdleTimer != null )
+            lock ( this.m_serialPortLockObject )
             {
-                // The quiet period restarts after each read, so delivery happens only once the
-                // line has been idle for m_incomingTimerDuration.
-                this.m_incomingIdleTimer.Change(this.m_incomingTimerDuration, this.m_incomingTimerDuration);
-                this.m_incomingTimerRunning = true;
+                if ( this.m_incomingIdleTimer != null )
+                {
+                    // The quiet period restarts after each read, so delivery happens only once the
+                    // line has been idle for m_incomingTimerDuration.
+                    this.m_incomingIdleTimer.Change(this.m_incomingTimerDuration, this.m_incomingTimerDuration);
+                    this.m_incomingTimerRunning = true;
+                }
             }
             
         }
@@ -495,6 +498,20 @@ namespace TorteMex.FillLoaderEngine
                 m_incomingIdleTimer = null;
                 m_incomingTimerRunning = false;
                 this.m_serialPort.DataReceived -= this.SerialPort_DataReceived;
+            }
+
+            lock ( this.m_serialPortLockObject )
+            {
+                try
+                {
+                    this.m_serialPort.Close();
+                }
+                catch ( UnauthorizedAccessException )
+                {
+                }
+                catch ( IOException )
+                {
+                }
             }
         }
         #endregion
