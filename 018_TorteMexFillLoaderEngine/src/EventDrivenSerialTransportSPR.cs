@@ -86,7 +86,7 @@ namespace TorteMex.FillLoaderEngine
                 }
 
                 // now verify with Win32 that we are open
-                if ( IsPortReallyOpen(m_serialPort.PortName) )
+                if ( m_serialPort.IsOpen && IsPortReallyOpen(m_serialPort.PortName) )
                 {
                     m_serialPort.DiscardInBuffer();
                     m_serialPort.DiscardOutBuffer();
@@ -112,8 +112,9 @@ namespace TorteMex.FillLoaderEngine
 
             lock ( m_serialPortLockObject )
             {
-                // use our own Win32 version here to determine "real" status and not the inherited flag
-                if ( IsPortReallyOpen(m_serialPort.PortName) )
+                // use our own Win32 version here to determine "real" status and not the inherited flag;
+                // the idle timer exists only after our own Open succeeded
+                if ( m_incomingIdleTimer != null && IsPortReallyOpen(m_serialPort.PortName) )
                 {
                     m_incomingIdleTimer.Dispose();
                     m_incomingIdleTimer = null;
