@@ -156,7 +156,8 @@ namespace TorteMex.FillLoaderEngine
 
 			// Raises ThreadAbortException in Reporter, whose finally then posts PlanReady to the
 			// client.
-			m_statusThread.Abort();
+			if (m_statusThread != null)
+				m_statusThread.Abort();
 		}
 
 		/// <summary>
@@ -316,6 +317,11 @@ namespace TorteMex.FillLoaderEngine
 				// PlanReady.
 				if(m_statusThread != null)
 					m_statusThread.Abort();
+				if(m_fileStream != null)
+				{
+					m_fileStream.Close();
+					m_fileStream = null;
+				}
 			}
 		}
 
@@ -374,7 +380,8 @@ namespace TorteMex.FillLoaderEngine
 
 				xrdr = XmlReader.Create(m_fileStream);
 
-                while (xrdr.Read())
+                xrdr.Read();
+                while (!xrdr.EOF)
                 {
                     // Array.IndexOf must find the name among the known roots; the NodeType check
                     // keeps the end tag of the same name from matching.
@@ -486,13 +493,15 @@ namespace TorteMex.FillLoaderEngine
 		{
 			int			start_tc = Environment.TickCount;
             string      sFileVersion = "";
+            XmlReader   xrdr = null;
 
 			try
 			{
 				m_fileStream = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read);
-                XmlReader xrdr = XmlReader.Create(m_fileStream);
+                xrdr = XmlReader.Create(m_fileStream);
 
-                while (xrdr.Read())
+                xrdr.Read();
+                while (!xrdr.EOF)
 				{
                     if ((Array.IndexOf(m_knownRootNodes, xrdr.Name) != -1) && (xrdr.NodeType == XmlNodeType.Element))
 					{
@@ -554,6 +563,18 @@ namespace TorteMex.FillLoaderEngine
                 {
                     throw ex;
                 }
+			}
+			finally
+			{
+				if (xrdr != null)
+				{
+					xrdr.Close();
+				}
+				if (m_fileStream != null)
+				{
+					m_fileStream.Close();
+					m_fileStream = null;
+				}
 			}
 			// Elapsed time from Environment.TickCount in milliseconds; logged even after a
 			// reported failure.
@@ -912,7 +933,7 @@ namespace TorteMex.FillLoaderEngine
 
 		/// <summary>
 		/// Runs on its own thread and loops until aborted; the abort ends up in the empty catch,
-		/// and the finally posts PlanReady. Does nothing at all without a client.
+		/// and the finally posts PlanReady. Without a client it only releases the waiting loader.
 		/// </summary>
 		protected void Reporter()
 		{
@@ -940,6 +961,10 @@ namespace TorteMex.FillLoaderEngine
 				{
 					m_statusClient.PlanReady();
 				}
+			}
+			else
+			{
+				m_statusEvent.Set();
 			}
 		}
 
