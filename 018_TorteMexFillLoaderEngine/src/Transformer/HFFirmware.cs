@@ -41,7 +41,7 @@ namespace TorteMex.FillLoaderEngine.Transformer
             }
 
             // An empty string throws IndexOutOfRangeException here.
-            if (trimmedFWString[0] == VER_CHAR)
+            if (Char.ToUpperInvariant(trimmedFWString[0]) == VER_CHAR)
             {
                 trimmedFWString = trimmedFWString.Substring(1);
             }
