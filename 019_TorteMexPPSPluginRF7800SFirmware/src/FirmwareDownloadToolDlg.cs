@@ -862,7 +862,7 @@ namespace TorteMex.PPS.Plugin.RF7800S.FirmwareDownloadTool
         {
             if (m_downloadManager != null)
             {
-                if (m_downloadManager.Count == 0)
+                if (m_waitingForRadioDetectionToComplete)
                 {
                     StringBuilder sb = new StringBuilder(Properties.Resources.ElapsedTime);
                     // MinutesSecondsFormat takes the 0–59 components, so hours are added
