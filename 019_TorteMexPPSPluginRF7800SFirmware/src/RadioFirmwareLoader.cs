@@ -1248,8 +1248,8 @@ namespace TorteMex.PPS.Plugin.RF7800S.FirmwareDownloadTool
                                 Buffer.BlockCopy(payloadData, 0, waitTime, 0, 2);
 
                                 // Only the first two bytes of the four-byte WAIT payload are used,
-                                // read as a signed 16-bit count in machine byte order.
-                                waitInterval = BitConverter.ToInt16(waitTime, 0);
+                                // read as an unsigned 16-bit count in machine byte order.
+                                waitInterval = BitConverter.ToUInt16(waitTime, 0);
 
                                 strbld.Length = 0;
                                 strbld.Append("Received WAIT from ");
@@ -1406,12 +1406,20 @@ namespace TorteMex.PPS.Plugin.RF7800S.FirmwareDownloadTool
 
                 // The expected shape is <response><result code="n"/></response>. A missing node or
                 // attribute throws NullReferenceException, and a non-numeric code throws
-                // FormatException. Neither is caught here; only malformed XML maps to RC_FAILURE.
+                // FormatException. Both map to RC_FAILURE, as does malformed XML.
                 XmlNode node = xmlReq.SelectSingleNode("/response/result");
                 XmlNode attr = node.Attributes.GetNamedItem("code");
                 code = Convert.ToInt32(attr.Value);
             }
             catch (XmlException exc)
+            {
+                code = (int)Radio.Response.ResultCode.RC_FAILURE;
+            }
+            catch (NullReferenceException exc)
+            {
+                code = (int)Radio.Response.ResultCode.RC_FAILURE;
+            }
+            catch (FormatException exc)
             {
                 code = (int)Radio.Response.ResultCode.RC_FAILURE;
             }
