@@ -530,7 +530,7 @@ namespace TorteMex.PPS.Plugin.RF7800S.Programming
             // The whole auth XML is escaped because it goes inside the Payload element of
             // COMMAND_FORMAT. The other payload constants are written already escaped for the same
             // reason.
-            string payload = SecurityElement.Escape(string.Format(AUTH_PAYLOAD_FORMAT, user, password));
+            string payload = SecurityElement.Escape(string.Format(AUTH_PAYLOAD_FORMAT, user, SecurityElement.Escape(password)));
             return CreateRequest(id, nextId, failId, AUTH_SUCCESS, AUTH_FAILED, displayString, failedString,
                 AUTHENTICATION_CODE, AUTHENTICATION_DEST, payload);
         }
