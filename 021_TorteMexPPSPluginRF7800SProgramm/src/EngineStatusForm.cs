@@ -139,7 +139,7 @@ namespace TorteMex.PPS.Plugin.RF7800S.Programming
         /// <summary>
         /// Shown modeless, the form shows progress, subscribes to engine progress and starts the
         /// timer. Shown modal, it becomes an error view with an OK button and red text, and
-        /// progress is unsubscribed. Hidden while modeless, it stops the timer.
+        /// progress is unsubscribed. Hidden while modeless, it unsubscribes progress and stops the timer.
         /// </summary>
         void OnVisibleChanged(object sender, System.EventArgs e)
         {
@@ -179,6 +179,14 @@ namespace TorteMex.PPS.Plugin.RF7800S.Programming
             {
                 if (Modal == false)
                 {
+                    if (m_discoveryEngine != null)
+                    {
+                        m_discoveryEngine.ProgressChanged -= ProgressChanged;
+                    }
+                    else if (m_programmingEngine != null)
+                    {
+                        m_programmingEngine.ProgressChanged -= ProgressChanged;
+                    }
                     timerDotChange.Stop();
                 }
             }
