@@ -60,6 +60,7 @@ namespace TorteMex.PPS.Plugin.RF7800S.Programming
         private SM_ActionFunction m_alAbortTransformWithError;
         private SM_ActionFunction m_alGetAndRunCurrentScript;
         private SM_ActionFunction m_alShutdownSession;
+        private SM_ActionFunction m_alCleanupSession;
         private SM_ActionFunction m_alProgDoneWithError;
         private SM_ActionFunction m_alProgDone;
         private SM_ActionFunction m_alProgrammedLastRadio;
@@ -158,6 +159,8 @@ namespace TorteMex.PPS.Plugin.RF7800S.Programming
 
             m_alShutdownSession = ((ProgrammingEngine)this.m_stateMachineHost).ShutdownProgSession;
             m_alShutdownSession += ((ProgrammingEngine)this.m_stateMachineHost).ReportSuccess;
+
+            m_alCleanupSession = ((ProgrammingEngine)this.m_stateMachineHost).ShutdownProgSession;
 
             m_alProgDoneWithError = ((ProgrammingEngine)this.m_stateMachineHost).ReportError;
             m_alProgDoneWithError += ((ProgrammingEngine)m_stateMachineHost).CleanupProgSession;
@@ -268,11 +271,10 @@ namespace TorteMex.PPS.Plugin.RF7800S.Programming
                                ((ProgrammingEngine)m_stateMachineHost).IsAnotherRadioToProgram, m_alProgramNextRadio, m_stateQuerying, m_alProgrammedLastRadio, m_autoStateIsResetNeeded));
 
             // Reset only happens once the last radio is done. If no reset is needed, the session
-            // shuts down and then passes through the cleanup check, which shuts it down a second
-            // time.
+            // shuts down and goes straight to ShuttingDown.
             m_autoStateIsResetNeeded.AddTransition(
                 new Transition(-1, "IS_RESET_NEEDED",
-                               ((ProgrammingEngine)m_stateMachineHost).IsResetNeeded, m_alRunResetScript, m_stateResetting, m_alShutdownSession, m_autoStateIsCleanupNeeded));
+                               ((ProgrammingEngine)m_stateMachineHost).IsResetNeeded, m_alRunResetScript, m_stateResetting, m_alShutdownSession, m_stateShuttingDown));
 
 
             m_stateResetting.AddTransition(
@@ -294,22 +296,23 @@ namespace TorteMex.PPS.Plugin.RF7800S.Programming
                 new Transition((long)StateInput.FatalError, "SHUTTING_DOWN__FATAL_ERROR", null, m_alProgDoneWithError, m_stateIdle));
 
 
-            // Aborting only waits for the aborted work to stop. Abort, TransformComplete and
-            // SessionComplete all lead on to the cleanup check.
+            // Aborting only waits for the aborted work to stop. An error leads on to the cleanup
+            // check; a plain abort shuts down with the end of the run reported, as before, so the
+            // dialog leaves programming.
             m_stateAborting.AddTransition(
-                new Transition((long)StateInput.Abort, "ABORTING__ABORT", null, null, m_autoStateIsCleanupNeeded));
+                new Transition((long)StateInput.Abort, "ABORTING__ABORT", null, m_alShutdownSession, m_stateShuttingDown));
             m_stateAborting.AddTransition(
-                new Transition((long)StateInput.TransformComplete, "ABORTING__TRANSFORM_COMPLETE", null, null, m_autoStateIsCleanupNeeded));
+                new Transition((long)StateInput.TransformComplete, "ABORTING__TRANSFORM_COMPLETE", null, m_alShutdownSession, m_stateShuttingDown));
             m_stateAborting.AddTransition(
                 new Transition((long)StateInput.FatalError, "ABORTING__FATAL_ERROR", null, m_alDisplayError, m_autoStateIsCleanupNeeded));
             m_stateAborting.AddTransition(
                 new Transition((long)StateInput.SessionComplete, "ABORTING__SESSION_COMPLETE",
-                               ((ProgrammingEngine)m_stateMachineHost).WasCommsLoss, m_alDisplayError, m_autoStateIsCleanupNeeded, null, m_autoStateIsCleanupNeeded));
+                               ((ProgrammingEngine)m_stateMachineHost).WasCommsLoss, m_alDisplayError, m_autoStateIsCleanupNeeded, m_alShutdownSession, m_stateShuttingDown));
 
 
-            // This check has no guard, so it always starts a normal shutdown.
+            // Reached after an error was reported: the session shuts down without a success report.
             m_autoStateIsCleanupNeeded.AddTransition(
-                new Transition(-1, "IS_CLEANUP_NEEDED", null, m_alShutdownSession, m_stateShuttingDown));
+                new Transition(-1, "IS_CLEANUP_NEEDED", null, m_alCleanupSession, m_stateShuttingDown));
 
 
             // No transition in this class targets m_stateCleaningUp, so these transitions fire
@@ -353,6 +356,7 @@ namespace TorteMex.PPS.Plugin.RF7800S.Programming
             m_alAbortTransformWithError = null;
             m_alGetAndRunCurrentScript = null;
             m_alShutdownSession = null;
+            m_alCleanupSession = null;
             m_alProgDoneWithError = null;
             m_alProgDone = null;
             m_alProgramNextRadio = null;
