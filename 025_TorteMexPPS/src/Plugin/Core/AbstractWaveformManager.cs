@@ -410,6 +410,10 @@ namespace TorteMex.PPS.Plugin.Core
                     // and append the rules
                     var start = fileName.IndexOf(UNDERSCORE_SEPARATOR) + 1;
                     var end = fileName.IndexOf(UNDERSCORE_SEPARATOR, start);
+                    if (end < 0)
+                    {
+                        end = fileName.IndexOf(".", start);
+                    }
                     var name = fileName.Substring(start, end - start);
                     if (m_ruleNameToRulesMap.ContainsKey(name))
                     {
@@ -2055,8 +2059,19 @@ namespace TorteMex.PPS.Plugin.Core
             {
                 pluginTypeName = plugin.GetType().Name;
 
-                uniquePropertyName = GenerateUniquePropertyName(pluginTypeName);
-                m_propertyBag.RemoveDeprecatedProperty(uniquePropertyName);
+                uniquePropertyName = null;
+                foreach (var pair in m_propertyBag.GetAllNameValuePairs())
+                {
+                    if (ReferenceEquals(pair.Value, plugin))
+                    {
+                        uniquePropertyName = pair.Key;
+                        break;
+                    }
+                }
+                if (uniquePropertyName != null)
+                {
+                    m_propertyBag.RemoveDeprecatedProperty(uniquePropertyName);
+                }
             }
         }
         #endregion
