@@ -23,8 +23,16 @@ namespace TorteMex.PPS.Plugin.SPG.InPlaceControls
                 case WM_COPY:
                     {
                         // Whatever the ClipboardCopying handler returns becomes the clipboard
-                        // text. A handler returning null writes an empty string.
-                        Clipboard.SetText(OnClipboardCopying(EventArgs.Empty) ?? string.Empty);
+                        // text. A handler returning null or an empty string clears the clipboard.
+                        string copyText = OnClipboardCopying(EventArgs.Empty);
+                        if (string.IsNullOrEmpty(copyText))
+                        {
+                            Clipboard.Clear();
+                        }
+                        else
+                        {
+                            Clipboard.SetText(copyText);
+                        }
                         return;
                     }
                 case WM_PASTE:
