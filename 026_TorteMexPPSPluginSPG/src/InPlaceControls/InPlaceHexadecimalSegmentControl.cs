@@ -43,7 +43,7 @@ namespace TorteMex.PPS.Plugin.SPG.InPlaceControls
         {
             // The whole resulting text is checked, not just the typed key, so a key that would
             // leave an invalid segment is swallowed.
-            if (!ShouldAllowInputAttempt(e.KeyChar.ToString()))
+            if (!char.IsControl(e.KeyChar) && !ShouldAllowInputAttempt(e.KeyChar.ToString()))
             {
                 e.Handled = true;
             }
