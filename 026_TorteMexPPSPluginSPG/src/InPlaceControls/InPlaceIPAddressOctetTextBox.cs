@@ -244,9 +244,9 @@ namespace TorteMex.PPS.Plugin.SPG.InPlaceControls
             {
                 // Editable is switched on for the duration so a value can be loaded into a
                 // read-only box, and the previous state is put back afterwards.
-                bool oldValue = Editable;
+                bool oldValue = m_editable;
 
-                Editable = true;
+                m_editable = true;
 
                 if (ShouldAllowInputAttempt(value, true))
                 {
@@ -263,7 +263,7 @@ namespace TorteMex.PPS.Plugin.SPG.InPlaceControls
                     this.SelectAll();
                 }
 
-                Editable = oldValue;
+                m_editable = oldValue;
             }
         }
 
