@@ -609,9 +609,12 @@ namespace TorteMex.PPS.Plugin.SPG.InPlaceControls
                 m_isEditable = value;
                 if (this.IsEditable)
                 {
-                    // Requires Parent to be set before IsEditable is assigned, because the
-                    // parent's ForeColor is read here.
-                    this.ForeColor = this.Parent.ForeColor;     // use SPG style
+                    // The parent's ForeColor is read here when a parent is set; otherwise the
+                    // color is reset so it follows the parent once the box is added.
+                    if (this.Parent != null)
+                        this.ForeColor = this.Parent.ForeColor;     // use SPG style
+                    else
+                        this.ResetForeColor();
                 }
                 else
                 {
