@@ -365,9 +365,9 @@ namespace TorteMex.PPS.Plugin.SPG
                     Type candidate = obj.GetType();
                     if (IsTypeOf(candidate, type))
                     {
-                        // A match refreshes the default grid through the parameterless overload,
-                        // and the loop stops after the first match.
-                        RefreshPropertyEditor();
+                        // A match refreshes the given grid, and the loop stops after the first
+                        // match.
+                        RefreshPropertyEditor(propertyEditor);
                         break;
                     }
                     else
@@ -379,7 +379,7 @@ namespace TorteMex.PPS.Plugin.SPG
                             Type networkType = network.Preset.GetType();
                             if (IsTypeOf(networkType, type))
                             {
-                                RefreshPropertyEditor();
+                                RefreshPropertyEditor(propertyEditor);
                                 break;
                             }
                         }
