@@ -10,8 +10,8 @@ namespace TorteMex.PPS.Plugin.SPG
 	public class PropertyExpandedAttribute : Attribute , IPropertyExpandedAttribute
 	{
 		/// <summary>
-		/// Defaults to false when the attribute is applied without an argument, so the property
-		/// stays collapsed unless expanded is set explicitly.
+		/// Defaults to true when the attribute is applied without an argument, so the property
+		/// is expanded unless expanded is set to false explicitly.
 		/// </summary>
 		private bool m_expanded;
 
@@ -19,7 +19,7 @@ namespace TorteMex.PPS.Plugin.SPG
 		/// Constructor.
 		/// </summary>
 		public PropertyExpandedAttribute()
-			: this(false)
+			: this(true)
 		{
 		}
 
