@@ -57,7 +57,8 @@ namespace TorteMex.PPS.SPG.Core
                     // The seconds are formatted at full double precision under the current
                     // culture, so the text can be long and may use a comma as the decimal
                     // separator.
-                    return String.Format("{0}° {1}' {2}\"", 
+                    return String.Format("{0}{1}° {2}' {3}\"", 
+                                          ddval < 0 && degrees == 0 ? "-" : "",
                                           degrees,
                                           minutes,
                                           seconds);
@@ -89,13 +90,23 @@ namespace TorteMex.PPS.SPG.Core
 
                 ParseDMSStr(dmsString, out degrees, out minutes, out seconds);
 
+                if (degrees == Int32.MinValue)
+                {
+                    throw new FormatException("The degrees value could not be parsed.");
+                }
+
                 // Missing minutes or seconds come back from parsing as MinValue and are clamped to
-                // 0 here; degrees are not clamped, so unparsable degrees yield Int32.MinValue.
+                // 0 here; unparsable degrees are rejected above.
                 minutes = minutes < 0 ? 0 : minutes;
                 seconds = seconds < 0 ? 0 : seconds;
 
                 double dd;
                 DMStoDD(degrees, minutes, seconds, out dd);
+
+                if (degrees == 0 && dmsString.TrimStart().StartsWith("-"))
+                {
+                    dd = -dd;
+                }
 
                 return dd;
             }
@@ -108,7 +119,8 @@ namespace TorteMex.PPS.SPG.Core
         public static void DDtoDMS(double decimalDegrees, out int degrees, out int minutes, out double seconds)
         {
             // The truncation keeps the sign on degrees only; for example, -12.5 gives -12° 30' 0".
-            // For values between -1 and 0, degrees become 0 and the sign is lost.
+            // For values between -1 and 0, degrees become 0 and the sign is lost here; ConvertTo
+            // writes it back as "-0".
             degrees = (int)decimalDegrees;
 
             decimalDegrees = Math.Abs((decimalDegrees - degrees) * 60);
@@ -124,7 +136,8 @@ namespace TorteMex.PPS.SPG.Core
         public static void DMStoDD(int degrees, int minutes, double seconds, out double decimalDegrees)
         {
             // The sign is taken from the degrees, so the minutes and seconds move away from zero;
-            // for example, -12° 30' gives -12.5. A "-0" degrees value yields a positive result.
+            // for example, -12° 30' gives -12.5. A "-0" degrees value yields a positive result
+            // here; ConvertFrom takes the sign from the text.
             int sign = degrees >= 0 ? 1 : -1;
             decimalDegrees = degrees + sign * (minutes / 60.0) + sign * (seconds / 3600.0);
         }
