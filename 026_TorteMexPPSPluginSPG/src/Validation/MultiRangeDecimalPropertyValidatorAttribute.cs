@@ -206,7 +206,7 @@ namespace TorteMex.PPS.Plugin.SPG.Validation
 						// the remainder test; for example, 12.5 with multiple 2.5 and precision 1
 						// gives 125 % 25 = 0.
 						int multi = (int)Math.Pow( 10.0, m_precision );
-						if ( (int)Math.Round(doubleValue * multi) % (m_multipleOf * multi) != 0.0 )
+						if ( (int)Math.Round(doubleValue * multi) % Math.Round(m_multipleOf * multi) != 0.0 )
 						{
 							validNumber = false;
 						}
