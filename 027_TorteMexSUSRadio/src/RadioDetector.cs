@@ -239,7 +239,7 @@ namespace TorteMex.SUS.Radio
 
                         }
 
-                        if (m.WParam.ToInt32() == DBT_DEVICEARRIVAL)
+                        if (m.WParam.ToInt32() == DBT_DEVICEARRIVAL && intParam == DBT_DEVTYP_PORT)
                         {
                             this.deviceArrivedCounter++;
 	                        Utility.Logger.Log(Utility.LogLevel.DEBUG, "RadioDetector - DBT_DEVICEARRIVAL " + portName + " " + this.clientName + " " + this.deviceArrivedCounter);
