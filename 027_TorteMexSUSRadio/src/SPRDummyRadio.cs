@@ -15,8 +15,8 @@ namespace TorteMex.SUS.Radio
     public class SPRDummyRadio : SPRRadio
     {
         /// <summary>
-        /// Created once in the constructor, so Connect can start it only once; a second Connect on
-        /// the same instance throws from Thread.Start.
+        /// Created in the constructor, and created again by Connect when a previous run has
+        /// finished.
         /// </summary>
         private Thread asyncStatusThread;
         private EventHandler<RadioStatusEventArgs> radioStatusUpdate;
@@ -148,8 +148,9 @@ namespace TorteMex.SUS.Radio
         {
             connected = true;
 
-            // Throws if called again after Disconnect, because a finished thread cannot be
-            // restarted.
+            // A finished thread cannot be restarted, so a new one is created after Disconnect.
+            if ((asyncStatusThread.ThreadState & ThreadState.Stopped) != 0)
+                asyncStatusThread = new Thread(AsyncStatusGenerator);
             asyncStatusThread.Start();
 
             return connected;
