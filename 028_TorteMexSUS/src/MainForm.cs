@@ -353,9 +353,9 @@ namespace TorteMex.SUS
                 // The radio manager is shut down before the controls are disposed, and
                 // configuration is shut down last.
                 RadioManager.GetInstance().Shutdown();
-                foreach (Control c in this.Controls)
+                for (int i = this.Controls.Count - 1; i >= 0; i--)
                 {
-                    c.Dispose();
+                    this.Controls[i].Dispose();
                 }
                 ConfigurationManager.GetInstance().Shutdown();
             }
