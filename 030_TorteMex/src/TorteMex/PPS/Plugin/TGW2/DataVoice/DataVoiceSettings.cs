@@ -1078,6 +1078,10 @@ namespace TorteMex.PPS.Plugin.TGW2.DataVoice
         private string Transpose(string map)
         {
             char[] transposed = new char[TDMA_SLOTS];
+            for (int i = 0; i < transposed.Length; i++)
+            {
+                transposed[i] = NO_TDMA;
+            }
 
             map = map.Replace('-', NO_TDMA);
             map = map.Replace(' ', NO_TDMA);
@@ -1087,7 +1091,6 @@ namespace TorteMex.PPS.Plugin.TGW2.DataVoice
 
             for (int i = 0; i < map.Length; i++)
             {
-                transposed[i] = NO_TDMA;
                 assignee = map.Substring(i, 1);
                 if (!assignee.Equals("x"))
                 {
@@ -1428,6 +1431,23 @@ namespace TorteMex.PPS.Plugin.TGW2.DataVoice
                     }
                 }
 
+                // A voice-only frame cannot carry data slots. Each D becomes group 1, for example
+                // "11DD22" becomes "111122", and the user is warned with both frames. The fix is
+                // skipped when there is no parent or services to report it.
+                if (m_slotFrameType == TDMAFrameType.Voice && m_TDMAFrame.Contains("D"))
+                {
+                    if (Parent != null && Parent.PlatformServices != null && Parent.ExtendedWaveform != null)
+                    {
+                        string badTDMA = m_TDMAFrame;
+                        m_TDMAFrame = m_TDMAFrame.Replace('D', '1');
+
+                        string message = string.Format(ResourceManager.GetString("InvalidTDMAFrame"), badTDMA, m_TDMAFrame);
+                        // log a warning
+                        Parent.PlatformServices.UserNotificationService.AddNotification(
+                            Parent.ExtendedWaveform, message, UserNotificationMessageType.Warning);
+                    }
+                }
+
                 // The rules are rebuilt from the migrated values, and the snapshot is taken
                 // afterwards so it starts from the loaded state.
                 ExecuteRules();
@@ -1444,22 +1464,6 @@ namespace TorteMex.PPS.Plugin.TGW2.DataVoice
                                 Parent.ExtendedWaveform, ResourceManager.GetString("WarningNoneResetToDedicated"),
                                 UserNotificationMessageType.Warning);
                         }
-                    }
-                }
-                // A voice-only frame cannot carry data slots. Each D becomes group 1, for example
-                // "11DD22" becomes "111122", and the user is warned with both frames. The fix is
-                // skipped when there is no parent or services to report it.
-                if (m_slotFrameType == TDMAFrameType.Voice && m_TDMAFrame.Contains("D"))
-                {
-                    if (Parent != null && Parent.PlatformServices != null && Parent.ExtendedWaveform != null)
-                    {
-                        string badTDMA = m_TDMAFrame;
-                        m_TDMAFrame = m_TDMAFrame.Replace('D', '1');
-
-                        string message = string.Format(ResourceManager.GetString("InvalidTDMAFrame"), badTDMA, m_TDMAFrame);
-                        // log a warning
-                        Parent.PlatformServices.UserNotificationService.AddNotification(
-                            Parent.ExtendedWaveform, message, UserNotificationMessageType.Warning);
                     }
                 }
             }
