@@ -232,6 +232,20 @@ namespace TorteMex.PPS.Plugin.TGW2.Headset
             }
             else if (serializationVersion == -1)
             {
+                // Data without the version holds the version 1 keys when it holds any; data without
+                // them keeps the defaults instead of failing to load.
+                try
+                {
+                    m_primaryRightStreams = (HeadsetAudioStreamEnum)info.GetInt32(SERIALIZATION_PRIMARY_RIGHT_STREAMS);
+                    m_primaryLeftStreams = (HeadsetAudioStreamEnum)info.GetInt32(SERIALIZATION_PRIMARY_LEFT_STREAMS);
+
+                    m_auxRightStreams = (HeadsetAudioStreamEnum)info.GetInt32(SERIALIZATION_AUXILIARY_RIGHT_STREAMS);
+                    m_auxLeftStreams = (HeadsetAudioStreamEnum)info.GetInt32(SERIALIZATION_AUXILIARY_LEFT_STREAMS);
+                }
+                catch (SerializationException e)
+                {
+                    Trace.WriteLine(e.Message);
+                }
             }
             else
             {
