@@ -309,12 +309,12 @@ namespace TorteMex.SUS.Display
 
       foreach (Control c in this.Controls)
       {
-        if (c.Top < this.Top)
+        if (c.Top < 0)
         {
           foundButtonAboveCurrRect = true;
         }
 
-        if (c.Bottom > this.Bottom)
+        if (c.Bottom > this.Height)
         {
           foundButtonBelowCurrRect = true;
         }
