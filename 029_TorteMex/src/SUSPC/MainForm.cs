@@ -233,9 +233,9 @@ namespace TorteMex.SUSPC
                 // The radio manager is shut down before the controls are disposed and
                 // configuration is shut down last.
                 RadioManager.GetInstance().Shutdown();
-                foreach (Control c in this.Controls)
+                for (int i = this.Controls.Count - 1; i >= 0; i--)
                 {
-                    c.Dispose();
+                    this.Controls[i].Dispose();
                 }
                 ConfigurationManager.GetInstance().Shutdown();
             }
