@@ -1,7 +1,9 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using TorteMex.SUS.Display;
+using TorteMex.SUS.Utility;
 using Xunit;
 
 namespace TorteMex.Tests.SUS.Display
@@ -28,6 +30,43 @@ namespace TorteMex.Tests.SUS.Display
             password.Text = "zxc";
             ok.PerformClick();
             Assert.IsType<PrivilegedModePasswordModificationScreen>(opened);
+        }
+
+        [Fact]
+        public void ReopenedSlotMappingKeepsDataSharingPartOfGroupOne()
+        {
+            // Three slots for each group, data sharing one of group one's slots.
+            WideNet wideNet = new WideNet();
+            wideNet.SlotMap = "111222";
+            wideNet.DataShareGroup = 1;
+            wideNet.DataLimitSlots = 1;
+
+            using (new SlotMappingScreen(wideNet))
+            {
+                Assert.Equal("111222", wideNet.SlotMap);
+                Assert.Equal(1, wideNet.DataShareGroup);
+                Assert.Equal(1, wideNet.DataLimitSlots);
+            }
+        }
+
+        [Fact]
+        public void FileExplorerStartedTwoFoldersBelowAnExistingOneShowsThatFolder()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(folder);
+            try
+            {
+                using (FileExplorer explorer = new FileExplorer())
+                using (AnswerDialogs())
+                {
+                    explorer.InitialDirectory = Path.Combine(Path.Combine(folder, "gone"), "deeper");
+                    Assert.Equal(folder, explorer.SelectedFolder);
+                }
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
         }
 
         /// <summary>
