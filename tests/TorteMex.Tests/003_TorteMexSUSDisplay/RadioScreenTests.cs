@@ -244,6 +244,38 @@ namespace TorteMex.Tests.SUS.Display
             }
         }
 
+        [Fact]
+        public void WithAutoFillOnARadioWithNothingToLoadLeavesAutoFillToTheNextRadio()
+        {
+            ConfigurationManager preferences = ConfigurationManager.GetInstance();
+            UserPreferences[] switches = { UserPreferences.AutoFillOption, UserPreferences.FillPlanDownloadPreference };
+            bool[] oldSwitches = switches.Select(preferences.GetPreferenceBool).ToArray();
+            string oldFillFile = preferences.GetPreferenceString(UserPreferences.FillFilePath, string.Empty);
+            window.Navigate();
+            try
+            {
+                // No plan chosen: the first radio gets nothing.
+                preferences.SetPreferenceString(UserPreferences.FillFilePath, string.Empty);
+                Array.ForEach(switches, preference => preferences.SetPreferenceBool(preference, true));
+                window.ReplaceRadio("07.05.00");
+                Assert.True(window.WaitFor(() => window.SignedIn), window.Describe());
+
+                preferences.SetPreferenceString(UserPreferences.FillFilePath, Path.Combine(ApplicationHelper.SamplePlansPath, "sample.fil"));
+                window.ReplaceRadio("07.05.00");
+                Assert.True(window.WaitFor(() => window.Screen is DataDownloadScreen), window.Describe());
+                window.EndTransfer();
+                Assert.True(window.WaitFor(() => window.SignedIn, 60), window.Describe());
+            }
+            finally
+            {
+                for (int i = 0; i < switches.Length; i++)
+                {
+                    preferences.SetPreferenceBool(switches[i], oldSwitches[i]);
+                }
+                preferences.SetPreferenceString(UserPreferences.FillFilePath, oldFillFile);
+            }
+        }
+
         private static TreeNode[] Nodes(TreeNodeCollection nodes)
         {
             return nodes.Cast<TreeNode>().SelectMany(node => new[] { node }.Concat(Nodes(node.Nodes))).ToArray();
