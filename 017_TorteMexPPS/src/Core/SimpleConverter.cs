@@ -307,7 +307,7 @@ namespace TorteMex.PPS.Core
                      TypeDescriptor.CreateProperty(
                      value.GetType(),
                      key,
-                     dicMyDynamicProperties[key].GetType(),
+                     dicMyDynamicProperties[key] == null ? typeof(object) : dicMyDynamicProperties[key].GetType(),
                      attrs);
 
                   DictionaryPropertyDescriptor propDescriptor =
