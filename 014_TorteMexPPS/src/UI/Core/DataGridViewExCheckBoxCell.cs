@@ -102,7 +102,7 @@ namespace TorteMex.PPS.UI.Core
             if( !m_enabled )
             {
                 // rip from the base class, so we can do our custom rendering path.
-                if( ( !this.Selected ) && ( ( paintParts & DataGridViewPaintParts.Background ) == DataGridViewPaintParts.Background ) )
+                if( ( ( elementState & DataGridViewElementStates.Selected ) != DataGridViewElementStates.Selected ) && ( ( paintParts & DataGridViewPaintParts.Background ) == DataGridViewPaintParts.Background ) )
                 {
                     SolidBrush backBrush = new SolidBrush( cellStyle.BackColor );
                     graphics.FillRectangle( backBrush, cellBounds );
@@ -121,10 +121,15 @@ namespace TorteMex.PPS.UI.Core
                 }
 
                 CheckBoxState checkBoxState = CheckBoxState.UncheckedDisabled;
-                // Uses the edited value so a pending edit shows; a null value throws on the cast.
-                if( (bool)EditedFormattedValue )
+                // Uses the passed formatted value: a bool, or a CheckState in a three-state column;
+                // any other value leaves the glyph unchecked.
+                if( ( ( formattedValue is bool ) && (bool)formattedValue ) || ( ( formattedValue is CheckState ) && ( (CheckState)formattedValue == CheckState.Checked ) ) )
                 {
                     checkBoxState = CheckBoxState.CheckedDisabled;
+                }
+                else if( ( formattedValue is CheckState ) && ( (CheckState)formattedValue == CheckState.Indeterminate ) )
+                {
+                    checkBoxState = CheckBoxState.MixedDisabled;
                 }
 
                 Point p = new Point();
