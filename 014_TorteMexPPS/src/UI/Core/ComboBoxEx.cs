@@ -503,6 +503,7 @@ namespace TorteMex.PPS.UI.Core
     public ComboBoxExItem(string text, object tag, Image image) { 
       Text = text;
       Tag = tag;
+      ImageIndex = -1;
       Image = image;
     } 
     #endregion // Constructor
