@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.IO;
 using TorteMex.PPS.CPA.Contracts;
 using TorteMex.PPS.Plugin.Core;
@@ -16,6 +17,18 @@ namespace TorteMex.Tests.PPS.Core
             public override object Clone()
             {
                 return new TestWaveform();
+            }
+        }
+
+        [Serializable]
+        public class CountingWaveform : TestWaveform
+        {
+            public int StationsAdded;
+
+            protected override void HandleStationAdded(INetwork sender, IStation station)
+            {
+                base.HandleStationAdded(sender, station);
+                StationsAdded++;
             }
         }
 
@@ -52,6 +65,31 @@ namespace TorteMex.Tests.PPS.Core
             network.Add(station);
 
             Assert.Equal(new IStation[] { station }, feature.AddedStations);
+        }
+
+        [Fact]
+        public void WaveformSetOnItsNetworkAgainHandlesAnAddedStationOnce()
+        {
+            CountingWaveform waveform = new CountingWaveform();
+            RouteGeneratorTests.Network network = new RouteGeneratorTests.Network { Name = "NET" };
+
+            waveform.SetAssociatedNetwork(network);
+            waveform.SetAssociatedNetwork(network);
+            network.Add(new RouteGeneratorTests.Station { Name = "S1" });
+
+            Assert.Equal(1, waveform.StationsAdded);
+        }
+
+        [Fact]
+        public void WaveformListsAParameterThatHasNoValueYet()
+        {
+            // A .params entry with createDefault="false" stands in the property bag with a null value.
+            TestWaveform waveform = new TestWaveform();
+            waveform.PropertyBag.AddProperty("Channel", null);
+
+            PropertyDescriptorCollection properties = TypeDescriptor.GetConverter(waveform.PropertyBag).GetProperties(waveform.PropertyBag);
+
+            Assert.NotNull(properties.Find("Channel", false));
         }
 
         [Fact]
