@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
+using System.Runtime.Serialization;
 using System.Windows.Forms;
 using TorteMex.PPS.Core.Contracts;
 using TorteMex.PPS.CPA.Contracts;
@@ -69,6 +70,12 @@ namespace TorteMex.Tests.PPS.Core
             public IIPAddress GetIPAddress(ILink link) { return null; }
         }
 
+        /// <summary>Stored data whose plug-in type was not found when the plan was read.</summary>
+        public class MissingPlugin : IMissingPlugin
+        {
+            public SerializationInfo Info { get; set; }
+        }
+
         private static Network Net(string name, string subnet)
         {
             return new Network { Name = name, Subnets = new ISubnet[] { new IPSubnet(subnet, "255.255.255.0", 0) } };
@@ -111,6 +118,19 @@ namespace TorteMex.Tests.PPS.Core
             Assert.Equal(3 + 2, toNet3.Metric);
             Assert.DoesNotContain(routes, r => r.Destination == "10.0.1.0" || r.Destination == "10.0.4.0");
             Assert.True(toNet2 < toNet3);
+        }
+
+        [Fact]
+        public void ConnectionsStoredWithoutTheirListLoadAsANewCollection()
+        {
+            SerializationInfo info = new SerializationInfo(typeof(ConnectionCollection), new FormatterConverter());
+            info.AddValue("ConnectionCollectionSerializationVersion", 2);
+            bool defaultCreated;
+
+            object connections = SerializationHelper.DeserializeMissingPlugin(new MissingPlugin { Info = info }, typeof(ConnectionCollection), out defaultCreated);
+
+            Assert.True(defaultCreated);
+            Assert.Empty(((ConnectionCollection)connections).List);
         }
     }
 }
