@@ -200,9 +200,9 @@ namespace TorteMex.PPS.Plugin.SPG.InPlaceControls
             set
             {
                 // Editable is true for the check so IsAllowed really tests the value, then the
-                // earlier state is restored.
-                bool origEditable = Editable;
-                Editable = true;
+                // earlier state is restored. The field is set, so no parent is needed yet.
+                bool origEditable = m_editable;
+                m_editable = true;
 
                 if (ShouldAllowInputAttempt(value, true))
                 {
@@ -217,7 +217,7 @@ namespace TorteMex.PPS.Plugin.SPG.InPlaceControls
                     SelectAll();
                 }
 
-                Editable = origEditable;
+                m_editable = origEditable;
             }
         }
 
