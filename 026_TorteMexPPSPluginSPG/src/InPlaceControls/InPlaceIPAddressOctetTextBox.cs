@@ -222,7 +222,9 @@ namespace TorteMex.PPS.Plugin.SPG.InPlaceControls
         #region Overrides ...
         protected override void OnKeyPress(KeyPressEventArgs e)
         {
-            if (!ShouldAllowInputAttempt(e.KeyChar.ToString()))
+            // Control characters (copy, cut, paste shortcuts, backspace) of an editable box are
+            // not checked as text.
+            if (!(char.IsControl(e.KeyChar) && Editable) && !ShouldAllowInputAttempt(e.KeyChar.ToString()))
             {
                 e.Handled = true;
                 return;
