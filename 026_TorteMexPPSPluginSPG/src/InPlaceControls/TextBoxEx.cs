@@ -757,7 +757,9 @@ namespace TorteMex.PPS.Plugin.SPG.InPlaceControls
         protected override void OnKeyPress(KeyPressEventArgs e)
         {
             // Rejected keystrokes are marked handled so the base TextBox never inserts them.
-            if (ShouldAllowInputAttempt(e.KeyChar.ToString()) == false)
+            // Control characters (copy, cut, paste shortcuts, backspace) of an editable box are
+            // not checked as text.
+            if (!(char.IsControl(e.KeyChar) && this.IsEditable) && ShouldAllowInputAttempt(e.KeyChar.ToString()) == false)
             {
                 e.Handled = true;
             }
