@@ -184,7 +184,7 @@ namespace TorteMex.PPS.Plugin.SPG.InPlaceControls
 
         protected override void OnKeyPress(KeyPressEventArgs e)
         {
-            if (!ShouldAllowInputAttempt(e.KeyChar.ToString()))
+            if (!char.IsControl(e.KeyChar) && !ShouldAllowInputAttempt(e.KeyChar.ToString()))
             {
                 e.Handled = true;
             }
