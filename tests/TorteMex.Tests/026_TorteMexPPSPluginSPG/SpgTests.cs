@@ -1,11 +1,13 @@
 using System;
 using System.ComponentModel;
+using System.Globalization;
 using System.Windows.Forms;
 using TorteMex.PPS.Plugin.SPG;
 using TorteMex.PPS.Plugin.SPG.Editors;
 using TorteMex.PPS.Plugin.SPG.InPlaceControls;
 using TorteMex.PPS.Plugin.SPG.Validation;
 using TorteMex.PPS.Plugin.SPG.Viewers;
+using TorteMex.PPS.SPG.Core;
 using VisualHint.SmartPropertyGrid;
 using Xunit;
 using IPAddress = TorteMex.PPS.Utility.IPAddress;
@@ -159,6 +161,28 @@ namespace TorteMex.Tests.PPS.Plugin.SPG
             Assert.True(validator.Validate(12 * 3600, out ex));
             Assert.False(validator.Validate(86400, out ex));
             Assert.Contains("23 hours 59 minutes 59 seconds", ex.InnerException.Message);
+        }
+
+        [Fact]
+        public void DegreesMinutesSecondsConverterKeepsTheSignBelowOneDegreeAndRefusesTextWithoutDegrees()
+        {
+            DegreesMinutesSecondsConverter converter = new DegreesMinutesSecondsConverter();
+
+            string text = (string)converter.ConvertTo(null, CultureInfo.InvariantCulture, -0.5, typeof(string));
+            Assert.StartsWith("-0", text);
+            Assert.Equal(-0.5, (double)converter.ConvertFrom(null, CultureInfo.InvariantCulture, text));
+            Assert.Throws<FormatException>(() => converter.ConvertFrom(null, CultureInfo.InvariantCulture, ""));
+        }
+
+        [Fact]
+        public void MultiRangeDecimalValidatorTakesAMultipleWhoseScaledValueIsNotExact()
+        {
+            MultiRangeDecimalPropertyValidatorAttribute validator = new MultiRangeDecimalPropertyValidatorAttribute(2, 0.07, new double[] { 0.0, 1.0 });
+            Exception ex;
+
+            // 0.07 scaled by 100 is 7.000000000000001 as a double
+            Assert.True(validator.Validate(0.14, out ex));
+            Assert.False(validator.Validate(0.15, out ex));
         }
     }
 }
