@@ -76,6 +76,23 @@ namespace TorteMex.Tests.PPS.TGW2
         }
 
         [Fact]
+        public void ActiveRebroadcastMapIsExportedWithEverySlotItAssigns()
+        {
+            using (TGW2Host host = new TGW2Host())
+            {
+                host.AddTwoStations();
+                IWaveformFeature dataVoice = host.Feature("DataVoice");
+                ((IDataVoice2)dataVoice).SetSlotFrameType(TDMAFrame.TDMAFrameType.Rebroadcast);
+                ((IDataVoice2)dataVoice).SetActiveRebroadcast(true);
+                object settings = dataVoice.GetType().GetProperty("Properties").GetValue(dataVoice);
+                // slots 1, 2, 3 rebroadcast by 3, 2, 1: written per rebroadcaster, the slot each one takes
+                settings.GetType().GetProperty("RebroadcastMap").SetValue(settings, "321XXX");
+
+                Assert.Equal("210xxx", host.Services.Plan.ToXml().SelectSingleNode("/Plan/Networks/Network//retransmit/@map").Value);
+            }
+        }
+
+        [Fact]
         public void RulesRunOnAChangeAndRefuseAFrequencyOutsideTheBand()
         {
             using (TGW2Host host = new TGW2Host())
