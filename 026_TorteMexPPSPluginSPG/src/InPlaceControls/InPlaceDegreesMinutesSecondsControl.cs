@@ -163,6 +163,8 @@ namespace TorteMex.PPS.Plugin.SPG.InPlaceControls
         {
             StringBuilder sb = new StringBuilder();
 
+            // A degrees text of "-0" keeps the sign of an angle between -1 and 0.
+            if (m_degreesTextBox.IntegerValue == 0 && m_degreesTextBox.Text.StartsWith("-")) sb.Append("-");
             sb.Append(m_degreesTextBox.IntegerValue.ToString());
             sb.Append((char)0x00B0); // degree char
             sb.Append(" ");
@@ -252,6 +254,8 @@ namespace TorteMex.PPS.Plugin.SPG.InPlaceControls
 
                 // convert values into display text
                 m_degreesTextBox.IntegerValue = degrees;
+                // An angle between -1 and 0 has "-0" degrees, whose sign the integer value drops.
+                if (degrees == 0 && value.TrimStart().StartsWith("-")) m_degreesTextBox.ForceText("-" + m_degreesTextBox.Text);
                 m_minutesTextBox.IntegerValue = minutes;
                 m_secondsTextBox.DecimalValue = seconds;
             }
@@ -318,6 +322,7 @@ namespace TorteMex.PPS.Plugin.SPG.InPlaceControls
 
             // insert parts individually
             if (m_degreesTextBox.IsEditable && degrees != int.MinValue) m_degreesTextBox.IntegerValue = degrees;
+            if (m_degreesTextBox.IsEditable && degrees == 0 && text.TrimStart().StartsWith("-")) m_degreesTextBox.ForceText("-" + m_degreesTextBox.Text);
             if (m_minutesTextBox.IsEditable && minutes != int.MinValue) m_minutesTextBox.IntegerValue = minutes;
             if (m_secondsTextBox.IsEditable && seconds != double.MinValue) m_secondsTextBox.DecimalValue = seconds;
 
