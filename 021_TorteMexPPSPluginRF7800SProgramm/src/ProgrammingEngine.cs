@@ -981,7 +981,7 @@ namespace TorteMex.PPS.Plugin.RF7800S.Programming
 
         private static Request CreateAuthenicationRequest(int id, int nextId, string displayString, string failedString, string user, string password)
         {
-            var payload = string.Format(AUTHENTICATION_PAYLOAD_FORMAT, user, password);
+            var payload = string.Format(AUTHENTICATION_PAYLOAD_FORMAT, user, System.Security.SecurityElement.Escape(password));
             // The payload is itself XML placed as text inside the Payload element of
             // COMMAND_FORMAT, so it must be escaped; "<auth>" becomes "&lt;auth&gt;". The other
             // payload constants are written already escaped for the same reason.
