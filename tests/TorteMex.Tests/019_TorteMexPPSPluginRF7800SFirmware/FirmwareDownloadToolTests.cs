@@ -15,6 +15,24 @@ namespace TorteMex.Tests.PPS.Plugin.RF7800S.FirmwareDownloadTool
     [Collection("RF-7800S programming")]
     public class FirmwareDownloadToolTests
     {
+        private sealed class Loader : RadioFirmwareLoader
+        {
+            public Loader() : base(null, "/dev/ttyS0", new List<TorteMex.PPS.Plugin.RF7800S.Radio.FirmwareDownloadTask>()) { }
+
+            public int Response(string xml)
+            {
+                return ProcessResponse(System.Text.Encoding.UTF8.GetBytes(xml));
+            }
+        }
+
+        [Fact]
+        public void ResponseWithoutAResultCodeIsAFailure()
+        {
+            Loader loader = new Loader();
+            Assert.Equal(0, loader.Response("<response><result code=\"0\" string=\"Succeeded\"/></response>"));
+            Assert.Equal(-1, loader.Response("<response><status/></response>"));
+        }
+
         [Fact]
         public void ToolListsTheRadioRefusesAWrongPasswordShowsItsBatteryAndDownloadsTheFirmware()
         {
