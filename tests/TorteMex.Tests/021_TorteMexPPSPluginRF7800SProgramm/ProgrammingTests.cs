@@ -105,11 +105,11 @@ namespace TorteMex.Tests.PPS.Plugin.RF7800S.Programming
             public readonly BlockingCollection<string> Log = new BlockingCollection<string>();
             public readonly string PortName;
 
-            public Radio(string serial, string hostPort, string asyncPort)
+            public Radio(string serial, string hostPort, string asyncPort, string password = "secret")
             {
                 PortName = hostPort;
                 ProcessStartInfo startInfo = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SprRadio.exe") +
-                    "\" --password secret --serial " + serial + " --ports " + hostPort + "," + asyncPort);
+                    "\" --password \"" + password + "\" --serial " + serial + " --ports " + hostPort + "," + asyncPort);
                 startInfo.UseShellExecute = false;
                 startInfo.RedirectStandardOutput = true;
                 m_device = Process.Start(startInfo);
@@ -142,22 +142,32 @@ namespace TorteMex.Tests.PPS.Plugin.RF7800S.Programming
             }
         }
 
+        /// <summary>
+        /// A discovery engine over this test's radio alone (another radio stand-in running on this
+        /// machine is left alone) that sets retrieved at the end of each run.
+        /// </summary>
+        private static DiscoveryEngine Discovery(Radio radio, SPRPortCollection ports, AutoResetEvent retrieved, out SPRPort found)
+        {
+            ports.EnumerateDevices();
+            foreach (SPRPort other in ports.SPRPorts.Where(port => port.PortName != radio.PortName))
+            {
+                ports.Remove(other.PortName);
+            }
+            found = ports[radio.PortName];
+            DiscoveryEngine discovery = new DiscoveryEngine(ports);
+            discovery.RadioInfoRetrieved += () => retrieved.Set();
+            return discovery;
+        }
+
         [Fact]
         public void DiscoveryFindsTheRadioAndReadsItsFirmwareAndBatteryOnlyWithItsPassword()
         {
             using (Radio radio = new Radio("424270", "/dev/ttyS84", "/dev/ttyS85"))
             using (SPRPortCollection ports = new SPRPortCollection())
             {
-                ports.EnumerateDevices();
-                // another radio stand-in running on this machine is left alone
-                foreach (SPRPort other in ports.SPRPorts.Where(port => port.PortName != radio.PortName))
-                {
-                    ports.Remove(other.PortName);
-                }
-                SPRPort found = ports[radio.PortName];
-                DiscoveryEngine discovery = new DiscoveryEngine(ports);
+                SPRPort found;
                 AutoResetEvent retrieved = new AutoResetEvent(false);
-                discovery.RadioInfoRetrieved += () => retrieved.Set();
+                DiscoveryEngine discovery = Discovery(radio, ports, retrieved, out found);
 
                 discovery.SprPassword = "wrong";
                 discovery.AuthenticateAndIdentifyRadios();
@@ -175,6 +185,25 @@ namespace TorteMex.Tests.PPS.Plugin.RF7800S.Programming
                 Assert.Equal("SPR_CTRL_SW_07_04_00", found.FirmwareVersion);
                 Assert.Equal("90%", found.BatteryLevel);
                 Assert.Equal(string.Empty, found.RoleId);
+                Assert.True(SpinWait.SpinUntil(() => !discovery.IsIdentifyingSprs(), 30000));
+                discovery.Dispose();
+            }
+        }
+
+        [Fact]
+        public void DiscoverySignsInWithAPasswordHoldingXmlCharacters()
+        {
+            using (Radio radio = new Radio("424290", "/dev/ttyS86", "/dev/ttyS87", "R&D<1>"))
+            using (SPRPortCollection ports = new SPRPortCollection())
+            {
+                SPRPort found;
+                AutoResetEvent retrieved = new AutoResetEvent(false);
+                DiscoveryEngine discovery = Discovery(radio, ports, retrieved, out found);
+
+                discovery.SprPassword = "R&D<1>";
+                discovery.AuthenticateAndIdentifyRadios();
+                Assert.True(retrieved.WaitOne(30000));
+                Assert.True(found.IsAuthenticated);
                 Assert.True(SpinWait.SpinUntil(() => !discovery.IsIdentifyingSprs(), 30000));
                 discovery.Dispose();
             }
