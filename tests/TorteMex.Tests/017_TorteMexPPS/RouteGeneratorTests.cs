@@ -55,6 +55,14 @@ namespace TorteMex.Tests.PPS.Core
             public INetwork GetAssociatedNetwork() { return this; }
         }
 
+        /// <summary>A radio network: an RF link on a path.</summary>
+        public class Wireless : Network, IWirelessIP
+        {
+            public bool Enabled { get { return true; } }
+            public IIPAddress StationAddressInNetwork(string stationName) { return null; }
+            public IStation Gateway { get { return null; } }
+        }
+
         /// <summary>A station with one address on each of its networks.</summary>
         public class Station : Plugin, IStation, IIPAddressProvider
         {
@@ -131,6 +139,32 @@ namespace TorteMex.Tests.PPS.Core
 
             Assert.True(defaultCreated);
             Assert.Empty(((ConnectionCollection)connections).List);
+        }
+
+        [Fact]
+        public void HopLimitLetsAPathCrossAsManyRadioNetworksAndNoMore()
+        {
+            Dijkstra.PlatformServices = new TestHost();
+
+            // a -- w1 -- b -- lan1 -- c -- w2 -- d -- lan2 -- e -- w3, each w a radio network
+            Wireless w1 = new Wireless { Name = "W1" }, w2 = new Wireless { Name = "W2" }, w3 = new Wireless { Name = "W3" };
+            Network lan1 = Net("LAN1", "10.0.2.0"), lan2 = Net("LAN2", "10.0.4.0");
+            Station a = new Station { Name = "A" }, b = new Station { Name = "B" }, c = new Station { Name = "C" }, d = new Station { Name = "D" }, e = new Station { Name = "E" };
+            Join(a, w1, "10.0.1.1");
+            Join(b, w1, "10.0.1.2");
+            Join(b, lan1, "10.0.2.1");
+            Join(c, lan1, "10.0.2.2");
+            Join(c, w2, "10.0.3.1");
+            Join(d, w2, "10.0.3.2");
+            Join(d, lan2, "10.0.4.1");
+            Join(e, lan2, "10.0.4.2");
+            Join(e, w3, "10.0.5.1");
+
+            Dictionary<object, IConnectionPath> paths = Dijkstra.Perform(a, Dijkstra.UniversalConnections.List, 2);
+
+            // lan2 lies behind two radio networks, w3 would be a third
+            Assert.Equal(7, paths[lan2].Metric);
+            Assert.Equal(ConnectionPath.UnreachableMetric, paths[w3].Metric);
         }
     }
 }
