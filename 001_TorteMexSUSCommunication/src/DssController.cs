@@ -81,6 +81,7 @@ namespace TorteMex.SUS.Communication
 			{
 				throw new FileNotFoundException(ResourceManager.GetString("DssController_SignFileNotFound"));
 			}
+			sourceFile = Path.GetFullPath(sourceFile);
 
 			// CodeBase is a URI. After Path.GetDirectoryName it starts with "file:\" (or "file:"
 			// before a '/' path) and that prefix has to come off before it can be used as a path.
