@@ -41,5 +41,16 @@ namespace TorteMex.Tests.SUS.Utility
             Assert.Throws<KDFFileException>(() => KeyListFactory.CreateKeyList("plan.kdf", string.Empty));
             Assert.Empty(KeyListFactory.CreateKeyList("plan.txt", string.Empty).GetKeyNames());
         }
+
+        [Fact]
+        public void ANewKeyGetsAFreshValueAndIsEditedThroughTheKeyReturned()
+        {
+            EditableKeyList keys = (EditableKeyList)KeyListFactory.CreateKeyList(SampleKeys, string.Empty);
+
+            EditableKey key = keys.AddDefaultKey();
+            Assert.NotEqual("1234567890123456789012345678901234567890123456789012345678901234", keys.GetKey(key.Name).Value);
+            key.Value = new string('B', 64);
+            Assert.Equal(new string('B', 64), keys.GetKey(key.Name).Value);
+        }
     }
 }
