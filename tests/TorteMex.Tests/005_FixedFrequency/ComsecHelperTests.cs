@@ -41,5 +41,24 @@ namespace TorteMex.Tests.PPS.ComsecHelper
                 Assert.Equal(new[] { "ALPHA", "BRAVO", "ECHO" }, host.Preset.GetStringEnum("KeyName").OptionSet);
             }
         }
+
+        [Fact]
+        public void RemovingTheKeyInUseLeavesTheNetworkOnAnotherKey()
+        {
+            using (FixedFrequencyHost host = new FixedFrequencyHost())
+            {
+                IKeyManager keys = host.Services.KeyManager;
+                keys.AddKey("ALPHA", TEKType.AES256, "", "00", DateTime.Today, DateTime.MaxValue);
+                ITEK bravo = keys.AddKey("BRAVO", TEKType.AES256, "", "01", DateTime.Today, DateTime.MaxValue);
+                string reason;
+                Assert.True(host.Join(host.AddStation<FixedFrequencyHost.RF7800STR>(), out reason));
+                host.Select("CryptoAlgorithm", "AES256");
+                host.Select("KeyName", "BRAVO");
+
+                ((CpaHost.KeyManager)keys).RemoveKey(bravo);
+                Assert.Equal(new[] { "ALPHA" }, host.Preset.GetStringEnum("KeyName").OptionSet);
+                Assert.Equal("ALPHA", host.Preset.GetPropertyValue("KeyName"));
+            }
+        }
     }
 }
