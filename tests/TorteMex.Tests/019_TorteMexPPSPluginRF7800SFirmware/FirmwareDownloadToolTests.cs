@@ -7,6 +7,7 @@ using System.Threading;
 using System.Windows.Forms;
 using TorteMex.PPS.Plugin.RF7800S.FirmwareDownloadTool;
 using TorteMex.PPS.Plugin.RF7800S.Programming;
+using TorteMex.PPS.Plugin.RF7800S.Radio;
 using TorteMex.Tests.PPS.Core;
 using Xunit;
 
@@ -120,6 +121,28 @@ namespace TorteMex.Tests.PPS.Plugin.RF7800S.FirmwareDownloadTool
                 {
                     device.Kill();
                 }
+            }
+        }
+
+        [Fact]
+        public void AVersion4_41RadioGetsNoUpgradePathWithoutAnUncompressedIplFileOfTheNewVersion()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(folder);
+            try
+            {
+                File.WriteAllText(Path.Combine(folder, "spr-4_42_20100101.bin"), "04.42.00");
+                File.WriteAllText(Path.Combine(folder, "spr-7_05_01_20261201-C.bin"), "07.05.01");
+                File.WriteAllText(Path.Combine(folder, "spr-7_05_01_20261201-4-C.bin"), "07.05.01");
+                FirmwareVersionManager versions = new FirmwareVersionManager(folder);
+
+                // asked again, as the dialog does for the status pane and the Download button
+                Assert.Null(versions.GetUpgradeTasks(FirmwareVersion.Version4_41, new FirmwareVersion(7, 5, 1)));
+                Assert.Null(versions.GetUpgradeTasks(FirmwareVersion.Version4_41, new FirmwareVersion(7, 5, 1)));
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
             }
         }
     }
