@@ -295,5 +295,27 @@ namespace TorteMex.Tests.FillLoaderEngine
                 }
             }
         }
+
+        [Fact]
+        public void PlanWithoutAClientLoadsAndGivesTheVersionOfARootRightAfterTheDeclaration()
+        {
+            string path = Path.GetTempFileName();
+            File.WriteAllText(path, "<?xml version=\"1.0\" encoding=\"utf-8\"?><Plan version=\"3.1\"><Name>Exercise North</Name></Plan>");
+            try
+            {
+                using (RPAPlan plan = new RPAPlan())
+                {
+                    plan.AbortLoad();
+                    Assert.Equal("3.1", plan.LoadPlanVersion(path));
+                    Thread load = new Thread(() => plan.LoadPlanFile(path, null)) { IsBackground = true };
+                    load.Start();
+                    Assert.True(load.Join(30000));
+                }
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
     }
 }
