@@ -114,8 +114,9 @@ namespace GarleNex
             // failures go to ReportFatality.
             m_ASCaller = new AsyncCaller("CoTDataProtocol", new AsyncCaller.FatalityDel(ReportFatality));
             m_CoTDocument = new XmlDocument();
-            // The thread is created once and only started by Initialize when a receive port is
-            // set. Background status keeps it from holding the process open.
+            // The thread is created here; Initialize creates a fresh one whenever it starts
+            // reception, since a Thread cannot be started twice. Background status keeps it from
+            // holding the process open.
             m_tReceiveThread = new Thread(new ThreadStart(this.ReceiveThreadProcessor));
             m_tReceiveThread.IsBackground = true;
 
@@ -568,6 +569,8 @@ namespace GarleNex
                     if (m_iReceivePort != 0)
                     {
                         m_ucReceiveClient = new UdpClient(m_iReceivePort);
+                        m_tReceiveThread = new Thread(new ThreadStart(this.ReceiveThreadProcessor));
+                        m_tReceiveThread.IsBackground = true;
                         m_tReceiveThread.Start();
                     }
 
