@@ -286,10 +286,11 @@ namespace TorteMex.Tests.GarleNexDT
             List<SAReport> received = new List<SAReport>();
             CoTDataProtocol cot = new CoTDataProtocol();
             cot.RegisterListener(reports => received.AddRange(reports));
-            // CoT times carry fractional seconds; one without them is dropped
+            // CoT times may come without fractional seconds
             byte[] noFraction = Encoding.UTF8.GetBytes(COT_REPORT.Replace("10:00:00.000Z\" start", "10:00:00Z\" start"));
             cot.CoTToGeneric(noFraction, noFraction.Length);
-            Assert.Empty(received);
+            Assert.Equal(new DateTime(2024, 5, 1, 10, 0, 0), Assert.Single(received).NmeaRmc.Timestamp);
+            received.Clear();
 
             FalconIISADataProtocol fii = new FalconIISADataProtocol();
             fii.RegisterListener(reports => received.AddRange(reports));
