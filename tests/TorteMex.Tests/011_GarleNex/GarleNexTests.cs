@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Imaging;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -300,6 +301,89 @@ namespace TorteMex.Tests.GarleNexDT
             Assert.Empty(received);
             fii.FalconIIToGeneric(packet, packet.Length);
             Assert.Equal("UNIT7", Assert.Single(received).UnitIdentifier);
+        }
+
+        [Fact]
+        public void FalconIIPacketsOf256BytesOrMoreAreRead()
+        {
+            List<SAReport> received = new List<SAReport>();
+            FalconIISADataProtocol fii = new FalconIISADataProtocol();
+            fii.RegisterListener(reports => received.AddRange(reports));
+            // station name and a text message (SMS, type 16) of 250 characters: 261 bytes, 0x01 0x05
+            string sms = new string('x', 250);
+            List<byte> packet = new List<byte> { 0, 0, 0, 7 };
+            packet.AddRange(Encoding.ASCII.GetBytes("UNIT7"));
+            packet.Add(16);
+            packet.Add((byte)(sms.Length + 2));
+            packet.AddRange(Encoding.ASCII.GetBytes(sms));
+            packet[0] = (byte)(packet.Count >> 8);
+            packet[1] = (byte)packet.Count;
+            fii.FalconIIToGeneric(packet.ToArray(), packet.Count);
+            string text;
+            Assert.True(Assert.Single(received).GetNamedProperty("SMS", out text));
+            Assert.Equal(sms, text);
+        }
+
+        [Fact]
+        public void RmcSentencesWithModeAndChecksumAreRead()
+        {
+            SAReport report = new SAReport();
+            report.NmeaRmcString = "$GPRMC,123519,A,4807.0380,N,01131.0000,E,022.4,084.4,230394,003.1,W,A*07";
+            Assert.Equal(48.1173, report.NmeaRmc.Latitude, 4);
+            Assert.Equal("A", report.NmeaRmc.Mode);
+            // without the mode field the checksum is not taken for the mode
+            report = new SAReport();
+            report.NmeaRmcString = "$GPRMC,123519,A,4807.0380,N,01131.0000,E,022.4,084.4,230394,003.1,W*6A";
+            Assert.Equal(48.1173, report.NmeaRmc.Latitude, 4);
+            Assert.Equal(string.Empty, report.NmeaRmc.Mode);
+        }
+
+        [Fact]
+        public void CoTNumbersKeepTheirDecimalPointUnderACommaCulture()
+        {
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            RouterConfigItem app = new RouterConfigItem();
+            app.IpAddress = "127.0.0.1";
+            app.TransmitPort = 47330;
+            List<SAReport> received = new List<SAReport>();
+            CoTDataProtocol cot = new CoTDataProtocol();
+            cot.RegisterListener(reports => received.AddRange(reports));
+            using (UdpClient cotApp = new UdpClient(new IPEndPoint(IPAddress.Loopback, 47330)))
+            {
+                try
+                {
+                    Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+                    Assert.True(cot.Initialize(app), cot.LastError);
+                    byte[] data = Encoding.UTF8.GetBytes(COT_REPORT);
+                    cot.CoTToGeneric(data, data.Length);
+                    SAReport report = Assert.Single(received);
+                    Assert.Equal(48.5, report.NmeaRmc.Latitude, 4);
+
+                    cot.GenericToCoT(report);
+                    cot.SendCoTPacket();
+                    cotApp.Client.ReceiveTimeout = 5000;
+                    IPEndPoint from = new IPEndPoint(IPAddress.Any, 0);
+                    Assert.Contains("lat=\"48.5\"", Encoding.UTF8.GetString(cotApp.Receive(ref from)));
+                }
+                finally
+                {
+                    Thread.CurrentThread.CurrentCulture = culture;
+                    cot.Uninitialize();
+                }
+            }
+        }
+
+        [Fact]
+        public void GeoMathGivesDistancesOnTheEllipsoid()
+        {
+            double distance, bearing;
+            // one degree of longitude along the equator
+            GeoMath.GetDistanceAndBearing(0, 0, 0, 1, out distance, out bearing);
+            Assert.InRange(distance, 111319.4, 111319.6);
+            // Vincenty's example: Flinders Peak to Buninyong, 54972.271 m
+            GeoMath.GetDistanceAndBearing(-(37 + 57 / 60.0 + 3.72030 / 3600), 144 + 25 / 60.0 + 29.52440 / 3600,
+                -(37 + 39 / 60.0 + 10.15610 / 3600), 143 + 55 / 60.0 + 35.38390 / 3600, out distance, out bearing);
+            Assert.InRange(distance, 54972.2, 54972.35);
         }
 
         [Fact]
