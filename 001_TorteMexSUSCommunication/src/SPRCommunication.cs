@@ -1207,8 +1207,9 @@ namespace TorteMex.SUS.Communication
                 Logger.Log(LogLevel.EXCEPTION, "***>>> WaitForMultiSegmentResponse " + Resources.NoResponseErrorMessage + ", " + Resources.NoWaitErrorMessage + " waitTime: " + timeToWait);
                 throw new RadioException(Severity.FATAL, Resources.NoResponseErrorMessage);
             }
-            // After the first segment, this waits in 10-second rounds with no overall limit until
-            // the whole reply is signalled.
+            segmentEvent.Reset();
+            // After the first segment, this waits in 10-second rounds, each needing a further
+            // segment, until the whole reply is signalled.
             if (!responseEvent.WaitOne(ResponseTimeout, false))
             {
                 Logger.Log(LogLevel.DEBUG, ">>> WaitForMultiSegmentResponse - responseEvent timed out. " + ResponseTimeout + " calling recursively.... ");
