@@ -298,10 +298,10 @@ namespace TorteMex.PPS.Plugin.RF7800S.AudioPromptsDownloadTool
                                 // is offset as a 64-bit value so it stays whole in any process.
                                 portName = Marshal.PtrToStringUni(new IntPtr(m.LParam.ToInt64() + Marshal.SizeOf(typeof(DEV_BROADCAST_PORT))));
                             }
-                            if (m.WParam.ToInt32() == DBT_DEVICEARRIVAL)
+                            if (m.WParam.ToInt32() == DBT_DEVICEARRIVAL && devType == DBT_DEVTYP_PORT)
                             {
-                                // The counter is never cleared on removal, so arrivals of separate
-                                // devices also add up toward the threshold.
+                                // Only port arrivals count. The counter is never cleared on removal,
+                                // so ports of separate devices also add up toward the threshold.
                                 deviceArrivedCounter++;
                                 Logger.Log(LogLevel.Info_Important, "RadioDetector - DBT_DEVICEARRIVAL " + portName + " " + this.clientName + " " + deviceArrivedCounter);
                                 // Example: the fifth arrival message triggers a scan and resets
