@@ -315,18 +315,19 @@ namespace TorteMex.PPS.Plugin.RF7800S.AudioPromptsDownloadTool
             if (dev_ntfy_h != IntPtr.Zero)
             {
                 StopDeviceNotifications(dev_ntfy_h);
-                CloseHandle(dev_ntfy_h);
+                dev_ntfy_h = IntPtr.Zero;
             }
 
             if (msg_queue_h != IntPtr.Zero)
             {
                 CloseMsgQueue(msg_queue_h);
-                CloseHandle(msg_queue_h);
+                msg_queue_h = IntPtr.Zero;
             }
 
             if (g_terminate_h != IntPtr.Zero)
             {
                 CloseHandle(g_terminate_h);
+                g_terminate_h = IntPtr.Zero;
             }
         }
 
