@@ -527,12 +527,16 @@ namespace TorteMex.PPS.Plugin.RF7800S.AudioPromptsDownloadTool
         }
 
         /// <summary>
-        /// Needs a started transfer: transferThread is null before the first start and after a
-        /// cancel. Only the last stored thread is joined.
+        /// Returns at once before the first start and after a cancel, when transferThread is null.
+        /// Only the last stored thread is joined.
         /// </summary>
         public void JoinOnTransfer()
         {
-            transferThread.Join();
+            Thread thread = transferThread;
+            if (thread != null)
+            {
+                thread.Join();
+            }
         }
 		#endregion
         #region IDispose
