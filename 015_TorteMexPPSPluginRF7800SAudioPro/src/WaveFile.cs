@@ -257,13 +257,31 @@ namespace TorteMex.PPS.Plugin.RF7800S.AudioPromptsDownloadTool
                     byte[] tmpBuffer = new byte[64];
                     int readCount = binStm.Read(tmpBuffer, 0, tmpBuffer.Length);
                     string strReadAudioFile = new string(Encoding.UTF8.GetChars(tmpBuffer, 0, readCount));
-                    // Files with a broadcast extension chunk are read at fixed offsets 640 and
-                    // 660. This assumes the bext chunk has a fixed size and is directly followed
-                    // by fmt and then data.
+                    // With a broadcast extension chunk these fixed offsets are the starting
+                    // defaults; the chunk walk below replaces them when fmt and data are found.
                     if (strReadAudioFile.IndexOf("WAVEbext") > 0)
                     {
                         fmtOffset = 640;
                         dataCountOffset = 660;
+                    }
+
+                    // Walk the chunks after the 12-byte RIFF header to locate fmt and data.
+                    long chunkPos = 12;
+                    while (chunkPos + 8 <= fileStream.Length)
+                    {
+                        fileStream.Seek(chunkPos, SeekOrigin.Begin);
+                        string chunkId = Encoding.ASCII.GetString(binStm.ReadBytes(4));
+                        uint chunkSize = binStm.ReadUInt32();
+                        if (chunkId == FMT_STR)
+                        {
+                            fmtOffset = (int)chunkPos + 8;
+                        }
+                        else if (chunkId == DATA_STR)
+                        {
+                            dataCountOffset = (int)chunkPos + 4;
+                            break;
+                        }
+                        chunkPos += 8 + chunkSize + (chunkSize & 1);
                     }
 
                     fileStream.Seek(fileCountOffset, SeekOrigin.Begin);
