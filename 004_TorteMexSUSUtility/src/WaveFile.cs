@@ -345,9 +345,16 @@ namespace TorteMex.SUS.Utility
 				BinaryWriter binWriter = new BinaryWriter(fileStream);
 				for (int i = 0 ; i < data.Length ; i++)
 				{
-					// The cast keeps the low 16 bits, so -1 is written as 0xFFFF and values
-					// outside the 16-bit range wrap.
-					binWriter.Write((UInt16)data[i]);
+					// The cast keeps the low 8 or 16 bits, as nBitsPerSample says, so -1 is
+					// written as 0xFFFF in 16 bits and values outside the range wrap.
+					if (bitsProBytes == 1)
+					{
+						binWriter.Write((byte)data[i]);
+					}
+					else
+					{
+						binWriter.Write((UInt16)data[i]);
+					}
 				}
 
 				//==============================================
