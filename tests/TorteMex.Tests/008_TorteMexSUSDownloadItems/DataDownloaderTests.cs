@@ -45,5 +45,41 @@ namespace TorteMex.Tests.SUS.DownloadItems
             downloader.Dispose();
             Assert.Null(callback.DownloadManager);
         }
+
+        // An item that runs until its transfer is aborted.
+        private class EndlessItem : IDownloadItem
+        {
+            public readonly ManualResetEvent Started = new ManualResetEvent(false);
+            public Thread Worker;
+            public string SuccessLabel { get { return "sent"; } }
+            public string FailureLabel { get { return "not sent"; } }
+            public string StatusLabel { get { return "sending"; } }
+            public void PerformTransfer(SPRRadio radio) { Worker = Thread.CurrentThread; Started.Set(); Thread.Sleep(Timeout.Infinite); }
+            public void Dispose() { }
+        }
+
+        [Fact]
+        public void CancelledTransferReportsItsErrorOnceAndCanStillBeJoined()
+        {
+            Callback callback = new Callback();
+            EndlessItem item = new EndlessItem();
+            DataDownloader downloader = new DataDownloader(new List<IDownloadItem> { item }, callback);
+            try
+            {
+                downloader.TransferItemsToRadio();
+                Assert.True(item.Started.WaitOne(10000));
+
+                downloader.CancelTransfer("cancelled");
+                downloader.JoinOnTransfer();
+                Assert.True(item.Worker.Join(10000));
+
+                Assert.Equal(new[] { "wait", "transferring sending", "error not sent" }, callback.States);
+                Assert.False(downloader.Transferring);
+            }
+            finally
+            {
+                downloader.Dispose();
+            }
+        }
     }
 }
