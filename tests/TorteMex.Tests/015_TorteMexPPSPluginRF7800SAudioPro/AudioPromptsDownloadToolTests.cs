@@ -106,6 +106,26 @@ namespace TorteMex.Tests.PPS.Plugin.RF7800S.AudioPromptsDownloadTool
         }
 
         [Fact]
+        public void ADownloadStartedWithNoRadioSelectedEnds()
+        {
+            foreach (SPRRadio radio in RadioManager.GetInstance().ConnectedRadios)
+            {
+                radio.Selected = false;
+            }
+            DataDownloader downloader = new DataDownloader(new List<IDownloadItem>(), new Callback());
+            try
+            {
+                downloader.TransferItemsToRadio();
+                // Else the dialog can neither start another download nor be closed.
+                Assert.True(SpinWait.SpinUntil(() => !downloader.Transferring, 10000));
+            }
+            finally
+            {
+                downloader.Dispose();
+            }
+        }
+
+        [Fact]
         public void ARadioThatRefusesAStatusRequestGivesTheStatusErrorWithItsPort()
         {
             using (Process device = StartRadio("151516", "/dev/ttyS76,/dev/ttyS77"))
