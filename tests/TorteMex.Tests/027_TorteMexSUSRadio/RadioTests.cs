@@ -81,6 +81,37 @@ namespace TorteMex.Tests.SUS.Radio
         }
 
         [Fact]
+        public void WaveFileReadsTheSamplesOfAWaveWithALongerFmtChunkAndAListChunk()
+        {
+            string path = Path.Combine(Path.GetTempPath(), "sus-wave-" + Guid.NewGuid().ToString("N") + ".wav");
+            short[] tone = Tone(160);
+            // As sound editors write it: an 18-byte fmt chunk and a LIST chunk before the data.
+            using (BinaryWriter writer = new BinaryWriter(File.Create(path)))
+            {
+                writer.Write("RIFF".ToCharArray()); writer.Write(50 + tone.Length * 2);
+                writer.Write("WAVEfmt ".ToCharArray()); writer.Write(18);
+                writer.Write((short)1); writer.Write((short)1); writer.Write(16000); writer.Write(32000);
+                writer.Write((short)2); writer.Write((short)16); writer.Write((short)0);
+                writer.Write("LIST".ToCharArray()); writer.Write(4); writer.Write("INFO".ToCharArray());
+                writer.Write("data".ToCharArray()); writer.Write(tone.Length * 2);
+                foreach (short sample in tone) writer.Write(sample);
+            }
+            try
+            {
+                WaveFile wave = new WaveFile();
+                wave.Open(path, WaveOpenMode.WaveRead);
+                int[] samples = new int[tone.Length];
+                Assert.Equal(tone.Length, wave.Read(samples));
+                wave.Close();
+                Assert.Equal(Array.ConvertAll(tone, sample => (int)sample), samples);
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
+        [Fact]
         public void RoleResponseReadsIdsAndTheLeaderNetworking()
         {
             XmlDocument role = new XmlDocument();
@@ -117,6 +148,20 @@ namespace TorteMex.Tests.SUS.Radio
                 WndProc(ref message);
                 Marshal.FreeHGlobal(broadcast);
             }
+
+            public void VolumeArrival()
+            {
+                // DEV_BROADCAST_VOLUME: size, device type (2, a volume), reserved, unit mask, flags.
+                IntPtr broadcast = Marshal.AllocHGlobal(18);
+                Marshal.WriteInt32(broadcast, 0, 18);
+                Marshal.WriteInt32(broadcast, 4, 2);
+                Marshal.WriteInt32(broadcast, 8, 0);
+                Marshal.WriteInt32(broadcast, 12, 1 << 4);
+                Marshal.WriteInt16(broadcast, 16, 0);
+                Message message = Message.Create(IntPtr.Zero, 0x0219, new IntPtr(0x8000), broadcast);
+                WndProc(ref message);
+                Marshal.FreeHGlobal(broadcast);
+            }
         }
 
         [Fact]
@@ -131,6 +176,8 @@ namespace TorteMex.Tests.SUS.Radio
             Detector detector = new Detector();
             detector.PortStateUpdate += (sender, e) => updates.Add(e);
 
+            // a storage stick plugged in before the radio is not one of its ports
+            detector.VolumeArrival();
             for (int port = 0; port < 4; port++)
             {
                 detector.DeviceChange(0x8000, "/dev/ttyUSB" + port);
