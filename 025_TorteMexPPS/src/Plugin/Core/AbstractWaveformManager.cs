@@ -1788,8 +1788,15 @@ namespace TorteMex.PPS.Plugin.Core
             if (RulesEngineManager != null)
             {
                 ExecutingRules = true;
-                RulesEngineManager.ExecuteInitializationRules();
-                ExecutingRules = false;
+                try
+                {
+                    RulesEngineManager.ExecuteInitializationRules();
+                }
+                finally
+                {
+                    // cleared even if a rule throws, so later rule runs are not skipped
+                    ExecutingRules = false;
+                }
             }
             else
             {
