@@ -956,7 +956,7 @@ namespace TorteMex.PPS.UI.Core {
 				// Both sides are scaled by 10^Precision so the multiple check runs on whole
 				// numbers. For example, with Precision 2 and MultipleOf 0.25, a value of 1.75
 				// gives 175 % 25 = 0.
-				if ((int) (Math.Round(val * powerLimit)) % (m_decimalOptions.MultipleOf * powerLimit) != 0) {
+				if ((int) (Math.Round(val * powerLimit)) % Math.Round(m_decimalOptions.MultipleOf * powerLimit) != 0) {
 					ShowError(GenerateDecimalErrorMessage());
 					valid = false;
 				}
