@@ -89,14 +89,14 @@ namespace TorteMex.PPS.Plugin.SPG.Validation
 			bool ret = true;
 		    // The tolerance is one tenth of the smallest step the precision allows; for example,
 		    // precision 2 gives 0.001.
-		    double buddha = Math.Pow( 10.0, -1 * (Precision+1) );
+		    double tolerance = Math.Pow( 10.0, -1 * (Precision+1) );
 			MultiRangeDecimalPropertyValidatorAttribute comparator = obj as MultiRangeDecimalPropertyValidatorAttribute;
 			if ( comparator == null )
 			{
 				ret = false;
 			}
 			else if ( ( comparator.m_precision != m_precision ) ||
-					( Math.Abs(comparator.m_multipleOf-m_multipleOf) > buddha ) ||
+					( Math.Abs(comparator.m_multipleOf-m_multipleOf) > tolerance ) ||
 					( comparator.m_paramList.Length != m_paramList.Length ) )
 			{
 				ret = false;
@@ -107,12 +107,12 @@ namespace TorteMex.PPS.Plugin.SPG.Validation
 				System.Collections.Generic.List<object> compval = new System.Collections.Generic.List<object>( comparator.m_paramList );
 				for ( int i = 0; i < m_paramList.Length; i++ )
 				{
-					double[] mDubs = mval[ i ] as double[];
-					double[] compDubs = compval[ i ] as double[];
+					double[] range = mval[ i ] as double[];
+					double[] otherRange = compval[ i ] as double[];
 					// A range entry that is not a double array makes the validators unequal.
-					if ( (mDubs == null) || (compDubs == null) ||
-					     ( Math.Abs(mDubs[ 0 ]-compDubs[ 0 ]) > buddha ) ||
-					     ( Math.Abs(mDubs[ 1 ]-compDubs[ 1 ]) > buddha ) )
+					if ( (range == null) || (otherRange == null) ||
+					     ( Math.Abs(range[ 0 ]-otherRange[ 0 ]) > tolerance ) ||
+					     ( Math.Abs(range[ 1 ]-otherRange[ 1 ]) > tolerance ) )
 					{
 						ret = false;
 						break;
@@ -138,12 +138,12 @@ namespace TorteMex.PPS.Plugin.SPG.Validation
 
 			foreach ( object m in ParamList )
 			{
-				double[] chicken = m as double[];
-				if ( chicken != null )
+				double[] range = m as double[];
+				if ( range != null )
 				{
-                    bv = BitConverter.DoubleToInt64Bits(chicken[0]);
+                    bv = BitConverter.DoubleToInt64Bits(range[0]);
                     hash ^= (int)(bv ^ (bv >> 32));
-                    bv = BitConverter.DoubleToInt64Bits(chicken[1]);
+                    bv = BitConverter.DoubleToInt64Bits(range[1]);
                     hash ^= (int)(bv ^ (bv >> 32));
 				}
 			}
@@ -177,12 +177,12 @@ namespace TorteMex.PPS.Plugin.SPG.Validation
 				bool validNumber = false;
 				foreach ( object m in ParamList )
 				{
-					double[] chicken = m as double[];
+					double[] range = m as double[];
 					// A range is inclusive at both ends; entries that are not double arrays are
 					// ignored.
-					if ( chicken != null &&
-					     !(doubleValue < chicken[ 0 ]) &&
-					     !(doubleValue > chicken[ 1 ]) )
+					if ( range != null &&
+					     !(doubleValue < range[ 0 ]) &&
+					     !(doubleValue > range[ 1 ]) )
 					{
 						validNumber = true;
 						break;
@@ -245,15 +245,15 @@ namespace TorteMex.PPS.Plugin.SPG.Validation
             int entryNum = 1;
             foreach ( object m in ParamList )
             {
-				double[] chicken = m as double[];
+				double[] range = m as double[];
 
                 // Every ParamList entry is assumed to be a double array here; other entries would
                 // fail at indexing.
                 rangeMessage += 
                     SPGResource.Between + 
-                    this.FormatDecimal( chicken[ 0 ] ) + 
+                    this.FormatDecimal( range[ 0 ] ) + 
                     SPGResource.And +
-                    this.FormatDecimal( chicken[ 1 ] );
+                    this.FormatDecimal( range[ 1 ] );
 
                 // Or is added between ranges only, not after the last one.
                 if ( entryNum < ParamList.Length )
