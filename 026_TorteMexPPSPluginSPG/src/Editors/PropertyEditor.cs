@@ -107,8 +107,8 @@ namespace TorteMex.PPS.Plugin.SPG.Editors
                 stringValueRect.Width = valueRect.Right - stringValueRect.Left;
 
                 // EditBox tweaking begins
-                Rectangle mobiusRect = stringValueRect;
-                mobiusRect.Inflate(0, -1); // Start with this then get more exact below
+                Rectangle editRect = stringValueRect;
+                editRect.Inflate(0, -1); // Start with this then get more exact below
 
                 Win32Calls.TEXTMETRIC TextMetric = new Win32Calls.TEXTMETRIC();
                 Win32Calls.GetTextMetrics(g, mInPlaceCtrl.Font, ref TextMetric);
@@ -117,15 +117,15 @@ namespace TorteMex.PPS.Plugin.SPG.Editors
                 // The box is shrunk to the font's line height and centered; for example, a
                 // 20-pixel row minus one pixel top and bottom with a 13-pixel font gives delta 5,
                 // so Y moves by 2 and the height becomes 13.
-                int delta = (mobiusRect.Height - TextMetric.tmHeight);
-                mobiusRect.Y = mobiusRect.Y + (delta / 2);
-                mobiusRect.Height = mobiusRect.Height - delta;
+                int delta = (editRect.Height - TextMetric.tmHeight);
+                editRect.Y = editRect.Y + (delta / 2);
+                editRect.Height = editRect.Height - delta;
 
-                mobiusRect = mPropCtrl.TransformRectIfRTL(mobiusRect);
+                editRect = mPropCtrl.TransformRectIfRTL(editRect);
                 // Bounds are only assigned when they change, which avoids needless relayout.
-                if (mInPlaceCtrl.Bounds != mobiusRect)
+                if (mInPlaceCtrl.Bounds != editRect)
                 {
-                    mInPlaceCtrl.Bounds = mobiusRect;
+                    mInPlaceCtrl.Bounds = editRect;
                 }
             }
         }
