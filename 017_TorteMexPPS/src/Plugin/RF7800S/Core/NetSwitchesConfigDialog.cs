@@ -311,29 +311,29 @@ namespace TorteMex.PPS.Plugin.RF7800S.Core
                     }
 
                     // setup the possible ptt values based on the selected network
-                    bool includession = true;
+                    bool includeFunction = true;
                     bool includeTG = true;
                     // None is already in the list. Tone400 and Tone1250 are offered only on covert
                     // switches, and GPS only on GMR nets. All other functions are always offered.
                     foreach( PTTSetting.FunctionEnum func in Enum.GetValues( typeof( PTTSetting.FunctionEnum ) ) )
                     {
-                        includession = true;
+                        includeFunction = true;
 
                         switch( func )
                         {
                             case PTTSetting.FunctionEnum.None:
-                                includession = false;
+                                includeFunction = false;
                                 break;
                             case PTTSetting.FunctionEnum.Tone400:
                             case PTTSetting.FunctionEnum.Tone1250:
-                                includession = netSwitch.Covert;
+                                includeFunction = netSwitch.Covert;
                                 break;
                             case PTTSetting.FunctionEnum.GPS:
-                                includession = isGMR;
+                                includeFunction = isGMR;
                                 break;
                         }
 
-                        if( includession )
+                        if( includeFunction )
                         {
                             if( isGMR )
                             {
