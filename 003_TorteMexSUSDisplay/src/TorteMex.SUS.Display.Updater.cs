@@ -305,13 +305,13 @@ namespace TorteMex.SUS.Display
         {
             bool autoFillOptionFlag =
                 this.configManager.GetPreferenceBool(UserPreferences.AutoFillOption);
-            bool theifComputerFlag = this.radioManager.RadiosValid;
+            bool radiosValidFlag = this.radioManager.RadiosValid;
 
             //
             // Ok, we are all good to go, go ahead and download
             //
             if (autoFillOptionFlag &&
-                theifComputerFlag &&
+                radiosValidFlag &&
                 !this.autoFilling &&
                 !this.manualFilling)
             {
