@@ -530,9 +530,9 @@ namespace TorteMex.SUS.Configuration
 
             // The two update options are forced to match: if either was saved true, both become
             // true in memory, but the file is not rewritten.
-            bool checkTheEffin = dictPrefToBool[UserPreferences.UPDATESTATIONTYPE] || dictPrefToBool[UserPreferences.UPDATECALLSIGN];
-            dictPrefToBool[UserPreferences.UPDATESTATIONTYPE] = checkTheEffin;
-            dictPrefToBool[UserPreferences.UPDATECALLSIGN] = checkTheEffin;
+            bool updateStationTypeOrCallsign = dictPrefToBool[UserPreferences.UPDATESTATIONTYPE] || dictPrefToBool[UserPreferences.UPDATECALLSIGN];
+            dictPrefToBool[UserPreferences.UPDATESTATIONTYPE] = updateStationTypeOrCallsign;
+            dictPrefToBool[UserPreferences.UPDATECALLSIGN] = updateStationTypeOrCallsign;
 
             //Modules
             
