@@ -105,18 +105,18 @@ namespace TorteMex.SUS.Configuration
             XmlNode rootItem = GetNode(path, false, out created);
             if (rootItem != null)
             {
-                foreach (XmlNode febItem in rootItem.ChildNodes)
+                foreach (XmlNode childItem in rootItem.ChildNodes)
                 {
                     // Only direct children with this exact element name count; nested ones are not
                     // searched.
-                    if (febItem.Name != itemName)
+                    if (childItem.Name != itemName)
                     {
                         continue;
                     }
 
                     // Children lacking the attribute are skipped rather than yielding null
                     // entries.
-                    XmlNode elementItem = febItem.Attributes.GetNamedItem(attrName);
+                    XmlNode elementItem = childItem.Attributes.GetNamedItem(attrName);
                     if (elementItem != null)
                     {
                         keys.Add(elementItem.Value);
