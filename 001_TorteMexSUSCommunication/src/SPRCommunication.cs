@@ -1238,7 +1238,7 @@ namespace TorteMex.SUS.Communication
             Int16[] header = new Int16[4]; 
             Byte[] respBuffer = new Byte[1];
             SPRResponse response = invalidResponse;
-            SPRResponse jpassResponse;
+            SPRResponse ackResponse;
 
             RadioType currentRadioType;
 
@@ -1512,9 +1512,9 @@ namespace TorteMex.SUS.Communication
 
                             response = new SPRRoleResponse(msg);
 
-                            jpassResponse = new SPRResponse();
-                            jpassResponse.ResponseCode = ResponseCode.OK;
-                            this.SendResponse(currentRadioType, jpassResponse);
+                            ackResponse = new SPRResponse();
+                            ackResponse.ResponseCode = ResponseCode.OK;
+                            this.SendResponse(currentRadioType, ackResponse);
 
                             if(roleSeqNum == 1)
                             {
