@@ -83,9 +83,7 @@ namespace TorteMex.PPS.Plugin.SPG.Viewers
     public static string ToHex(int number, int digits)
     {
 
-      var number1 = Convert.ToString(number, HexadecimalPropertyViewer.BASE).ToUpper();
-      var number2 = number1.PadLeft(digits, '0');
-      return number2;
+      return Convert.ToString(number, HexadecimalPropertyViewer.BASE).ToUpper().PadLeft(digits, '0');
     }
 
     /// <summary>
