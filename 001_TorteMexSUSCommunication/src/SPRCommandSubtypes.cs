@@ -67,15 +67,15 @@ namespace TorteMex.SUS.Communication
 			// type code, then the sequence number, each 2 bytes.
 			byte[] buffer = new byte[8 + payloadLength];
 
-			Buffer.BlockCopy(BitConverter.GetBytes((ushort)type), 0, buffer, 0, 2);
-			Buffer.BlockCopy(BitConverter.GetBytes(payloadLength), 0, buffer, 2, 2);
-			Buffer.BlockCopy(BitConverter.GetBytes((ushort)destination), 0, buffer, 4, 2);
-			Buffer.BlockCopy(BitConverter.GetBytes((ushort)source), 0, buffer, 6, 2);
+			Buffer.BlockCopy(BitConverter.GetBytes((ushort)type), 0, buffer, 0, NumBytesInShort);
+			Buffer.BlockCopy(BitConverter.GetBytes(payloadLength), 0, buffer, 2, NumBytesInShort);
+			Buffer.BlockCopy(BitConverter.GetBytes((ushort)destination), 0, buffer, 4, NumBytesInShort);
+			Buffer.BlockCopy(BitConverter.GetBytes((ushort)source), 0, buffer, 6, NumBytesInShort);
 
 			if (payloadLength > 0)
 			{
-				Buffer.BlockCopy(BitConverter.GetBytes(typeOfCommandToBeAcked), 0, buffer, 8, 2);
-				Buffer.BlockCopy(BitConverter.GetBytes(sequenceNum), 0, buffer, 10, 2);
+				Buffer.BlockCopy(BitConverter.GetBytes(typeOfCommandToBeAcked), 0, buffer, 8, NumBytesInShort);
+				Buffer.BlockCopy(BitConverter.GetBytes(sequenceNum), 0, buffer, 10, NumBytesInShort);
 			}
 
 			return buffer;
