@@ -1267,7 +1267,7 @@ namespace TorteMex.SUS.Communication
             // is the type code and header[1] is the payload length in bytes. Every case below
             // reads exactly the bytes its type owns, so a wrong length leaves the port out of step
             // until a discard.
-            System.Buffer.BlockCopy(msg, 0, header, 0, 8);
+            System.Buffer.BlockCopy(msg, 0, header, 0, HeaderBytes);
 
             Logger.Log(LogLevel.DEBUG, "ProcessResponse - ("+port.PortName+") - Received " + ((TypeCodes)header[0]).ToString() + ", length " + header[1]); 
 
