@@ -441,7 +441,7 @@ namespace TorteMex.SUS.Communication
 
 			// Keeps each segment within the 4096-byte buffer. Sequenced commands lose 2 bytes of
 			// payload room.
-			maxAllowedPayload = useSequenceNumber ? (short)4086 : (short)4088;
+			maxAllowedPayload = useSequenceNumber ? (short)4086 : SPRCommunication.MaxPayload;
 		}
 
 		/// <summary>

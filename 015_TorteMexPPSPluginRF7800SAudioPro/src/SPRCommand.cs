@@ -450,7 +450,7 @@ namespace TorteMex.PPS.Plugin.RF7800S.AudioPromptsDownloadTool
             }
             
             // Setup the maximum segment size based on the use of the sequence number.
-            maxAllowedPayload = (useSequenceNumber) ? (short)4086 : (short)4088;
+            maxAllowedPayload = (useSequenceNumber) ? (short)4086 : SPRCommunication.MAXPAYLOAD;
         }
 
         /// <summary>
