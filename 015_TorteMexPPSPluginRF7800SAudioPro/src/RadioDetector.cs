@@ -306,7 +306,7 @@ namespace TorteMex.PPS.Plugin.RF7800S.AudioPromptsDownloadTool
                                 Logger.Log(LogLevel.Info_Important, "RadioDetector - DBT_DEVICEARRIVAL " + portName + " " + this.clientName + " " + deviceArrivedCounter);
                                 // Example: the fifth arrival message triggers a scan and resets
                                 // the count to zero, so the next scan needs five more.
-                                if(deviceArrivedCounter >=5)
+                                if(deviceArrivedCounter >= NUMBER_OF_SPR_PORTS)
                                 {
                                     deviceArrivedCounter = 0;
                                     Logger.Log(LogLevel.Info_Important, "Delay 2 seconds to allow firmware time to finish initialization.");
