@@ -657,10 +657,10 @@ namespace TorteMex.PPS.Plugin.SPG.Validation
           // int.TryParse accepts a leading sign and surrounding whitespace, and does not limit
           // leading zeros. For example, " 010" parses as 10 and "+1" as 1, while an empty octet
           // fails.
-          if (int.TryParse(octetStrings[0], out val1) && val1 >= 0 && val1 <= 255 &&
-              int.TryParse(octetStrings[1], out val2) && val2 >= 0 && val2 <= 255 &&
-              int.TryParse(octetStrings[2], out val3) && val3 >= 0 && val3 <= 255 &&
-              int.TryParse(octetStrings[3], out val4) && val4 >= 0 && val4 <= 255)
+          if (int.TryParse(octetStrings[0], out val1) && val1 >= MinOctetValue && val1 <= MaxOctetValue &&
+              int.TryParse(octetStrings[1], out val2) && val2 >= MinOctetValue && val2 <= MaxOctetValue &&
+              int.TryParse(octetStrings[2], out val3) && val3 >= MinOctetValue && val3 <= MaxOctetValue &&
+              int.TryParse(octetStrings[3], out val4) && val4 >= MinOctetValue && val4 <= MaxOctetValue)
           {
             // The octets are returned in text order, so index 0 is the first octet.
             result = new int[] { val1, val2, val3, val4 };
