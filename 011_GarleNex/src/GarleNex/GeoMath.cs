@@ -144,10 +144,10 @@ namespace GarleNex
 
             // Derived from the ellipsoid axes and cos²(alpha), it feeds the A and B series
             // coefficients that follow.
-            double eeeq = lCos2Alpha * 2.723316066819453e+11 / 4.0408299984087055e+13;
-            double lA = 1.0 + eeeq / 16384.0 * (4096.0 + eeeq * (-768.0 + eeeq * (320.0 - 175.0 * eeeq)));
+            double uSquared = lCos2Alpha * 2.723316066819453e+11 / 4.0408299984087055e+13;
+            double lA = 1.0 + uSquared / 16384.0 * (4096.0 + uSquared * (-768.0 + uSquared * (320.0 - 175.0 * uSquared)));
 
-            double lB = eeeq / 1024.0 * (256.0 + eeeq * (-128.0 + eeeq * (74.0 - 47.0 * eeeq)));
+            double lB = uSquared / 1024.0 * (256.0 + uSquared * (-128.0 + uSquared * (74.0 - 47.0 * uSquared)));
 
             double DeltaSigma = lB * lSinSigma * (lCos2Sigma2M + lB / 4.0 *
                                 (lCosSigma * (-1 + 2 * lCos2Sigma2M * lCos2Sigma2M) -
