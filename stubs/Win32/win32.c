@@ -2,7 +2,7 @@
  * Stand-in for the Windows API functions (kernel32.dll, user32.dll) that the SUS desktop
  * program calls on its start path: the named auto-reset event of AppExecutionManager
  * (single instance) and the calls that bring the first instance's window forward.
- * Built by 029_TorteMex's project into the program's folder as libwin32.so and mapped to
+ * Built by TorteMex.SUSPC's project into the program's folder as libwin32.so and mapped to
  * kernel32.dll/user32.dll by the <dllmap> entries of the .config files there.
  *
  * A named event is a lock file plus a POSIX named semaphore: the first process to lock
