@@ -212,6 +212,7 @@ namespace TorteMex.PPS.Plugin.RF7800S.Radio
             {
                 downloadTasks = new List<FirmwareDownloadTask>();
 
+                downloadTasks.Add(new OpenSerialPortTask());
                 FirmwareDownloadTask loginTask = new AuthenticateTask(username, password);
                 downloadTasks.Add(loginTask);
 
@@ -226,6 +227,8 @@ namespace TorteMex.PPS.Plugin.RF7800S.Radio
                 {
                     throw new CompatibleFirmwareFileNotFoundException("No files found for requested firmware version.");
                 }
+                downloadTasks.Add(new TransferFirmwareTask(firmwareFiles[0].FilePath));
+                downloadTasks.Add(new ResetTask());
             }
 
             return downloadTasks;

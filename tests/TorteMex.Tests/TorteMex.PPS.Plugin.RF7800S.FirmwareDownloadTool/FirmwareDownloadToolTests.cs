@@ -10,6 +10,7 @@ using TorteMex.PPS.Plugin.RF7800S.Programming;
 using TorteMex.PPS.Plugin.RF7800S.Radio;
 using TorteMex.Tests.PPS.Core;
 using Xunit;
+using TaskType = TorteMex.PPS.Plugin.RF7800S.Radio.FirmwareDownloadTask.TaskType;
 
 namespace TorteMex.Tests.PPS.Plugin.RF7800S.FirmwareDownloadTool
 {
@@ -144,6 +145,17 @@ namespace TorteMex.Tests.PPS.Plugin.RF7800S.FirmwareDownloadTool
             {
                 Directory.Delete(folder, true);
             }
+        }
+
+        [Fact]
+        public void AnUpgradeOfARadioOtherThan4_41OpensSignsInSendsTheFileAndResets()
+        {
+            string folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
+            File.WriteAllText(Path.Combine(folder, "spr-7_05_01_20261201.bin"), "07.05.01");
+            var tasks = new FirmwareVersionManager(folder).GetUpgradeTasks(string.Empty, "secret", new FirmwareVersion(7, 4, 0), new FirmwareVersion(7, 5, 1));
+            Directory.Delete(folder, true);
+
+            Assert.Equal(new[] { TaskType.OpenSerialPort, TaskType.Authenticate, TaskType.TransferFirmware, TaskType.Reset }, tasks.Select(task => task.Type).ToArray());
         }
     }
 }
