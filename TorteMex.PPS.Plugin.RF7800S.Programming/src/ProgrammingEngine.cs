@@ -736,11 +736,12 @@ namespace TorteMex.PPS.Plugin.RF7800S.Programming
         {
             bool success = true;
 
-            // A missing version fails querying only when a UserNotification handler is attached.
-            // With no handler this returns true.
-            if (FirmwareVersion == String.Empty && UserNotification != null)
+            // A missing version (none read, or an empty one) fails querying; an attached
+            // UserNotification handler is told why.
+            if (String.IsNullOrEmpty(FirmwareVersion))
             {
-                UserNotification(TorteMex.PPS.Plugin.RF7800S.Programming.Properties.Resources.FirmwareVersionNotAvailable);
+                if (UserNotification != null)
+                    UserNotification(TorteMex.PPS.Plugin.RF7800S.Programming.Properties.Resources.FirmwareVersionNotAvailable);
 
                 success = false;
             }

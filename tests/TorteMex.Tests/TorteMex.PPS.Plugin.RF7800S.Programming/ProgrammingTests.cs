@@ -160,6 +160,15 @@ namespace TorteMex.Tests.PPS.Plugin.RF7800S.Programming
         }
 
         [Fact]
+        public void QueryingWithoutAFirmwareVersionFailsAlsoWithoutANotificationHandler()
+        {
+            using (ProgrammingEngine engine = new ProgrammingEngine(Plan("LEADER", "1350"), null, new IStation[0]))
+            {
+                Assert.False(engine.WasQueryingSuccessful());
+            }
+        }
+
+        [Fact]
         public void DiscoveryFindsTheRadioAndReadsItsFirmwareAndBatteryOnlyWithItsPassword()
         {
             using (Radio radio = new Radio("424270", "/dev/ttyS84", "/dev/ttyS85"))
