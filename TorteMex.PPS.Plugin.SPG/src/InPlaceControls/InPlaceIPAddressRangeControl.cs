@@ -376,8 +376,8 @@ namespace TorteMex.PPS.Plugin.SPG.InPlaceControls
             }
             else
             {
-                // Input without '-' yields a single element, and the upper-address line then
-                // throws IndexOutOfRangeException.
+                // Input without '-' yields a single element; the missing upper address then leaves
+                // its boxes unchanged.
                 string[] initializationValues = value.Split(SEPATATOR);
 
                 
@@ -393,7 +393,7 @@ namespace TorteMex.PPS.Plugin.SPG.InPlaceControls
                     m_textBox1_3.Text = octet1Values[2];
                     m_textBox1_4.Text = octet1Values[3];
                 }
-                string[] octet2Values = initializationValues[1].Split(DOT_SEPARATOR);
+                string[] octet2Values = (initializationValues.Length > 1 ? initializationValues[1] : string.Empty).Split(DOT_SEPARATOR);
                 if (octet2Values.Length == 4)
                 {
                     m_textBox2_1.Text = octet2Values[0];

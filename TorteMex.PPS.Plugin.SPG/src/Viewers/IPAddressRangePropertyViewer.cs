@@ -105,7 +105,7 @@ namespace TorteMex.PPS.Plugin.SPG.Viewers
                 //Split Octate 1 and 2
                 string[] splitString = this.DisplayString.Split(InPlaceIPAddressRangeControl.Separator);
                 string octate1 = splitString[0];
-                string octate2 = splitString[1];
+                string octate2 = splitString.Length > 1 ? splitString[1] : new string(InPlaceIPAddressRangeControl.DotSeparator, 3);
 
                
                 string[] splitOctate1 = octate1.Split(InPlaceIPAddressRangeControl.DotSeparator); // OCTED1 = OCT1.OCT2.OCT3.OCT4

@@ -111,6 +111,28 @@ namespace TorteMex.Tests.PPS.Plugin.SPG
             });
         }
 
+        public class Range
+        {
+            [PropertyEditor(IPAddressRangePropertyEditor.EditorName), PropertyViewer(typeof(IPAddressRangePropertyViewer)), IPAddressRangePropertyValidator]
+            public string Addresses { get; set; } = "10.0.0.1";
+        }
+
+        [Fact]
+        public void IPAddressRangeEditorAndViewerShowAnAddressWithoutTheDash()
+        {
+            OnGrid(grid =>
+            {
+                grid.SelectedObject = new Range();
+
+                grid.SelectProperty(Find(grid, "Addresses"));
+                Assert.IsType<InPlaceIPAddressRangeControl>(grid.InPlaceControl);
+                using (System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(grid.Width, grid.Height))
+                {
+                    grid.DrawToBitmap(bitmap, grid.ClientRectangle);
+                }
+            });
+        }
+
         [Fact]
         public void IPAddressValidatorRefusesBadAddressAndOctetOutOfRange()
         {
