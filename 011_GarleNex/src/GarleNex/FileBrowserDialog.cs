@@ -183,8 +183,15 @@ namespace GarleNex
                     HorizontalAlignment.Left);
                 // Get a list of the directories and display
                 DirectoryInfo dirInfo = new DirectoryInfo(path);
-                FileSystemInfo[] items = dirInfo.GetFileSystemInfos();
-                AddFilesToListBox(items);
+                try
+                {
+                    FileSystemInfo[] items = dirInfo.GetFileSystemInfos();
+                    AddFilesToListBox(items);
+                }
+                catch (UnauthorizedAccessException)
+                {
+                    // A folder the account cannot read is shown empty; Up and the path still lead out.
+                }
             }
             else
             {

@@ -601,6 +601,23 @@ namespace TorteMex.Tests.GarleNexDT
         }
 
         [Fact]
+        public void BrowseDialogShowsAFolderTheAccountCannotReadEmptyAndGoesUpFromIt()
+        {
+            // /proc/1/map_files: a folder that this account (root too, in a container) cannot read
+            using (FileBrowserDialog dialog = new FileBrowserDialog())
+            {
+                dialog.SelectedFile = "/proc/1";
+                dialog.Show();
+                ListView list = Find<ListView>(dialog, "m_lvBrowser");
+                Choose(list, "map_files");
+                Assert.Empty(list.Items);
+                Assert.Equal(Cursors.Default, Cursor.Current);
+                Find<Button>(dialog, "m_bUp").PerformClick();
+                Assert.Contains("map_files", Names(list));
+            }
+        }
+
+        [Fact]
         public void MapsLoadFromGeoreferencedImagesAndReportTheOthers()
         {
             string folder = Path.Combine(Path.GetTempPath(), "garlenex-maps-" + Guid.NewGuid().ToString("N"));
