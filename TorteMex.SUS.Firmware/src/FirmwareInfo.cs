@@ -246,7 +246,7 @@ return
         #endregion
         #region IComparable Methods
         /// <summary>
-        /// Orders only by major and minor, read as a decimal "major.minor"; the patch part is
+        /// Orders only by major, then minor, each read as a whole number; the patch part is
         /// ignored. Any failure (fewer than two parts, null other) reports this instance as
         /// greater.
         /// </summary>
@@ -255,18 +255,18 @@ return
             int resultCode = 0;
             try
             {
-                decimal thisVersion = new decimal(0);
-                decimal otherVersion = new decimal(0);
-                // As decimals "4.5" and "4.50" compare equal and "4.5" is greater than "4.42", so
-                // a minor of 5 sorts above 42.
-                thisVersion = ParseDecimalInvariant(versionNumbers[0] + "." + versionNumbers[1]);
-                otherVersion = ParseDecimalInvariant(other.versionNumbers[0] + "." + other.versionNumbers[1]);
+                // Major, then minor, each a whole number: "4.5" is older than "4.42", and the
+                // radio's "07.05" equals "7.5".
+                int thisMajor = int.Parse(versionNumbers[0], CultureInfo.InvariantCulture);
+                int otherMajor = int.Parse(other.versionNumbers[0], CultureInfo.InvariantCulture);
+                int thisMinor = int.Parse(versionNumbers[1], CultureInfo.InvariantCulture);
+                int otherMinor = int.Parse(other.versionNumbers[1], CultureInfo.InvariantCulture);
 
-                if (thisVersion > otherVersion)
+                if (thisMajor > otherMajor || (thisMajor == otherMajor && thisMinor > otherMinor))
                 {
                     resultCode = 1;
                 }
-                else if (thisVersion < otherVersion)
+                else if (thisMajor < otherMajor || (thisMajor == otherMajor && thisMinor < otherMinor))
                 {
                     resultCode = -1;
                 }

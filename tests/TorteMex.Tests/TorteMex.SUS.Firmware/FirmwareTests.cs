@@ -29,12 +29,19 @@ namespace TorteMex.Tests.SUS.Firmware
             Assert.False(info.SignedWithKey1);
             Assert.Equal(new DateTime(2015, 7, 30), info.TimeStamp);
 
-            Assert.True(new FirmwareInfo("SPR_APP_4.5_20100101.bin").CompareTo(new FirmwareInfo("SPR_APP_4.42_20100101.bin")) > 0);
+            Assert.True(new FirmwareInfo("SPR_APP_4.5_20100101.bin").CompareTo(new FirmwareInfo("SPR_APP_4.42_20100101.bin")) < 0);
             Assert.Throws<ArgumentException>(() => new FirmwareInfo("SPR_7.1.5.bin"));
             Assert.Throws<Exception>(() => new FirmwareInfo("SPR_APP_7.1.5_2015-07.bin"));
 
             // The radio reports its version inside the control software name.
             Assert.Equal("07.01.05", new RadioFirmwareInfo("SPR_CTRL_SW_07_01_05").Version);
+        }
+
+        [Fact]
+        public void MinorVersionsCompareAsWholeNumbers()
+        {
+            Assert.True(new FirmwareInfo("SPR_APP_7.10.0_20160101.bin").CompareTo(new FirmwareInfo("SPR_APP_7.9.0_20160101.bin")) > 0);
+            Assert.Equal(0, new FirmwareInfo("SPR_APP_7.5.0_20160101.bin").CompareTo(new RadioFirmwareInfo("SPR_CTRL_SW_07_05_00")));
         }
 
         private static bool Allowed(FirmwareUpdater updater, string radioSoftware, string fileName)
