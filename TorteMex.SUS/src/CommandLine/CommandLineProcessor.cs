@@ -128,6 +128,7 @@ namespace TorteMex.SUS.CommandLine
                             {
                                 Console.WriteLine("Unable to process credentials.");
                                 Console.WriteLine();
+                                applicationExitCode = ExitCode.UnableToAuthenticate;
                                 isHelpRequested = true;
                                 error = false;
                                 i = args.Length;
@@ -148,6 +149,7 @@ namespace TorteMex.SUS.CommandLine
                         default:
                             // Any unrecognised argument stops parsing and prints the syntax
                             // message.
+                            applicationExitCode = ExitCode.ForcedFail;
                             isHelpRequested = true;
                             error = false;
                             i = args.Length;

@@ -101,6 +101,13 @@ namespace TorteMex.Tests.SUSPC
         }
 
         [Fact]
+        public void ASyntaxErrorIsAFailure()
+        {
+            Assert.Equal(ExitCode.UnableToAuthenticate, RunProgram("-c secret"));
+            Assert.Equal(ExitCode.ForcedFail, RunProgram("-x"));
+        }
+
+        [Fact]
         public void HelpStillLooksForTheRadio()
         {
             Assert.Equal(ExitCode.NoRadioConnected, RunProgram("-? -c :secret"));

@@ -109,12 +109,11 @@ namespace TorteMex.SUS.CommandLine
                             // password containing a colon gives three and is rejected. A missing
                             // value yields an empty array and is rejected the same way.
                             string[] credentials = i < args.Length ? args[i].Split(':') : new string[0];
-                            // No exit code is set here, so a bad -c returns Success unless
-                            // something else changed it.
                             if (credentials.Length != 2)
                             {
                                 System.Console.WriteLine("Unable to process credentials.");
                                 System.Console.WriteLine();
+                                applicationExitCode = ExitCode.UnableToAuthenticate;
                                 displayHelp = true;
                                 proceed = false;
                                 i = args.Length;
@@ -131,6 +130,7 @@ namespace TorteMex.SUS.CommandLine
                             displayHelp = true;
                             break;
                         default:
+                            applicationExitCode = ExitCode.ForcedFail;
                             displayHelp = true;
                             proceed = false;
                             i = args.Length;
