@@ -23,7 +23,7 @@ namespace TorteMex.SUS.Utility.Encryption
 		{
 		}
 
-		public bool KeyEdited { get { return keyEdited; } }
+		public bool KeyEdited { get { return keyEdited; } internal set { keyEdited = value; } }
 
 		/// <summary>
 		/// Setting a value marks the key as edited.

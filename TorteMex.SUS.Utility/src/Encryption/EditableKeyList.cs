@@ -293,8 +293,12 @@ namespace TorteMex.SUS.Utility.Encryption
             // Will cause Save to be prompted rather than Save As
             filePath = newFilePath;
 
-            // Clear the dirty flag to indicate that the contents match the file on disk.
+            // Clear the dirty flags to indicate that the contents match the file on disk.
             contentsDiffer = false;
+            foreach (Key key in dictKeyFromName.Values)
+            {
+                (key as EditableKey).KeyEdited = false;
+            }
         }
 
         /// <summary>

@@ -36,6 +36,17 @@ namespace TorteMex.Tests.SUS.Utility
         }
 
         [Fact]
+        public void SavingClearsTheKeysEditedFlags()
+        {
+            EditableKeyList keys = (EditableKeyList)KeyListFactory.CreateKeyList(SampleKeys, string.Empty);
+            keys.GetKeyForEdit("TK001").Value = new string('A', 64);
+            string saved = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".skf");
+            keys.SaveKeysToDisk(saved);
+            File.Delete(saved);
+            Assert.False(keys.ContentsDifferFromDisk);
+        }
+
+        [Fact]
         public void TheFileExtensionChoosesTheList()
         {
             Assert.Throws<KDFFileException>(() => KeyListFactory.CreateKeyList("plan.kdf", string.Empty));
