@@ -1,10 +1,13 @@
+using System;
+using System.Security.Cryptography;
+using System.Text;
 using TorteMex.SUS.Display.Properties;
 
 namespace TorteMex.SUS.Display {
     public static class AuthenticationMgr {
 
         private static bool m_passwordEnabled = true;
-        private static string m_password = "zxczxc";
+        private static string m_password = EncryptPassword("zxc");
 
         #region static methods
 
@@ -27,7 +30,9 @@ namespace TorteMex.SUS.Display {
         }
 
         public static string EncryptPassword(string password) {
-            return password + "zxc";
+            using(SHA256 sha = SHA256.Create()) {
+                return BitConverter.ToString(sha.ComputeHash(Encoding.UTF8.GetBytes(password))).Replace("-", "");
+            }
         }
 
         public static void StorePassword(string password) {

@@ -33,6 +33,12 @@ namespace TorteMex.Tests.SUS.Display
         }
 
         [Fact]
+        public void ThePrivilegedModePasswordIsKeptOnlyAsAHash()
+        {
+            Assert.DoesNotContain("secret", AuthenticationMgr.EncryptPassword("secret"));
+        }
+
+        [Fact]
         public void ReopenedSlotMappingKeepsDataSharingPartOfGroupOne()
         {
             // Three slots for each group, data sharing one of group one's slots.
