@@ -206,13 +206,14 @@ namespace TorteMex.SUS.Display
 					else if (radioManager.CurrentRadio.RadioType 
 						== RadioType.PTR)
 					{
-						// A PTR radio at 7.4 or later has every tool disabled, overriding the
-						// firmware preference applied in LoadDefaultSelections.
+						// A PTR radio at 7.4 or later has every tool disabled, except that the firmware
+						// updater still follows the preference, as in LoadDefaultSelections.
 						testRadioButton.Enabled = false;
 						fillButton.Enabled = false;
 						preferencesButton.Enabled = false;
                         updateSoundsButton.Enabled = false;
-						updateSoftwareButton.Enabled = false;
+						updateSoftwareButton.Enabled = ConfigurationManager.GetInstance().
+							GetPreferenceBool(UserPreferences.EnableFirmwareStoredOnFlash);
 					}
 					else
                     {

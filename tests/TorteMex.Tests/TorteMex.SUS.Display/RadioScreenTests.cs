@@ -7,6 +7,7 @@ using System.Resources;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows.Forms;
+using TorteMex.SUS.Communication;
 using TorteMex.SUS.Configuration;
 using TorteMex.SUS.Display;
 using TorteMex.SUS.Radio;
@@ -106,6 +107,25 @@ namespace TorteMex.Tests.SUS.Display
             Assert.True(window.WaitFor(() => window.SignedIn && RadioManager.GetInstance().CurrentRadio.FirmwareVersion == "07.05.00", 60), window.Describe());
             tools = window.Navigate("Tools").Controls.OfType<MenuButton>().ToArray();
             Assert.True(tools.Single(button => button.DisplayText == "Radio Fill").Enabled);
+        }
+
+        [Fact]
+        public void APtrRadioAt74OrLaterKeepsUpdateSoftwareWhenThePreferenceAllowsIt()
+        {
+            Assert.True(window.WaitFor(() => window.SignedIn), window.Describe());
+            SPRRadio radio = RadioManager.GetInstance().CurrentRadio;
+            RadioType type = radio.RadioType;
+            radio.RadioType = RadioType.PTR;
+            ConfigurationManager.GetInstance().SetPreferenceBool(UserPreferences.EnableFirmwareStoredOnFlash, true);
+            try
+            {
+                Assert.True(window.Navigate("Tools").Controls.OfType<MenuButton>().Single(button => button.DisplayText == "Update Software").Enabled);
+            }
+            finally
+            {
+                ConfigurationManager.GetInstance().SetPreferenceBool(UserPreferences.EnableFirmwareStoredOnFlash, false);
+                radio.RadioType = type;
+            }
         }
 
         [Fact]
