@@ -97,13 +97,13 @@ namespace TorteMex.SUS.Display
         }
 
         /// <summary>
-        /// The base call raises TextChanged before CheckValue runs, so TextChanged handlers still
-        /// read TextBoxState and NumericValue from the previous text.
+        /// CheckValue runs before the base call raises TextChanged, so TextChanged handlers read
+        /// TextBoxState and NumericValue from the new text.
         /// </summary>
         protected override void OnTextChanged(EventArgs e)
         {
-            base.OnTextChanged(e);
             CheckValue();
+            base.OnTextChanged(e);
         }
 
         private void CheckValue()

@@ -39,6 +39,18 @@ namespace TorteMex.Tests.SUS.Display
         }
 
         [Fact]
+        public void ANumericBoxIsCheckedBeforeItsTextChangedHandlersRun()
+        {
+            ValidatingNumericTextBox box = new ValidatingNumericTextBox();
+            box.DigitsAllowed = true;
+            box.Maximum = 10;
+            NumericValueState seen = NumericValueState.Blank;
+            box.TextChanged += delegate { seen = box.TextBoxState; };
+            box.Text = "42";
+            Assert.Equal(NumericValueState.TooLarge, seen);
+        }
+
+        [Fact]
         public void ReopenedSlotMappingKeepsDataSharingPartOfGroupOne()
         {
             // Three slots for each group, data sharing one of group one's slots.
