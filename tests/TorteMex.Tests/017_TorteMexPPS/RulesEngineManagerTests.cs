@@ -1,5 +1,8 @@
 using System;
 using System.IO;
+using System.Runtime.Serialization;
+using System.Runtime.Serialization.Formatters.Binary;
+using System.Text;
 using TorteMex.PPS.Core;
 using Xunit;
 
@@ -12,6 +15,18 @@ namespace TorteMex.Tests.PPS.Core
             public int Temperature { get; set; }
             public string Mode { get; set; }
             public bool Alarm { get; set; }
+        }
+
+        [Serializable]
+        public class Probe
+        {
+            public static bool Made;
+
+            [OnDeserialized]
+            private void Deserialized(StreamingContext context)
+            {
+                Made = true;
+            }
         }
 
         private const string CODEDOM = "clr-namespace:System.CodeDom;Assembly=System, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b77a5c561934e089";
@@ -108,6 +123,22 @@ namespace TorteMex.Tests.PPS.Core
             {
                 File.Delete(path);
             }
+        }
+
+        [Fact]
+        public void BinaryRuleSetIsReadButAStreamOfAnotherTypeIsNotDeserialized()
+        {
+            BinaryFormatter formatter = new BinaryFormatter();
+            MemoryStream rules = new MemoryStream();
+            formatter.Serialize(rules, RulesEngineManager.LoadRulesFromStream(new MemoryStream(Encoding.UTF8.GetBytes(RulesFile()))));
+            rules.Position = 0;
+            Assert.Equal(3, RulesEngineManager.LoadRulesFromStream(rules).Rules.Count);
+
+            MemoryStream other = new MemoryStream();
+            formatter.Serialize(other, new Probe());
+            other.Position = 0;
+            Assert.Null(RulesEngineManager.LoadRulesFromStream(other));
+            Assert.False(Probe.Made);
         }
     }
 }
