@@ -1,11 +1,15 @@
 namespace TorteMex.PPS.Core
 {
     using System;
+    using System.CodeDom;
     using System.IO;
     using System.Xml;
+    using System.Collections;
     using System.Collections.Generic;
+    using System.Collections.Specialized;
     using System.Globalization;
     using System.Reflection;
+    using System.Runtime.Serialization;
     using System.Runtime.Serialization.Formatters.Binary;
     using System.Workflow.Activities.Rules;
     using System.Workflow.ComponentModel;
@@ -273,10 +277,11 @@ namespace TorteMex.PPS.Core
 
             long originalPosition = stream.Position;
 
-            // Try serialized object format first
+            // Try serialized object format first, made only of the types a rule set holds
             try
             {
                 BinaryFormatter formatter = new BinaryFormatter();
+                formatter.Binder = new RuleSetBinder();
                 ruleSet = (RuleSet)formatter.Deserialize(stream);
             }
             catch {}
@@ -301,6 +306,30 @@ namespace TorteMex.PPS.Core
                 stream.Position = originalPosition;
 
             return ruleSet;
+        }
+
+        // Binds only the rules types, the CodeDom types of their conditions and actions and the collections
+        // they are kept in; any other type in a stream is refused before an object of it is made.
+        private class RuleSetBinder : SerializationBinder
+        {
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                Type type = Type.GetType(typeName + ", " + assemblyName, true);
+                if (!IsRuleSetType(type))
+                    throw new SerializationException("A rule set does not hold the type " + type.FullName);
+                return type;
+            }
+
+            private static bool IsRuleSetType(Type type)
+            {
+                if (type.IsArray)
+                    return IsRuleSetType(type.GetElementType());
+                if (type.IsGenericType)
+                    return type.GetGenericTypeDefinition() == typeof(List<>) && IsRuleSetType(type.GetGenericArguments()[0]);
+                return (type.Assembly == typeof(RuleSet).Assembly && type.Namespace == typeof(RuleSet).Namespace)
+                    || (type.Assembly == typeof(CodeObject).Assembly && type.Namespace == typeof(CodeObject).Namespace)
+                    || type == typeof(object) || type == typeof(ArrayList) || (type.DeclaringType ?? type) == typeof(ListDictionary);
+            }
         }
     }
 }
