@@ -30,9 +30,10 @@ namespace TorteMex.PPS.UI.Core
                 // Only when actually running on .NET 2.0 the ErrorProviderExtensions
                 // work (on 3.0 and 3.5 this seemed to cause a System.StackoverflowException)
                 Version frameworkVersion = System.Environment.Version;
-                // The private members are read only on runtime 2.0; elsewhere only the plain set
-                // happens.
-                if (frameworkVersion.Major == 2 && frameworkVersion.Minor == 0)
+                // The private members are read only on framework 2.0 itself: 3.0 and 3.5 run on the
+                // same runtime 2.0 and bring WindowsBase 3.0; elsewhere only the plain set happens.
+                if (frameworkVersion.Major == 2 && frameworkVersion.Minor == 0 &&
+                    Type.GetType("System.Windows.Threading.Dispatcher, WindowsBase, Version=3.0.0.0, Culture=neutral, PublicKeyToken=31bf3856ad364e35") == null)
                 {
                     // In this part some more interop is done, first retrieve a
                     // private member from the ErrorProvider class, which contains

@@ -45,8 +45,10 @@ namespace TorteMex.PPS.UI.Core
 				//so it is only applied on the 2.0 runtime. This is only used for display errors.
 				System.Version ver = Environment.Version;
 				// Environment.Version reports 4.0 under .NET Framework 4.5, so this branch never
-				// runs in this build.
-				if (ver.Major == 2 && ver.Minor == 0)
+				// runs in this build. Framework 3.0 and 3.5 (WindowsBase 3.0) also report runtime 2.0,
+				// and there the reflection overflows the stack, so they are left out.
+				if (ver.Major == 2 && ver.Minor == 0 &&
+					Type.GetType("System.Windows.Threading.Dispatcher, WindowsBase, Version=3.0.0.0, Culture=neutral, PublicKeyToken=31bf3856ad364e35") == null)
 				{
 					BindingFlags bf = BindingFlags.NonPublic | BindingFlags.Instance;
 					// Reaches private members of ErrorProvider through reflection; if those names
