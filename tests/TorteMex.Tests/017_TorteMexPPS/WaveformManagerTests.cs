@@ -93,6 +93,22 @@ namespace TorteMex.Tests.PPS.Core
         }
 
         [Fact]
+        public void ParamsFileOfTwoRadioTypesListsEachParameterOnce()
+        {
+            string file = Path.GetTempFileName();
+            try
+            {
+                File.WriteAllText(file, "<params radioType=\"System.Int32;System.String\" radioTypeAssemblies=\"mscorlib;mscorlib\" radioID=\"T1\">"
+                    + "<param name=\"Channel\" type=\"System.Int32\" /></params>");
+                Assert.Single(new ParamsFileInfo(null, file).Entries);
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
         public void WaveformReadsItsParamsAndTheRulesOfEachStationGroup()
         {
             // A plug-in's files stand in the folder named after its assembly, beside it.

@@ -189,103 +189,103 @@ namespace TorteMex.PPS.Plugin.Core
                 // Resolve each radio type.
                 m_radioTypes.Add(
                     Type.GetType(radioTypeNames[i] + ", " + radioTypeAssemblies[i]));
+            }
 
-                // Look for the radio ID attribute.
-                XmlAttribute radioIdAttribute = paramsElement.Attributes["radioID"];
+            // Look for the radio ID attribute.
+            XmlAttribute radioIdAttribute = paramsElement.Attributes["radioID"];
 
-                // Look for the radio id attribute.
-                if (radioIdAttribute == null)
+            // Look for the radio id attribute.
+            if (radioIdAttribute == null)
+            {
+                throw new XmlException("The 'radioID' attribute is missing from the 'params' element.");
+            }
+
+            // Save the radio id.
+            m_radioId = radioIdAttribute.Value;
+
+            // Iterate through the remaining parameters in the parameters file.
+            foreach (XmlElement paramElement in paramsElement.SelectNodes("./param"))
+            {
+                // Get the category.
+                string category = null;
+                // The category is optional and stays null when the attribute is absent.
+                XmlAttribute categoryAttribute = paramElement.Attributes["category"];
+                if (categoryAttribute != null)
                 {
-                    throw new XmlException("The 'radioID' attribute is missing from the 'params' element.");
+                    category = categoryAttribute.Value;
                 }
 
-                // Save the radio id.
-                m_radioId = radioIdAttribute.Value;
+                // Look for the mandatory name attribute.
+                XmlAttribute nameAttribute = paramElement.Attributes["name"];
 
-                // Iterate through the remaining parameters in the parameters file.
-                foreach (XmlElement paramElement in paramsElement.SelectNodes("./param"))
+                // Check for the name attribute.
+                if (nameAttribute == null)
                 {
-                    // Get the category.
-                    string category = null;
-                    // The category is optional and stays null when the attribute is absent.
-                    XmlAttribute categoryAttribute = paramElement.Attributes["category"];
-                    if (categoryAttribute != null)
-                    {
-                        category = categoryAttribute.Value;
-                    }
-
-                    // Look for the mandatory name attribute.
-                    XmlAttribute nameAttribute = paramElement.Attributes["name"];
-
-                    // Check for the name attribute.
-                    if (nameAttribute == null)
-                    {
-                        throw new XmlException("The 'name' attribute is missing from the 'param' element.");
-                    }
-
-                    // Get the name value.
-                    string name = nameAttribute.Value;
-
-                    // Look for the mandatory type attribute.
-                    XmlAttribute typeAttribute = paramElement.Attributes["type"];
-
-                    // Check for the type attribute.
-                    if (typeAttribute == null)
-                    {
-                        throw new XmlException("The 'type' attribute is missing from the 'param' element.");
-                    }
-
-                    // Get the type.
-                    string typeName = typeAttribute.Value;
-                    // The type may be written as "Namespace.Type:Assembly". The part after the
-                    // first ':' becomes the assembly, so "A.B.T:Lib" resolves as "A.B.T, Lib".
-                    string typeAssemblyName = null;
-
-                    // See if the type name specified is already in assembly name (pretty).
-                    int commaCountIndex = typeName.IndexOf(":");
-                    if (commaCountIndex != -1)
-                    {
-                        typeAssemblyName = typeName.Substring(commaCountIndex + 1);
-                        typeName = typeName.Substring(0, commaCountIndex);
-                    }
-
-                    // Resolve the type.  Also, generate an exception if we could
-                    // not resolve the type.
-                    Type type = Type.GetType(typeName + (typeAssemblyName == null ? string.Empty : ", " + typeAssemblyName));
-
-                    // This type could not be located, look for a match.
-                    if (type == null)
-                    {
-                        // Fallback for when the name alone does not resolve. The loaded assemblies
-                        // are searched for a type with the same full name, and resolution is
-                        // retried with that assembly. If nothing is found, the entry's Type stays
-                        // null.
-                        Assembly containingAssembly = FindAssemblyContainingType(typeName);
-                        typeAssemblyName = containingAssembly == null ? null : containingAssembly.GetName().Name;
-
-                        // Try loading it again.
-                        type = Type.GetType(typeName + (typeAssemblyName == null ? string.Empty : ", " + typeAssemblyName));
-                    }
-
-                    // Create the parameter file entry.
-                    ParamsFileEntry entry = new ParamsFileEntry(name, category, type);
-
-                    // populate the default value for the parameters file entry.
-                    if (paramElement.HasAttribute("createDefault"))
-                    {
-                        // A value that is not "true" or "false" is ignored, and
-                        // ShouldCreateDefaultInstance keeps its default of true.
-                        string defaultValueString = paramElement.GetAttribute("createDefault");
-                        bool boolValue = true;
-                        if (bool.TryParse(defaultValueString, out boolValue))
-                        {
-                            entry.ShouldCreateDefaultInstance = boolValue;
-                        }
-                    }
-
-                    // Insert this entry into the collection.
-                    m_entries.Add(entry);
+                    throw new XmlException("The 'name' attribute is missing from the 'param' element.");
                 }
+
+                // Get the name value.
+                string name = nameAttribute.Value;
+
+                // Look for the mandatory type attribute.
+                XmlAttribute typeAttribute = paramElement.Attributes["type"];
+
+                // Check for the type attribute.
+                if (typeAttribute == null)
+                {
+                    throw new XmlException("The 'type' attribute is missing from the 'param' element.");
+                }
+
+                // Get the type.
+                string typeName = typeAttribute.Value;
+                // The type may be written as "Namespace.Type:Assembly". The part after the
+                // first ':' becomes the assembly, so "A.B.T:Lib" resolves as "A.B.T, Lib".
+                string typeAssemblyName = null;
+
+                // See if the type name specified is already in assembly name (pretty).
+                int commaCountIndex = typeName.IndexOf(":");
+                if (commaCountIndex != -1)
+                {
+                    typeAssemblyName = typeName.Substring(commaCountIndex + 1);
+                    typeName = typeName.Substring(0, commaCountIndex);
+                }
+
+                // Resolve the type.  Also, generate an exception if we could
+                // not resolve the type.
+                Type type = Type.GetType(typeName + (typeAssemblyName == null ? string.Empty : ", " + typeAssemblyName));
+
+                // This type could not be located, look for a match.
+                if (type == null)
+                {
+                    // Fallback for when the name alone does not resolve. The loaded assemblies
+                    // are searched for a type with the same full name, and resolution is
+                    // retried with that assembly. If nothing is found, the entry's Type stays
+                    // null.
+                    Assembly containingAssembly = FindAssemblyContainingType(typeName);
+                    typeAssemblyName = containingAssembly == null ? null : containingAssembly.GetName().Name;
+
+                    // Try loading it again.
+                    type = Type.GetType(typeName + (typeAssemblyName == null ? string.Empty : ", " + typeAssemblyName));
+                }
+
+                // Create the parameter file entry.
+                ParamsFileEntry entry = new ParamsFileEntry(name, category, type);
+
+                // populate the default value for the parameters file entry.
+                if (paramElement.HasAttribute("createDefault"))
+                {
+                    // A value that is not "true" or "false" is ignored, and
+                    // ShouldCreateDefaultInstance keeps its default of true.
+                    string defaultValueString = paramElement.GetAttribute("createDefault");
+                    bool boolValue = true;
+                    if (bool.TryParse(defaultValueString, out boolValue))
+                    {
+                        entry.ShouldCreateDefaultInstance = boolValue;
+                    }
+                }
+
+                // Insert this entry into the collection.
+                m_entries.Add(entry);
             }
         }
 
