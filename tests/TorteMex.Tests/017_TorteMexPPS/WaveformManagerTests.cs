@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
+using System.Linq;
+using System.Runtime.Serialization;
 using TorteMex.PPS.CPA.Contracts;
 using TorteMex.PPS.Plugin.Core;
 using Xunit;
@@ -106,6 +108,27 @@ namespace TorteMex.Tests.PPS.Core
             {
                 File.Delete(file);
             }
+        }
+
+        [Fact]
+        public void WaveformSavesTwoStationTypesOfOneAssembly()
+        {
+            // A waveform type of its own (TestWaveform's configuration option belongs to another test); its .params folder must stand.
+            Directory.CreateDirectory(Path.Combine(Path.GetDirectoryName(typeof(TestWaveform).Assembly.Location), "TorteMex.Tests"));
+            CountingWaveform waveform = new CountingWaveform();
+            waveform.PlatformServices = new TestHost { UserApplicationDataFolderPath = Path.GetTempPath() };
+            waveform.InitializePlugin();
+            RouteGeneratorTests.Network network = new RouteGeneratorTests.Network { Name = "NET" };
+            waveform.SetAssociatedNetwork(network);
+            network.Add(new RouteGeneratorTests.Station { Name = "S1" });
+            network.Add(new StationDialogTests.TestStation());
+            SerializationInfo info = new SerializationInfo(typeof(CountingWaveform), new FormatterConverter());
+
+            waveform.GetObjectData(info, new StreamingContext());
+
+            string typeNames = ((Dictionary<string, string>)info.GetValue("StationTypeGroup", typeof(object))).Values.Single();
+            Assert.Contains(typeof(StationDialogTests.TestStation).FullName, typeNames);
+            Assert.Contains(typeof(RouteGeneratorTests.Station).FullName, typeNames);
         }
 
         [Fact]

@@ -2181,7 +2181,8 @@ namespace TorteMex.PPS.Plugin.Core
             info.AddValueManaged(AbstractWaveformManager.f.GlobalConfig, m_globalConfigurationManager);
 
             // Types are saved as names so that they can be bound back even if assemblies were
-            // loaded differently. The dictionary is keyed by assembly name.
+            // loaded differently. The dictionary is keyed by assembly name; the names of the types
+            // of one assembly are joined by ';'.
             m_stationTypesAssembyTypeNames = new Dictionary<string, string>();
             string assemblyName;
             string typeName;
@@ -2189,7 +2190,11 @@ namespace TorteMex.PPS.Plugin.Core
             {
                 assemblyName = stationType.Assembly.GetName().FullName;
                 typeName = stationType.FullName;
-                m_stationTypesAssembyTypeNames.Add(assemblyName, typeName);
+                if (m_stationTypesAssembyTypeNames.ContainsKey(assemblyName))
+                {
+                    typeName = m_stationTypesAssembyTypeNames[assemblyName] + ";" + typeName;
+                }
+                m_stationTypesAssembyTypeNames[assemblyName] = typeName;
             }
             info.AddValueManaged(AbstractWaveformManager.f.StationTypeGroup, m_stationTypesAssembyTypeNames);
         }
@@ -2316,9 +2321,11 @@ namespace TorteMex.PPS.Plugin.Core
                 foreach (var pair in m_stationTypesAssembyTypeNames)
                 {
                     var assemblyName = pair.Key;
-                    var typeName = pair.Value;
-                    var type = AttemptToBind(assemblyName, typeName);
-                    m_stationTypeGroup.Add(type);
+                    foreach (var typeName in pair.Value.Split(';'))
+                    {
+                        var type = AttemptToBind(assemblyName, typeName);
+                        m_stationTypeGroup.Add(type);
+                    }
                 }
                 base.OnDeserializationComplete();
                 this.m_globalConfigurationManager.InitializePlugin();
