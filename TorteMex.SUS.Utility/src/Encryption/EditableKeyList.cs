@@ -295,9 +295,9 @@ namespace TorteMex.SUS.Utility.Encryption
 
             // Clear the dirty flags to indicate that the contents match the file on disk.
             contentsDiffer = false;
-            foreach (Key key in dictKeyFromName.Values)
+            foreach (EditableKey key in dictKeyFromName.Values)
             {
-                (key as EditableKey).KeyEdited = false;
+                key.KeyEdited = false;
             }
         }
 
