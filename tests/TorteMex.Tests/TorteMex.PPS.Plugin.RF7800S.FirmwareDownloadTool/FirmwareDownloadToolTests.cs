@@ -151,9 +151,16 @@ namespace TorteMex.Tests.PPS.Plugin.RF7800S.FirmwareDownloadTool
         public void AnUpgradeOfARadioOtherThan4_41OpensSignsInSendsTheFileAndResets()
         {
             string folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
-            File.WriteAllText(Path.Combine(folder, "spr-7_05_01_20261201.bin"), "07.05.01");
-            var tasks = new FirmwareVersionManager(folder).GetUpgradeTasks(string.Empty, "secret", new FirmwareVersion(7, 4, 0), new FirmwareVersion(7, 5, 1));
-            Directory.Delete(folder, true);
+            List<FirmwareDownloadTask> tasks;
+            try
+            {
+                File.WriteAllText(Path.Combine(folder, "spr-7_05_01_20261201.bin"), "07.05.01");
+                tasks = new FirmwareVersionManager(folder).GetUpgradeTasks(string.Empty, "secret", new FirmwareVersion(7, 4, 0), new FirmwareVersion(7, 5, 1));
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
 
             Assert.Equal(new[] { TaskType.OpenSerialPort, TaskType.Authenticate, TaskType.TransferFirmware, TaskType.Reset }, tasks.Select(task => task.Type).ToArray());
         }
