@@ -43,8 +43,8 @@ namespace TorteMex.PPS.Core
             if (ruleSet != null)
             {
                 this.AddRules(ruleSet);
-                this.AssignTarget(targetObject, false);
             }			
+            this.AssignTarget(targetObject, false);
         }
 
         public RulesEngineManager(RulesEngineManager other, object targetObject)

@@ -39,8 +39,8 @@ namespace TorteMex.PPS.Core
          if (ruleSet != null)
          {
             AddRules(ruleSet);
-            AssignTarget(targetObject, false);
          }
+         AssignTarget(targetObject, false);
       }
 
       // Cloning Constructor

@@ -115,13 +115,23 @@ namespace TorteMex.Tests.PPS.Core
         {
             string path = Path.Combine(Path.GetTempPath(), "Broken" + Guid.NewGuid().ToString("N") + ".rules");
             File.WriteAllText(path, "<RuleSet xmlns=\"urn:unknown\" />");
+            string rules = Path.Combine(Path.GetTempPath(), "Thermostat" + Guid.NewGuid().ToString("N") + ".rules");
+            File.WriteAllText(rules, RulesFile());
             try
             {
                 Assert.Null(RulesEngineManager.LoadRulesFromFile(path));
+
+                // rules added later to a manager made with that file still run on its target
+                Thermostat thermostat = new Thermostat { Temperature = 10 };
+                RulesEngineManager manager = new RulesEngineManager(thermostat, path);
+                manager.AddRules(rules);
+                manager.ExecuteRules();
+                Assert.Equal("Heat", thermostat.Mode);
             }
             finally
             {
                 File.Delete(path);
+                File.Delete(rules);
             }
         }
 
