@@ -317,8 +317,9 @@ namespace TorteMex.PPS.Plugin.RF7800S.Radio
 						continue;
 					}
 
-					// One successful radio is enough for the whole poll to report success.
-					success |= RequestBatteryLevel(radio);
+					// One successful radio is enough for the whole poll to report success. The radio is
+					// signed in with its stored credentials first; a refused sign-in skips the request.
+					success |= Authenticate(radio) && RequestBatteryLevel(radio);
 
 					// The port is closed after every request, so between polls other programs can
 					// use it.

@@ -102,9 +102,12 @@ namespace TorteMex.Tests.PPS.Plugin.RF7800S.FirmwareDownloadTool
                     {
                         Assert.Equal(2, output.Count(line => line.EndsWith("wrong user name or password")));
                     }
-                    // the battery monitor shows the radio's level
+                    // the battery monitor signs in with the password and shows the radio's level
+                    Func<int> signIns = () => { lock (output) { return output.Count(line => line.EndsWith("result 0, signed in")); } };
+                    int signedIn = signIns();
                     dialog.Invoke((MethodInvoker)(() => ((CheckBox)named("checkBoxMonitorBatteryLevel")).Checked = true));
                     RF7800SHost.Find(() => (string)dialog.Invoke((Func<string>)(() => Convert.ToString(grid.Rows[0].Cells[3].Value) == "80%" ? "monitored" : null)), 30);
+                    Assert.True(signIns() > signedIn);
                     // the firmware of the folder is downloaded; the radio restarts with it
                     dialog.Invoke((MethodInvoker)(() => ((ListBox)named("listBoxVersions")).SelectedIndex = 0));
                     dialog.BeginInvoke((MethodInvoker)(() => ((Button)named("buttonDownload")).PerformClick()));
