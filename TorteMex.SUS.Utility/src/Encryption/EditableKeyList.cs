@@ -331,13 +331,15 @@ namespace TorteMex.SUS.Utility.Encryption
             catch (Exception)
             {
                 // A load failure is reported to the user instead of thrown, so on this path the
-                // list stays empty, while filePath and passPhrase already hold the new values and
+                // list stays empty and its file path is cleared, so a save cannot overwrite the
+                // file it failed to read; passPhrase already holds the new value and
                 // contentsDiffer is left unchanged.
                 MessageBox.Show(Resources.SKFFileNotFound,
                                 "SUS",
                                 MessageBoxButtons.OK,
                                 MessageBoxIcon.Exclamation,
                                 MessageBoxDefaultButton.Button1);
+                this.filePath = string.Empty;
                 fileLoadedProperly = false;
             }
 

@@ -1,4 +1,6 @@
 using System.IO;
+using System.Linq;
+using System.Windows.Forms;
 using TorteMex.SUS.Utility;
 using TorteMex.SUS.Utility.Encryption;
 using Xunit;
@@ -44,6 +46,35 @@ namespace TorteMex.Tests.SUS.Utility
             keys.SaveKeysToDisk(saved);
             File.Delete(saved);
             Assert.False(keys.ContentsDifferFromDisk);
+        }
+
+        [Fact]
+        public void AKeyFileThatDoesNotLoadLeavesTheListWithoutItsPath()
+        {
+            string broken = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".skf");
+            File.WriteAllText(broken, "<keys>");
+            // the message box that tells of it is answered
+            using (Timer timer = new Timer { Interval = 300 })
+            {
+                timer.Tick += delegate
+                {
+                    foreach (Form open in Application.OpenForms.Cast<Form>().Where(form => form.Visible && form.Modal).ToList())
+                    {
+                        open.DialogResult = DialogResult.OK;
+                    }
+                };
+                timer.Start();
+                try
+                {
+                    KeyList keys = KeyListFactory.CreateKeyList(broken, string.Empty);
+                    Assert.Empty(keys.GetKeyNames());
+                    Assert.Equal(string.Empty, keys.FilePath);
+                }
+                finally
+                {
+                    File.Delete(broken);
+                }
+            }
         }
 
         [Fact]
