@@ -75,6 +75,7 @@ namespace TorteMex.FillLoaderEngine
         protected bool              m_doesPlanHaveKeys;
         protected string		    m_filePath;
         protected bool              m_isFullyLoaded;
+        protected bool              m_planNotReady;             // a failure was posted, so Reporter posts no PlanReady
         protected object            m_lock = new object();
 
         protected ILogProvider      m_applicationLog = LogProvider.LogProviderSingleton;
@@ -155,7 +156,7 @@ namespace TorteMex.FillLoaderEngine
             m_asyncCaller.ApplicationLog = m_applicationLog;
 
 			// Raises ThreadAbortException in Reporter, whose finally then posts PlanReady to the
-			// client.
+			// client unless the load posted PlanNotReady.
 			if (m_statusThread != null)
 				m_statusThread.Abort();
 		}
@@ -265,6 +266,7 @@ namespace TorteMex.FillLoaderEngine
 				if (m_statusClient != null)
 				{
 					m_statusClient.PlanNotReady(PlanFailureType.FileNotFound);
+					m_planNotReady = true;
 				}
                 else
                 {
@@ -278,6 +280,7 @@ namespace TorteMex.FillLoaderEngine
 				if (m_statusClient != null)
 				{
 					m_statusClient.PlanNotReady(PlanFailureType.FileNotFound);
+					m_planNotReady = true;
 				}
                 else
                 {
@@ -291,6 +294,7 @@ namespace TorteMex.FillLoaderEngine
 				if (m_statusClient != null)
 				{
 					m_statusClient.PlanNotReady(PlanFailureType.AccessDenied);
+					m_planNotReady = true;
 				}
                 else
                 {
@@ -304,6 +308,7 @@ namespace TorteMex.FillLoaderEngine
 				if (m_statusClient != null)
 				{
 					m_statusClient.PlanNotReady(PlanFailureType.Unknown);
+					m_planNotReady = true;
 				}
                 else
                 {
@@ -312,9 +317,8 @@ namespace TorteMex.FillLoaderEngine
 			}
 			finally
 			{
-				// Stopping the reporter makes its finally post PlanReady, on success and on
-				// failure alike; after a failure the client thus gets PlanNotReady and then
-				// PlanReady.
+				// Stopping the reporter makes its finally post PlanReady, unless a failure was
+				// posted above.
 				if(m_statusThread != null)
 					m_statusThread.Abort();
 				if(m_fileStream != null)
@@ -404,6 +408,7 @@ namespace TorteMex.FillLoaderEngine
 				if (m_statusClient != null)
 				{
 					m_statusClient.PlanNotReady(PlanFailureType.FileNotFound);
+					m_planNotReady = true;
 				}
                 else
                 {
@@ -417,6 +422,7 @@ namespace TorteMex.FillLoaderEngine
 				if (m_statusClient != null)
 				{
 					m_statusClient.PlanNotReady(PlanFailureType.FileNotFound);
+					m_planNotReady = true;
 				}
                 else
                 {
@@ -430,6 +436,7 @@ namespace TorteMex.FillLoaderEngine
 				if (m_statusClient != null)
 				{
 					m_statusClient.PlanNotReady(PlanFailureType.AccessDenied);
+					m_planNotReady = true;
 				}
                 else
                 {
@@ -443,6 +450,7 @@ namespace TorteMex.FillLoaderEngine
 				if (m_statusClient != null)
 				{
 					m_statusClient.PlanNotReady(PlanFailureType.Unknown);
+					m_planNotReady = true;
 				}
                 else
                 {
@@ -454,7 +462,7 @@ namespace TorteMex.FillLoaderEngine
 				if(m_statusThread != null)
 				{
 					m_statusThread.Abort();
-					// Join waits for Reporter's finally, so PlanReady has reached the client
+					// Join waits for Reporter's finally, so any PlanReady has reached the client
 					// before this method returns.
 					m_statusThread.Join();
 				}
@@ -814,6 +822,7 @@ namespace TorteMex.FillLoaderEngine
                 {
                     // Not guarded by a null check, so this path requires a status client.
                     m_statusClient.PlanNotReady(PlanFailureType.UnsupportedVersion);
+                    m_planNotReady = true;
                 }
                 else
                 {
@@ -933,7 +942,8 @@ namespace TorteMex.FillLoaderEngine
 
 		/// <summary>
 		/// Runs on its own thread and loops until aborted; the abort ends up in the empty catch,
-		/// and the finally posts PlanReady. Without a client it only releases the waiting loader.
+		/// and the finally posts PlanReady unless the load posted PlanNotReady. Without a client it
+		/// only releases the waiting loader.
 		/// </summary>
 		protected void Reporter()
 		{
@@ -941,6 +951,7 @@ namespace TorteMex.FillLoaderEngine
 			{
 				try
 				{
+					m_planNotReady = false;
 					m_statusClient.PlanBusy();
 					// Releases the loader blocked on m_statusEvent.WaitOne.
 					m_statusEvent.Set();
@@ -959,7 +970,10 @@ namespace TorteMex.FillLoaderEngine
 				catch(Exception) {}
 				finally
 				{
-					m_statusClient.PlanReady();
+					if (!m_planNotReady)
+					{
+						m_statusClient.PlanReady();
+					}
 				}
 			}
 			else

@@ -111,7 +111,7 @@ namespace TorteMex.Tests.FillLoaderEngine
                 client.Calls.Clear();
                 plan.LoadPlanSummary(WritePlan("9.9"), client);
                 Assert.Equal(string.Empty, plan.GetPlanInfo());
-                Assert.Equal(new[] { "busy", "UnsupportedVersion", "ready" }, client.Calls);
+                Assert.Equal(new[] { "busy", "UnsupportedVersion" }, client.Calls);
             }
         }
 
