@@ -625,10 +625,13 @@ namespace TorteMex.SUS.Communication
 
             try
             {
-                if (gpsPollingThread != null)
+                if (gpsPollingThread != null && !gpsPollingThread.Join(JoinDelay))
                 {
-                    // Threads are aborted first and then joined for up to 200 ms each. Threads
-                    // that have not started are skipped without error by the catch blocks.
+                    // With the ports closed and CommunicationOK off the threads end by themselves, so
+                    // each is given up to 200 ms first; only one still running is aborted and then
+                    // joined for up to 200 ms more (on Mono, aborting a thread that is ending can leave
+                    // a runtime lock held or stop the process). Threads that have not started are
+                    // skipped by the catch blocks.
                     gpsPollingThread.Abort();
                 }
             }
@@ -639,7 +642,7 @@ namespace TorteMex.SUS.Communication
 
             try
             {
-                if (hostReadThread != null)
+                if (hostReadThread != null && !hostReadThread.Join(JoinDelay))
                 {
                     hostReadThread.Abort();
                 }
@@ -651,7 +654,7 @@ namespace TorteMex.SUS.Communication
 
             try
             {
-                if (readAsyncStatusThread != null)
+                if (readAsyncStatusThread != null && !readAsyncStatusThread.Join(JoinDelay))
                 {
                     readAsyncStatusThread.Abort();
                 }
@@ -663,7 +666,7 @@ namespace TorteMex.SUS.Communication
 
             try
             {
-                if (processAsyncStatusThread != null)
+                if (processAsyncStatusThread != null && !processAsyncStatusThread.Join(JoinDelay))
                 {
                     processAsyncStatusThread.Abort();
                 }
