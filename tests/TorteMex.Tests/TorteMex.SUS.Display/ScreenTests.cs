@@ -91,7 +91,7 @@ namespace TorteMex.Tests.SUS.Display
         /// Answers the modal windows that open: each password dialog with the next password (Cancel when
         /// none is left), and a message box with OK.
         /// </summary>
-        private static System.Windows.Forms.Timer AnswerDialogs(params string[] passwords)
+        internal static System.Windows.Forms.Timer AnswerDialogs(params string[] passwords)
         {
             int next = 0;
             System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();

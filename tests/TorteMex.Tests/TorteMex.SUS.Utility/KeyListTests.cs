@@ -1,8 +1,7 @@
 using System.IO;
-using System.Linq;
-using System.Windows.Forms;
 using TorteMex.SUS.Utility;
 using TorteMex.SUS.Utility.Encryption;
+using TorteMex.Tests.SUS.Display;
 using Xunit;
 
 namespace TorteMex.Tests.SUS.Utility
@@ -54,16 +53,8 @@ namespace TorteMex.Tests.SUS.Utility
             string broken = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".skf");
             File.WriteAllText(broken, "<keys>");
             // the message box that tells of it is answered
-            using (Timer timer = new Timer { Interval = 300 })
+            using (ScreenTests.AnswerDialogs())
             {
-                timer.Tick += delegate
-                {
-                    foreach (Form open in Application.OpenForms.Cast<Form>().Where(form => form.Visible && form.Modal).ToList())
-                    {
-                        open.DialogResult = DialogResult.OK;
-                    }
-                };
-                timer.Start();
                 try
                 {
                     KeyList keys = KeyListFactory.CreateKeyList(broken, string.Empty);
